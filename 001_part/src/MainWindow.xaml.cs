@@ -1,0 +1,1355 @@
+using CalabashFont;
+using CalabashIPCServer;
+using CalabashPlatformsModel;
+using CalabashShareMemory;
+using GalriVia;
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Threading;
+using GalriVia.Model;
+using CalabashDialogV2;
+using BGMProtocol;
+
+public partial class MainWindow : Window, System.Windows.Markup.IComponentConnector
+{
+    public const int BufferSize = 2048;
+    public static BGM.Setting CurrentSetting = null;
+    public static MainWindow Instance = null;
+    private int parentProcessId = 0;
+    public string SceneGuid;
+    private bool isUpdateDialogOpen = false;
+    private int captureState = 0;
+    private SharedMemoryChannel songTextChannel;
+    private SharedMemoryChannel lyricTextChannel;
+    private SharedMemoryChannel songFontChannel;
+    private SharedMemoryChannel lyricFontChannel;
+    private SharedMemoryChannel captureChannel;
+    private GalriVia.Check2 usageCheck = new GalriVia.Check2();
+    private int launchMode = 1;
+    public PlayerDetector Detector = new PlayerDetector();
+    public PlayerReaderBase ActiveReader = null;
+    private bool fipsRepairAttempted = false;
+    private Thread parentWatchThread = null;
+    private System.Windows.Forms.NotifyIcon trayIcon;
+    [DllImport("user32", EntryPoint = "GetWindowText", CharSet = CharSet.Unicode, SetLastError = true)]
+    public static extern int GetWindowText(IntPtr hWnd, StringBuilder text, int maxCount);
+    [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+    public static extern IntPtr GetParent(IntPtr hWnd);
+    [DllImport("user32.dll")]
+    public static extern uint GetWindowThreadProcessId(IntPtr hWnd, ref uint processId);
+    [DllImport("user32.dll")]
+    public static extern bool IsWindow(IntPtr hWnd);
+    [DllImport("kernel32.dll")]
+    public static extern void SetLastError(uint errorCode);
+    [DllImport("user32", EntryPoint = "GetWindowThreadProcessId")]
+    private static extern int GetWindowProcessId(IntPtr hWnd, out int processId);
+    public enum FontPresetStyle
+    {
+        PinkRed = 1,
+        WhiteBlack,
+        GreenOutline,
+        BlueOutline,
+        OrangeOutline
+    }
+
+    public MainWindow(string[] args)
+    {
+        this.InitializeComponent();
+        new BGMJsonRPC().main(this);
+        try
+        {
+            AppearanceSettings appearance = AppearanceSettings.Instance();
+            appearance.method_0(GalriVia.Encrypt.TEXT("pack://application:,,,/BGM;component/Images/Logo/logo.ico"));
+            appearance.method_2(GalriVia.Encrypt.TEXT("pack://application:,,,/BGM;component/Images/Logo/logo-small.png"));
+            appearance.method_4(GalriVia.Encrypt.TEXT("#FF2E9DCD"));
+            appearance.method_6(GalriVia.Encrypt.TEXT("#FF2E9DCD"));
+            MainWindow.Instance = this;
+            MainWindow.CurrentSetting = new BGM.Setting();
+            if (AppOptions.bool_0)
+            {
+                AgentSettings.string_2 = AgentSettings.string_3;
+                this.QqGroupButton.Visibility = Visibility.Hidden;
+                this.UpdateCheckText.Visibility = Visibility.Hidden;
+                this.NewVersionText.Visibility = Visibility.Hidden;
+                this.ObsLinkText.Visibility = Visibility.Hidden;
+                this.TutorialLinkText.Visibility = Visibility.Hidden;
+                this.SkinLinkText.Visibility = Visibility.Hidden;
+                this.VersionButton.Cursor = Cursors.Arrow;
+            }
+            if (args.Count<string>() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0].ToString()))
+            {
+                this.parentProcessId = int.Parse(args[0].ToString());
+                this.StartParentWatch();
+            }
+            if (args.Count<string>() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1].ToString()))
+            {
+                this.SceneGuid = args[1].ToString();
+            }
+            string sourceName = "";
+            if (args.Count<string>() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2].ToString()))
+            {
+                sourceName = args[2].ToString();
+            }
+            SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.const_11;
+            if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3].ToString()))
+            {
+                int kindValue = int.Parse(args[3].ToString());
+                pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
+            }
+            this.OpenChannels(sourceName, pluginKind);
+            if (args.Length > 4 && args[4] != null && !string.IsNullOrEmpty(args[4]) && args[4].Equals("2"))
+            {
+                this.launchMode = 2;
+            }
+            if (args.Count<string>() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5].ToString()))
+            {
+                int windowMode = int.Parse(args[5].ToString());
+                if (windowMode == 1)
+                {
+                    this.WindowState = WindowState.Normal;
+                }
+                else if (windowMode == 2)
+                {
+                    this.WindowState = WindowState.Minimized;
+                }
+            }
+            this.VersionButton.Content = string.Format(GalriVia.Encrypt.TEXT("版本号:{0}"), AgentSettings.string_0);
+            this.StartUsageCheck();
+            if (MainWindow.CurrentSetting.bool_2)
+            {
+                this.ToggleCapture();
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorWindow errorWindow = new ErrorWindow(12001, GalriVia.Encrypt.TEXT("初始化出错"), ex);
+            errorWindow.Show();
+        }
+    }
+
+    private void StartUsageCheck()
+    {
+        GalriVia.Check2.Type type;
+        if (AppOptions.bool_0 && this.launchMode == 2)
+        {
+            type = (GalriVia.Check2.Type)1062;
+        }
+        else
+        {
+            if (AppOptions.bool_0 && this.launchMode == 1)
+            {
+                type = (GalriVia.Check2.Type)62;
+            }
+            else
+            {
+                if (!AppOptions.bool_0 && this.launchMode == 2)
+                {
+                    type = (GalriVia.Check2.Type)1011;
+                }
+                else
+                {
+                    type = (GalriVia.Check2.Type)11;
+                }
+            }
+        }
+        this.usageCheck.start(0, type, AgentSettings.int_0, "", "", "", "");
+    }
+
+    private void OpenChannels(string sourceName, SceneRegistry.PluginKinds.PluginKind pluginKind)
+    {
+        if (!string.IsNullOrEmpty(sourceName))
+        {
+            if (this.songTextChannel != null)
+            {
+                this.songTextChannel.method_1();
+                this.songTextChannel = null;
+            }
+            this.songTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
+            BackgroundWorker songTextWorker = new BackgroundWorker();
+            songTextWorker.DoWork += new DoWorkEventHandler(this.SendSongPlaceholder);
+            songTextWorker.RunWorkerAsync();
+            if (this.songFontChannel != null)
+            {
+                this.songFontChannel.method_1();
+                this.songFontChannel = null;
+            }
+            this.songFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
+            BackgroundWorker songFontWorker = new BackgroundWorker();
+            songFontWorker.DoWork += new DoWorkEventHandler(this.SendSongFont);
+            songFontWorker.RunWorkerAsync();
+            if (this.lyricTextChannel != null)
+            {
+                this.lyricTextChannel.method_1();
+                this.lyricTextChannel = null;
+            }
+            this.lyricTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
+            BackgroundWorker lyricTextWorker = new BackgroundWorker();
+            lyricTextWorker.DoWork += new DoWorkEventHandler(this.SendLyricPlaceholder);
+            lyricTextWorker.RunWorkerAsync();
+            if (this.lyricFontChannel != null)
+            {
+                this.lyricFontChannel.method_1();
+                this.lyricFontChannel = null;
+            }
+            this.lyricFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
+            BackgroundWorker lyricFontWorker = new BackgroundWorker();
+            lyricFontWorker.DoWork += new DoWorkEventHandler(this.SendLyricFont);
+            lyricFontWorker.RunWorkerAsync();
+            if (this.captureChannel != null)
+            {
+                this.captureChannel.method_1();
+                this.captureChannel = null;
+            }
+            this.captureChannel = this.OpenCaptureChannel();
+            SceneRegistry.smethod_0(ref MainWindow.CurrentSetting.list_0, this.SceneGuid, sourceName, pluginKind);
+        }
+    }
+
+    private SharedMemoryChannel OpenCaptureChannel()
+    {
+        SharedMemoryChannel channel = new SharedMemoryChannel();
+        if (channel.method_0(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), 2048L, this.SceneGuid) >= 0)
+        {
+            return channel;
+        }
+        channel.method_1();
+        return null;
+    }
+
+    private void Window_Loaded(object sender, RoutedEventArgs e)
+    {
+        this.RemoveSystemMenu(this);
+        this.LoadOptions();
+        this.UpdatePluginState();
+        this.ShowFeatureTip();
+        GalriVia.Contact.UpdateQQNumber(this.QqGroupButton, GalriVia.Encrypt.TEXT("交流群: "));
+        BackgroundWorker updateWorker = new BackgroundWorker();
+        updateWorker.DoWork += new DoWorkEventHandler(this.CheckUpdateSilently);
+        updateWorker.RunWorkerAsync();
+        this.StartTextPump();
+        this.SetupTrayIcon();
+    }
+
+    private void Window_Closing(object sender, CancelEventArgs e)
+    {
+        this.MinimizeToTray();
+        e.Cancel = true;
+    }
+
+    private void LoadOptions()
+    {
+        this.LoadTranslateMode();
+        this.LoadPlayProgress();
+    }
+
+    private void StartTextPump()
+    {
+        BackgroundWorker pumpWorker = new BackgroundWorker();
+        pumpWorker.DoWork += new DoWorkEventHandler(this.PumpPlayerText);
+        pumpWorker.RunWorkerAsync();
+    }
+
+    private void ReadPlayerText(ref string songText, ref string lyricText, ref string translatedText)
+    {
+        IntPtr mainPlayerHWND = this.Detector.method_6();
+        if (mainPlayerHWND == IntPtr.Zero)
+        {
+        }
+        else
+        {
+            int processId = 0;
+            MainWindow.GetWindowProcessId(mainPlayerHWND, out processId);
+            string playerName = this.Detector.method_3();
+            string songName = this.Detector.method_1();
+            string player;
+            if ((player = playerName) != null)
+            {
+                if (!(player == "酷狗音乐"))
+                {
+                    if (!(player == "网易云音乐"))
+                    {
+                        if (player == "QQ音乐")
+                        {
+                            if (!(this.ActiveReader is QqMusicPlayerReader))
+                            {
+                                this.ActiveReader = new QqMusicPlayerReader();
+                            }
+                        }
+                    }
+                    else if (!(this.ActiveReader is NetEasePlayerReader))
+                    {
+                        this.ActiveReader = new NetEasePlayerReader();
+                    }
+                }
+                else if (!(this.ActiveReader is KugouPlayerReader))
+                {
+                    this.ActiveReader = new KugouPlayerReader();
+                }
+            }
+            if (this.ActiveReader != null)
+            {
+                this.ActiveReader.vmethod_0(processId);
+                this.ActiveReader.vmethod_2(songName);
+                double total = -1.0;
+                double position = -1.0;
+                string translation = "";
+                string lyric = this.ActiveReader.vmethod_1(ref translation, ref total, ref position);
+                songText = songName + this.FormatProgress(total, position);
+                lyricText = lyric;
+                translatedText = translation;
+                return;
+            }
+            songText = songName;
+        }
+    }
+
+    public void OnPlayerTextChanged(ref string songText, ref string lyricText, ref string translatedText)
+    {
+    }
+
+    public string FormatProgress(double total, double position)
+    {
+        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress_0 != BGM.Setting.PlayProgress.const_0)
+        {
+            total /= 1000.0;
+            position /= 1000.0;
+            Math.Round(total);
+            Math.Round(position);
+            int totalMinutes = (int)total / 60;
+            int totalSeconds = (int)total % 60;
+            int positionMinutes = (int)position / 60;
+            int positionSeconds = (int)position % 60;
+            return string.Format(GalriVia.Encrypt.TEXT("({0:00}:{1:00}/{2:00}:{3:00})"), new object[]
+            {
+                positionMinutes,
+                positionSeconds,
+                totalMinutes,
+                totalSeconds
+            });
+        }
+        return "";
+    }
+
+    private void RefreshButton_Click(object sender, RoutedEventArgs e)
+    {
+        try
+        {
+            if (this.Detector == null)
+            {
+                this.Detector = new PlayerDetector();
+            }
+            string playerName = this.Detector.method_3();
+            string songName = this.Detector.method_1();
+            string message;
+            if (string.IsNullOrEmpty(playerName))
+            {
+                message = GalriVia.Encrypt.TEXT("未发现播放器, 请先打开播放器后重试");
+            }
+            else
+            {
+                if (this.ActiveReader == null)
+                {
+                    message = string.Format(GalriVia.Encrypt.TEXT("检测到{0}: {1}"), playerName, songName);
+                }
+                else
+                {
+                    string translation = "";
+                    double total = 0.0;
+                    double position = 0.0;
+                    string lyric = this.ActiveReader.vmethod_1(ref translation, ref total, ref position);
+                    message = string.Format(GalriVia.Encrypt.TEXT("检测到{0}: {1}"), playerName, songName);
+                    bool? isChecked = this.ShowProgressRadio.IsChecked;
+                    if (isChecked.GetValueOrDefault() == false && isChecked != null)
+                    {
+                        message = string.Format(GalriVia.Encrypt.TEXT("{0}{1}"), message, this.FormatProgress(total, position));
+                    }
+                    message = string.Format(GalriVia.Encrypt.TEXT("{0} {1}"), message, lyric);
+                    isChecked = this.LyricOnlyRadio.IsChecked;
+                    if (isChecked.GetValueOrDefault() == false && isChecked != null)
+                    {
+                        message = string.Format(GalriVia.Encrypt.TEXT("{0} {1}"), message, translation);
+                    }
+                }
+            }
+            this.DetectedPlayerText.Text = message;
+        }
+        catch (Exception ex)
+        {
+            string notFoundText;
+            if (ex.Message.Contains(GalriVia.Encrypt.TEXT("FIPS")))
+            {
+                try
+                {
+                    RegistryKey localMachine = Registry.LocalMachine;
+                    RegistryKey systemKey = localMachine.OpenSubKey(GalriVia.Encrypt.TEXT("System"), true);
+                    RegistryKey fipsKey = systemKey.CreateSubKey(GalriVia.Encrypt.TEXT("CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy"));
+                    fipsKey.SetValue(GalriVia.Encrypt.TEXT("Enabled"), 0);
+                    if (!this.fipsRepairAttempted)
+                    {
+                        this.fipsRepairAttempted = true;
+                        this.RefreshButton_Click(null, null);
+                    }
+                    else
+                    {
+                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
+                        errorWindow.Show();
+                    }
+                    return;
+                }
+                catch
+                {
+                    ErrorWindow repairErrorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
+                    repairErrorWindow.Show();
+                    return;
+                }
+            }
+            notFoundText = GalriVia.Encrypt.TEXT("未发现播放器, 请先打开播放器后重试");
+            this.DetectedPlayerText.Text = notFoundText;
+            this.Detector = null;
+            this.ActiveReader = null;
+        }
+    }
+
+    protected override void OnSourceInitialized(EventArgs e)
+    {
+        base.OnSourceInitialized(e);
+        HwndSource hwndSource = PresentationSource.FromVisual(this) as HwndSource;
+        if (hwndSource != null)
+        {
+            hwndSource.AddHook(new HwndSourceHook(this.HandleHookMessage));
+        }
+    }
+
+    protected virtual IntPtr HandleHookMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+    {
+        if (msg == 1040)
+        {
+            this.Show();
+            this.Topmost = true;
+            this.Topmost = false;
+            SharedMemoryChannel messageChannel = new SharedMemoryChannel();
+            messageChannel.method_0(GalriVia.Encrypt.TEXT("BGM") + lParam.ToString(), 1024L, "");
+            byte[] buffer = new byte[1024];
+            messageChannel.method_2(ref buffer, 0, 1024);
+            string text = Encoding.Default.GetString(buffer);
+            text = text.Substring(0, text.IndexOf(GalriVia.Encrypt.TEXT("\0")));
+            GalriVia.Log.Write("3：收到传递消息消息" + text, (GalriVia.Log.LogType)5);
+            string[] parts = text.Split(new char[] { ',' });
+            if (parts.Count<string>() != 3)
+            {
+                return IntPtr.Zero;
+            }
+            string sceneGuid = parts[0];
+            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid.ToString(), (GalriVia.Log.LogType)5);
+            string sourceName = parts[1];
+            string kindText = parts[2];
+            int kindValue = -1;
+            int.TryParse(kindText, out kindValue);
+            if (kindValue < 0)
+            {
+                return IntPtr.Zero;
+            }
+            SceneRegistry.PluginKinds.PluginKind pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
+            GalriVia.Log.Write("收到的obsPluginType为:" + pluginKind, (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("this.sceneGuid:" + this.SceneGuid, (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("sceneGuid:" + sceneGuid, (GalriVia.Log.LogType)5);
+            if (this.SceneGuid == sceneGuid)
+            {
+                if (pluginKind == SceneRegistry.PluginKinds.PluginKind.const_11)
+                {
+                    if (this.songTextChannel == null)
+                    {
+                        this.OpenChannels(sourceName, pluginKind);
+                    }
+                }
+                else if (pluginKind == SceneRegistry.PluginKinds.PluginKind.const_12 && this.lyricTextChannel == null)
+                {
+                    this.OpenChannels(sourceName, pluginKind);
+                }
+            }
+            else
+            {
+                this.SceneGuid = sceneGuid;
+                GalriVia.Log.Write("sceneGuid不同时，对象的地址" + this.ToString(), (GalriVia.Log.LogType)5);
+                MainWindow.CurrentSetting = new BGM.Setting();
+                this.LoadOptions();
+                if (this.songTextChannel != null)
+                {
+                    this.songTextChannel.method_1();
+                    this.songTextChannel = null;
+                }
+                if (this.songFontChannel != null)
+                {
+                    this.songFontChannel.method_1();
+                    this.songFontChannel = null;
+                }
+                if (this.lyricTextChannel != null)
+                {
+                    this.lyricTextChannel.method_1();
+                    this.lyricTextChannel = null;
+                }
+                if (this.lyricFontChannel != null)
+                {
+                    this.lyricFontChannel.method_1();
+                    this.lyricFontChannel = null;
+                }
+                this.OpenChannels(sourceName, pluginKind);
+            }
+            handled = true;
+        }
+        else if (msg == 1041)
+        {
+            this.Show();
+            this.Activate();
+            this.WindowState = WindowState.Normal;
+            this.Topmost = true;
+            this.Topmost = false;
+        }
+        return IntPtr.Zero;
+    }
+
+    private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+        try
+        {
+            base.DragMove();
+        }
+        catch
+        {
+        }
+    }
+
+    private void CloseToTrayButton_Click(object sender, RoutedEventArgs e)
+    {
+        this.MinimizeToTray();
+    }
+
+    public void ScheduleExit()
+    {
+        base.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(this.ExitApplication));
+    }
+
+    private void MinimizeButton_Click(object sender, RoutedEventArgs e)
+    {
+        this.WindowState = WindowState.Minimized;
+    }
+
+    private void LoadTranslateMode()
+    {
+        switch (MainWindow.CurrentSetting.translateMode_0)
+        {
+            case BGM.Setting.TranslateMode.const_0:
+                this.LyricOnlyRadio.IsChecked = true;
+                break;
+            case BGM.Setting.TranslateMode.const_1:
+                this.SpaceJoinRadio.IsChecked = true;
+                break;
+            case BGM.Setting.TranslateMode.const_2:
+                this.LineBreakJoinRadio.IsChecked = true;
+                break;
+            default:
+                this.LineBreakJoinRadio.IsChecked = true;
+                break;
+        }
+    }
+
+    private void LoadPlayProgress()
+    {
+        switch (MainWindow.CurrentSetting.playProgress_0)
+        {
+            case BGM.Setting.PlayProgress.const_0:
+                this.ShowProgressRadio.IsChecked = new bool?(true);
+                break;
+            case BGM.Setting.PlayProgress.const_1:
+                this.HideProgressRadio.IsChecked = new bool?(true);
+                break;
+            default:
+                this.ShowProgressRadio.IsChecked = new bool?(true);
+                break;
+        }
+    }
+
+    private void LyricOnlyRadio_Click(object sender, RoutedEventArgs e)
+    {
+        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_0;
+        MainWindow.CurrentSetting.method_3();
+    }
+
+    private void SpaceJoinRadio_Click(object sender, RoutedEventArgs e)
+    {
+        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_1;
+        MainWindow.CurrentSetting.method_3();
+    }
+
+    private void LineBreakJoinRadio_Click(object sender, RoutedEventArgs e)
+    {
+        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_2;
+        MainWindow.CurrentSetting.method_3();
+    }
+
+    private void SongFontButton_Click(object sender, RoutedEventArgs e)
+    {
+        string before = MainWindow.CurrentSetting.fontSetting_0.ToJson();
+        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("title"), MainWindow.CurrentSetting.fontSetting_0, MainWindow.CurrentSetting.iniFile_0, false);
+        dialog.Title = GalriVia.Encrypt.TEXT("字体设置-歌名");
+        dialog.TitleTextBlock.Text = dialog.Title;
+        dialog.ShowDialog();
+        if (this.songFontChannel != null)
+        {
+            ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+        }
+        string after = MainWindow.CurrentSetting.fontSetting_0.ToJson();
+        if (before != after)
+        {
+            this.FontStyleComboBox.SelectedIndex = 0;
+        }
+    }
+
+    private void LyricFontButton_Click(object sender, RoutedEventArgs e)
+    {
+        string before = MainWindow.CurrentSetting.fontSetting_1.ToJson();
+        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("lyric"), MainWindow.CurrentSetting.fontSetting_1, MainWindow.CurrentSetting.iniFile_0, false);
+        dialog.Title = GalriVia.Encrypt.TEXT("字体设置-歌词");
+        dialog.TitleTextBlock.Text = dialog.Title;
+        dialog.ShowDialog();
+        if (this.lyricFontChannel != null)
+        {
+            ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+        }
+        string after = MainWindow.CurrentSetting.fontSetting_1.ToJson();
+        if (before != after)
+        {
+            this.FontStyleComboBox.SelectedIndex = 0;
+        }
+    }
+
+    private void UpdateText_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+        this.UpdateCheckText.IsEnabled = false;
+        BackgroundWorker updateWorker = new BackgroundWorker();
+        updateWorker.DoWork += new DoWorkEventHandler(this.CheckUpdateManually);
+        updateWorker.RunWorkerAsync();
+    }
+
+    public void CheckForUpdate(bool showResult)
+    {
+        if (this.isUpdateDialogOpen)
+        {
+            return;
+        }
+        if (AgentSettings.bool_0)
+        {
+            if (showResult)
+            {
+                MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(this.ShowNoUpdateDialog));
+            }
+            return;
+        }
+        MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(MainWindow.HideNewVersionText));
+        string url = string.Format(GalriVia.Encrypt.TEXT("{0}?code={1}"), AgentSettings.string_2, AgentSettings.int_0);
+        string response = GalriVia.Contact.HttpGetConnectToServer(url, Encoding.UTF8, "");
+        string[] parts = response.Split(new char[]
+        {
+            '^'
+        });
+        int code = 0;
+        if (parts.Length >= 4)
+        {
+            code = int.Parse(parts[0]);
+        }
+        if (code == -1)
+        {
+            if (showResult)
+            {
+                MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(this.ShowLatestVersionDialog));
+            }
+        }
+        else if (code > 0)
+        {
+            if (showResult)
+            {
+                UpdateInfoPresenter presenter = new UpdateInfoPresenter();
+                presenter.Owner = this;
+                presenter.Version = parts[1];
+                presenter.DownloadUrl = parts[2];
+                presenter.UpdateNotes = parts[3];
+                MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(presenter.ShowUpdateDialog));
+            }
+            else
+            {
+                MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(MainWindow.ShowNewVersionText));
+            }
+        }
+        else if (showResult)
+        {
+            GalriVia.Error.ShowError(GalriVia.Encrypt.TEXT("未知错误"));
+        }
+    }
+
+    private void StartParentWatch()
+    {
+        this.parentWatchThread = new Thread(new ParameterizedThreadStart(this.WatchParentProcess));
+        this.parentWatchThread.Start(this.parentProcessId);
+    }
+
+    private void WatchParentProcess(object state)
+    {
+        if (!(this.parentProcessId > 0))
+        {
+            return;
+        }
+        try
+        {
+            while (this.parentProcessId > 0)
+            {
+                Process parentProcess = Process.GetProcessById(this.parentProcessId);
+                if (parentProcess == null)
+                {
+                    this.ScheduleExit();
+                    break;
+                }
+                Thread.Sleep(3000);
+            }
+        }
+        catch (Exception)
+        {
+            this.ScheduleExit();
+        }
+    }
+
+    private void VersionButton_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+        new AboutWindow().method_0(AppOptions.string_0).method_1(AppOptions.string_1).method_2(AgentSettings.string_0).method_3(AgentSettings.string_1).method_4(AppOptions.string_2).method_5(AppOptions.string_4).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+            .Show();
+    }
+
+    private void ObsLinkText_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+        string link = GalriVia.Encrypt.TEXT("http://www.songshow.example/article/1306.html");
+        try
+        {
+            GalriVia.Network.OpenSiteByDefaultBrowser(link);
+        }
+        catch
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
+            errorWindow.Show();
+        }
+    }
+
+    private void TutorialLinkText_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+        string link = GalriVia.Encrypt.TEXT("http://www.songshow.example/skill/1357.html");
+        try
+        {
+            GalriVia.Contact.OpenSiteByDefaultBrowser(link);
+        }
+        catch
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
+            errorWindow.Show();
+        }
+    }
+
+    private void SkinLinkText_MouseDown(object sender, MouseButtonEventArgs e)
+    {
+        string link = GalriVia.Encrypt.TEXT("http://www.songshow.example/apps/bgmskin");
+        try
+        {
+            GalriVia.Contact.OpenSiteByDefaultBrowser(link);
+        }
+        catch
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
+            errorWindow.Show();
+        }
+    }
+
+    private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
+    {
+        MainWindow.CurrentSetting.playProgress_0 = BGM.Setting.PlayProgress.const_1;
+        MainWindow.CurrentSetting.method_5();
+    }
+
+    private void ShowProgressRadio_Click(object sender, RoutedEventArgs e)
+    {
+        MainWindow.CurrentSetting.playProgress_0 = BGM.Setting.PlayProgress.const_0;
+        MainWindow.CurrentSetting.method_5();
+    }
+
+    private void MinimizeToTray()
+    {
+        this.trayIcon.BalloonTipText = "云雀歌曲显示插件(Bilibili壁纸修改版) 已最小化。";
+        this.trayIcon.ShowBalloonTip(2000);
+        this.Hide();
+    }
+
+    private void SetupTrayIcon()
+    {
+        try
+        {
+            this.trayIcon = new System.Windows.Forms.NotifyIcon();
+            this.trayIcon.Text = BGM.Setting.smethod_0();
+            using (Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(GalriVia.Encrypt.TEXT("BGM.logo.ico")))
+            {
+                this.trayIcon.Icon = new System.Drawing.Icon(iconStream);
+            }
+            this.trayIcon.Visible = true;
+            this.trayIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(this.TrayIcon_MouseClick);
+            this.trayIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.TrayIcon_MouseDoubleClick);
+        }
+        catch (Exception ex)
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1108, GalriVia.Encrypt.TEXT("托盘按钮显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
+            errorWindow.Show();
+        }
+    }
+
+    private void RestoreFromTray(object sender, EventArgs e)
+    {
+        this.Visibility = Visibility.Visible;
+        this.ShowInTaskbar = true;
+        this.Activate();
+    }
+
+    private void TrayIcon_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
+    {
+        MainWindow.ShowTrayMenu(true);
+    }
+
+    public static void ShowTrayMenu(bool aboveCursor)
+    {
+        try
+        {
+            TrayMenuWindow menu = new TrayMenuWindow();
+            menu.WindowStartupLocation = WindowStartupLocation.Manual;
+            System.Drawing.Point mousePosition = System.Windows.Forms.Control.MousePosition;
+            menu.Topmost = true;
+            if (aboveCursor)
+            {
+                menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
+                menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
+            }
+            else
+            {
+                menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels((double)mousePosition.X);
+                menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels((double)mousePosition.Y);
+                if (GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X + GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width)) >= GalriVia.BitmapBLL.ConvertPixelsToDIPixels(SystemParameters.PrimaryScreenWidth))
+                {
+                    menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
+                }
+                if (GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y + GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height)) >= GalriVia.BitmapBLL.ConvertPixelsToDIPixels(SystemParameters.PrimaryScreenHeight))
+                {
+                    menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
+                }
+            }
+            menu.Show();
+        }
+        catch (Exception ex)
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1107, GalriVia.Encrypt.TEXT("托盘列表显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
+            errorWindow.Show();
+        }
+    }
+
+    private void ApplyFontStyleButton_Click(object sender, RoutedEventArgs e)
+    {
+        switch (this.FontStyleComboBox.SelectedIndex)
+        {
+            case 1:
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.PinkRed, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.PinkRed, true);
+                break;
+            case 2:
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.WhiteBlack, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.WhiteBlack, true);
+                break;
+            case 3:
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.GreenOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.GreenOutline, true);
+                break;
+            case 4:
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.BlueOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.BlueOutline, true);
+                break;
+            case 5:
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.OrangeOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.OrangeOutline, true);
+                break;
+            default:
+                new MessageDialog().method_4(GalriVia.Encrypt.TEXT("应用字体样式")).method_5(GalriVia.Encrypt.TEXT("请选择字体样式后重试"))
+                    .ShowDialog();
+                break;
+        }
+    }
+
+    private void ApplyFontPreset(FontSetting fontSetting, MainWindow.FontPresetStyle preset, bool showResult = true)
+    {
+        bool applied = false;
+        if (fontSetting != null)
+        {
+
+            switch (preset)
+            {
+                case MainWindow.FontPresetStyle.PinkRed:
+                    fontSetting.wpfFont.Family = new FontFamily(GalriVia.Encrypt.TEXT("Microsoft Yahei"));
+                    fontSetting.wpfFont.Weight = FontWeights.Normal;
+                    fontSetting.wpfFont.Style = FontStyles.Normal;
+                    fontSetting.fontColor = new WpfColor(Color.FromRgb(255, 238, 238), 15658751);
+                    fontSetting.textOpacity = 100;
+                    fontSetting.underline = false;
+                    fontSetting.vertical = false;
+                    fontSetting.isBackgroundColor = false;
+                    fontSetting.backgroundColor = new WpfColor(Color.FromRgb(192, 192, 192), 12632256);
+                    fontSetting.backgroundOpacity = 100;
+                    fontSetting.useOutline = true;
+                    fontSetting.outlineColor = new WpfColor(Color.FromRgb(255, 60, 60), 3947775);
+                    fontSetting.outlineSize = 2;
+                    fontSetting.outlineOpacity = 100;
+                    fontSetting.useTextExtents = false;
+                    fontSetting.wrap = false;
+                    fontSetting.scrollMode = false;
+                    applied = true;
+                    break;
+                case MainWindow.FontPresetStyle.WhiteBlack:
+                    fontSetting.wpfFont.Family = new FontFamily(GalriVia.Encrypt.TEXT("Microsoft Yahei"));
+                    fontSetting.wpfFont.Weight = FontWeights.Normal;
+                    fontSetting.wpfFont.Style = FontStyles.Normal;
+                    fontSetting.fontColor = new WpfColor(Color.FromRgb(255, 255, 255), 16777215);
+                    fontSetting.textOpacity = 100;
+                    fontSetting.underline = false;
+                    fontSetting.vertical = false;
+                    fontSetting.isBackgroundColor = false;
+                    fontSetting.backgroundColor = new WpfColor(Color.FromRgb(192, 192, 192), 12632256);
+                    fontSetting.backgroundOpacity = 100;
+                    fontSetting.useOutline = true;
+                    fontSetting.outlineColor = new WpfColor(Color.FromRgb(40, 40, 40), 2631720);
+                    fontSetting.outlineSize = 2;
+                    fontSetting.outlineOpacity = 100;
+                    fontSetting.useTextExtents = false;
+                    fontSetting.wrap = false;
+                    fontSetting.scrollMode = false;
+                    applied = true;
+                    break;
+                case MainWindow.FontPresetStyle.GreenOutline:
+                    fontSetting.wpfFont.Family = new FontFamily(GalriVia.Encrypt.TEXT("Microsoft Yahei"));
+                    fontSetting.wpfFont.Weight = FontWeights.Normal;
+                    fontSetting.wpfFont.Style = FontStyles.Normal;
+                    fontSetting.fontColor = new WpfColor(Color.FromRgb(223, 255, 223), 14680031);
+                    fontSetting.textOpacity = 100;
+                    fontSetting.underline = false;
+                    fontSetting.vertical = false;
+                    fontSetting.isBackgroundColor = false;
+                    fontSetting.backgroundColor = new WpfColor(Color.FromRgb(192, 192, 192), 12632256);
+                    fontSetting.backgroundOpacity = 100;
+                    fontSetting.useOutline = true;
+                    fontSetting.outlineColor = new WpfColor(Color.FromRgb(0, 155, 0), 39680);
+                    fontSetting.outlineSize = 2;
+                    fontSetting.outlineOpacity = 100;
+                    fontSetting.useTextExtents = false;
+                    fontSetting.wrap = false;
+                    fontSetting.scrollMode = false;
+                    applied = true;
+                    break;
+                case MainWindow.FontPresetStyle.BlueOutline:
+                    fontSetting.wpfFont.Family = new FontFamily(GalriVia.Encrypt.TEXT("Microsoft Yahei"));
+                    fontSetting.wpfFont.Weight = FontWeights.Normal;
+                    fontSetting.wpfFont.Style = FontStyles.Normal;
+                    fontSetting.fontColor = new WpfColor(Color.FromRgb(225, 240, 255), 16773345);
+                    fontSetting.textOpacity = 100;
+                    fontSetting.underline = false;
+                    fontSetting.vertical = false;
+                    fontSetting.isBackgroundColor = false;
+                    fontSetting.backgroundColor = new WpfColor(Color.FromRgb(192, 192, 192), 12632256);
+                    fontSetting.backgroundOpacity = 100;
+                    fontSetting.useOutline = true;
+                    fontSetting.outlineColor = new WpfColor(Color.FromRgb(0, 103, 206), 13526784);
+                    fontSetting.outlineSize = 2;
+                    fontSetting.outlineOpacity = 100;
+                    fontSetting.useTextExtents = false;
+                    fontSetting.wrap = false;
+                    fontSetting.scrollMode = false;
+                    applied = true;
+                    break;
+                case MainWindow.FontPresetStyle.OrangeOutline:
+                    fontSetting.wpfFont.Family = new FontFamily(GalriVia.Encrypt.TEXT("Microsoft Yahei"));
+                    fontSetting.wpfFont.Weight = FontWeights.Normal;
+                    fontSetting.wpfFont.Style = FontStyles.Normal;
+                    fontSetting.fontColor = new WpfColor(Color.FromRgb(255, 240, 225), 14807295);
+                    fontSetting.textOpacity = 100;
+                    fontSetting.underline = false;
+                    fontSetting.vertical = false;
+                    fontSetting.isBackgroundColor = false;
+                    fontSetting.backgroundColor = new WpfColor(Color.FromRgb(192, 192, 192), 12632256);
+                    fontSetting.backgroundOpacity = 100;
+                    fontSetting.useOutline = true;
+                    fontSetting.outlineColor = new WpfColor(Color.FromRgb(202, 101, 0), 26058);
+                    fontSetting.outlineSize = 2;
+                    fontSetting.outlineOpacity = 100;
+                    fontSetting.useTextExtents = false;
+                    fontSetting.wrap = false;
+                    fontSetting.scrollMode = false;
+                    applied = true;
+                    break;
+            }
+        }
+        if (applied)
+        {
+            fontSetting.Save(MainWindow.CurrentSetting.iniFile_0);
+            if (fontSetting == MainWindow.CurrentSetting.fontSetting_0 && this.songFontChannel != null)
+            {
+                ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+            }
+            if (fontSetting == MainWindow.CurrentSetting.fontSetting_1 && this.lyricFontChannel != null)
+            {
+                ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+            }
+            if (showResult)
+            {
+                new MessageDialog().method_4(GalriVia.Encrypt.TEXT("应用字体样式")).method_5(GalriVia.Encrypt.TEXT("应用字体样式成功"))
+                    .ShowDialog();
+            }
+        }
+        else
+        {
+            ErrorWindow errorWindow = new ErrorWindow(12012, GalriVia.Encrypt.TEXT("应用字体样式失败"), null);
+            errorWindow.Show();
+        }
+    }
+
+    private void VersionButton_Click(object sender, RoutedEventArgs e)
+    {
+        if (!AppOptions.bool_0)
+        {
+            new AboutWindow().method_0(AppOptions.string_0).method_1(AppOptions.string_1).method_2(AgentSettings.string_0).method_3(AgentSettings.string_1).method_4(AppOptions.string_2).method_5(AppOptions.string_4).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+                .Show();
+        }
+    }
+
+    private void QqGroupButton_Click(object sender, RoutedEventArgs e)
+    {
+        try
+        {
+            string qqLink = GalriVia.Contact.qqLink;
+            GalriVia.Contact.OpenSiteByDefaultBrowser(qqLink);
+        }
+        catch
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("自动打开QQ群失败，请手动添加群") + GalriVia.Contact.qqLink, null);
+            errorWindow.Show();
+        }
+    }
+
+    private void ReservedButton_Click(object sender, RoutedEventArgs e)
+    {
+    }
+
+    private void PluginToggleButton_Click(object sender, RoutedEventArgs e)
+    {
+        if (MainWindow.CurrentSetting.bool_1)
+        {
+            MainWindow.CurrentSetting.bool_1 = false;
+            MainWindow.CurrentSetting.method_13();
+            string text = GalriVia.Encrypt.TEXT("1.请打开音乐播放器（支持网易、酷狗），并开启播放器的桌面歌词；") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("2.请使用OBS Studio推流直播，在来源中添加“云雀桌面歌词显示”；") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("3.在播放器开始播放音乐，即可直播；") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("4.歌词样式请直接在音乐播放器上设置，插件会实时响应。");
+            MessageDialog tipDialog = new MessageDialog().method_4(GalriVia.Encrypt.TEXT("提示")).method_5(text);
+            tipDialog.Width = 400.0;
+            tipDialog.Height = 195.0;
+            tipDialog.Show();
+        }
+        MainWindow.CurrentSetting.bool_2 = !MainWindow.CurrentSetting.bool_2;
+        MainWindow.CurrentSetting.method_14();
+        this.UpdatePluginState();
+        this.ToggleCapture();
+    }
+
+    private void UpdatePluginState()
+    {
+        string styleKey = MainWindow.CurrentSetting.bool_2 ? "ButtonStyle_on" : "ButtonStyle_off";
+        this.PluginToggleButton.Style = this.FindResource(styleKey) as Style;
+        this.StyleOptionsPanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+        this.TranslateModePanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+        this.PlayProgressPanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+        this.FontStyleComboBox.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+        this.ApplyFontStyleButton.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+    }
+
+    private void ToggleCapture()
+    {
+        this.captureState = ++this.captureState % 2;
+        ChannelFactory.smethod_2(this.captureChannel, this.captureState, true);
+    }
+
+    private void ShowFeatureTip()
+    {
+        if (MainWindow.CurrentSetting.bool_0)
+        {
+            MainWindow.CurrentSetting.bool_0 = false;
+            MainWindow.CurrentSetting.method_12();
+            string text = GalriVia.Encrypt.TEXT("新增“桌面歌词模式”，可将网易、酷狗两款音乐播放器的桌面歌词直接显示到直播画面，美观又方便。") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("使用方法如下：") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("1.打开音乐播放器，并开启播放器的桌面歌词；") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("2.请使用OBS Studio作为推流工具，并在来源中添加“云雀桌面歌词显示”；") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("3.在插件控制台上把模式打开，切换为“ON”；") + Environment.NewLine;
+            text += GalriVia.Encrypt.TEXT("4.在播放器中开始播放音乐。");
+            MessageDialog tipDialog = new MessageDialog().method_4(GalriVia.Encrypt.TEXT("提示")).method_5(text);
+            tipDialog.Width = 400.0;
+            tipDialog.Height = 207.0;
+            tipDialog.Show();
+        }
+    }
+
+    private void RemoveSystemMenu(Window window)
+    {
+        IntPtr handle = new WindowInteropHelper(window).Handle;
+        IntPtr menu = WindowCtrl.GetSystemMenu(handle, 0);
+        int itemCount = WindowCtrl.GetMenuItemCount(menu);
+        for (int i = itemCount - 1; i >= 0; i--)
+        {
+            WindowCtrl.RemoveMenu(menu, i, 1026);
+        }
+    }
+
+    private void SendSongPlaceholder(object sender, DoWorkEventArgs e)
+    {
+        string text = GalriVia.Encrypt.TEXT("这里将显示歌名");
+        if (MainWindow.CurrentSetting.bool_2)
+        {
+            text = "";
+        }
+        ChannelFactory.smethod_3(this.songTextChannel, text, true);
+    }
+
+    private void SendSongFont(object sender, DoWorkEventArgs e)
+    {
+        ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+    }
+
+    private void SendLyricPlaceholder(object sender, DoWorkEventArgs e)
+    {
+        string text = GalriVia.Encrypt.TEXT("这里将显示歌词");
+        if (MainWindow.CurrentSetting.bool_2)
+        {
+            text = "";
+        }
+        ChannelFactory.smethod_3(this.lyricTextChannel, text, true);
+    }
+
+    private void SendLyricFont(object sender, DoWorkEventArgs e)
+    {
+        ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+    }
+
+    private void CheckUpdateSilently(object sender, DoWorkEventArgs e)
+    {
+        CheckForUpdate(false);
+    }
+
+    private void PumpPlayerText(object sender, DoWorkEventArgs e)
+    {
+        try
+        {
+            while (true)
+            {
+                string songText = "";
+                string lyricText = "";
+                string translatedText = "";
+                this.ReadPlayerText(ref songText, ref lyricText, ref translatedText);
+                if (this.songTextChannel != null)
+                {
+                    if (string.IsNullOrEmpty(songText) && this.Detector != null && string.IsNullOrEmpty(this.Detector.method_3()))
+                    {
+                        songText = GalriVia.Encrypt.TEXT("请打开支持的播放器, 这里将显示歌名");
+                    }
+                    else if (this.Detector != null && !string.IsNullOrEmpty(this.Detector.method_4()) && !string.IsNullOrEmpty(this.Detector.method_5()))
+                    {
+                        songText = string.Format(GalriVia.Encrypt.TEXT("{0}({1}/{2})"), songText, this.Detector.method_5(), this.Detector.method_4());
+                    }
+                    if (MainWindow.CurrentSetting.bool_2)
+                    {
+                        songText = "";
+                    }
+                    ChannelFactory.smethod_3(this.songTextChannel, songText, true);
+                }
+                string lyricOutput = "";
+                if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_0)
+                {
+                    lyricOutput = lyricText;
+                }
+                else if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_1)
+                {
+                    if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
+                    {
+                        lyricOutput = translatedText;
+                    }
+                    else if (!string.IsNullOrEmpty(lyricText) && string.IsNullOrEmpty(translatedText))
+                    {
+                        lyricOutput = lyricText;
+                    }
+                    else
+                    {
+                        lyricOutput = lyricText + " " + translatedText;
+                    }
+                }
+                else if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_2)
+                {
+                    if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
+                    {
+                        lyricOutput = translatedText;
+                    }
+                    else if (!string.IsNullOrEmpty(lyricText) && string.IsNullOrEmpty(translatedText))
+                    {
+                        lyricOutput = lyricText;
+                    }
+                    else
+                    {
+                        lyricOutput = lyricText + Environment.NewLine + translatedText;
+                    }
+                }
+                if (this.lyricTextChannel != null)
+                {
+                    if (string.IsNullOrEmpty(lyricOutput.Trim()) && this.Detector != null && string.IsNullOrEmpty(this.Detector.method_3()))
+                    {
+                        lyricOutput = GalriVia.Encrypt.TEXT("请打开支持的播放器, 这里将显示歌词");
+                    }
+                    if (MainWindow.CurrentSetting.bool_2)
+                    {
+                        lyricOutput = "";
+                    }
+                    ChannelFactory.smethod_3(this.lyricTextChannel, lyricOutput, true);
+                }
+                Thread.Sleep(500);
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    private void ExitApplication()
+    {
+        try
+        {
+            if (MainWindow.CurrentSetting.bool_2)
+            {
+                this.ToggleCapture();
+            }
+            this.trayIcon.Visible = false;
+            GalriVia.SysCtrl.Taskkill();
+        }
+        catch (Exception ex)
+        {
+            ErrorWindow errorWindow = new ErrorWindow(1106, GalriVia.Encrypt.TEXT("退出系统功能失效") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
+            errorWindow.Show();
+            GalriVia.SysCtrl.Taskkill();
+        }
+    }
+
+    private void CheckUpdateManually(object sender, DoWorkEventArgs e)
+    {
+        CheckForUpdate(true);
+    }
+
+    private void ShowNoUpdateDialog()
+    {
+        this.isUpdateDialogOpen = true;
+        MessageDialog dialog = new MessageDialog();
+        dialog.method_4(GalriVia.Encrypt.TEXT("检查更新")).method_5(GalriVia.Encrypt.TEXT("恭喜您, 当前已是最新版本"));
+        dialog.Closing += delegate (object closingSender, CancelEventArgs closingArgs)
+        {
+            this.isUpdateDialogOpen = false;
+            this.UpdateCheckText.IsEnabled = true;
+        };
+        dialog.ShowDialog();
+    }
+
+    private static void HideNewVersionText()
+    {
+        if (MainWindow.Instance != null)
+        {
+            MainWindow.Instance.NewVersionText.Visibility = Visibility.Collapsed;
+        }
+    }
+
+    private void ShowLatestVersionDialog()
+    {
+        this.isUpdateDialogOpen = true;
+        MessageDialog dialog = new MessageDialog();
+        dialog.method_4(GalriVia.Encrypt.TEXT("检查更新")).method_5(GalriVia.Encrypt.TEXT("恭喜您, 当前已是最新版本"));
+        dialog.Closing += delegate (object closingSender, CancelEventArgs closingArgs)
+        {
+            this.isUpdateDialogOpen = false;
+            this.UpdateCheckText.IsEnabled = true;
+        };
+        dialog.ShowDialog();
+    }
+
+    private static void ShowNewVersionText()
+    {
+        if (MainWindow.Instance != null)
+        {
+            MainWindow.Instance.NewVersionText.Visibility = Visibility.Visible;
+        }
+    }
+
+    private void TrayIcon_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
+    {
+        this.RestoreFromTray(sender, e);
+    }
+
+    private sealed class UpdateInfoPresenter
+    {
+        public string Version;
+
+        public string DownloadUrl;
+
+        public string UpdateNotes;
+
+        public MainWindow Owner;
+
+        public void ShowUpdateDialog()
+        {
+            this.Owner.isUpdateDialogOpen = true;
+            UpdateDialog dialog = new UpdateDialog().method_4(GalriVia.Encrypt.TEXT("发现新版本")).method_5(this.UpdateNotes + Environment.NewLine + GalriVia.Encrypt.TEXT("版本号:") + this.Version + Environment.NewLine + GalriVia.Encrypt.TEXT("下载地址:") + this.DownloadUrl + Environment.NewLine).method_6(this.DownloadUrl);
+            dialog.Closing += delegate (object closingSender, CancelEventArgs closingArgs)
+            {
+                this.Owner.isUpdateDialogOpen = false;
+                this.Owner.UpdateCheckText.IsEnabled = true;
+            };
+            dialog.ShowDialog();
+            if (dialog.method_3() == UpdateDialog.UpdateDialogResult.const_12)
+            {
+                RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(GalriVia.Encrypt.TEXT("http\\shell\\open\\command\\"));
+                string command = registryKey.GetValue("").ToString();
+                string arguments = "\"" + this.DownloadUrl.Replace("\"", "%22") + "\"";
+                string fileName = command.Substring(0, command.ToLower().IndexOf(GalriVia.Encrypt.TEXT(".exe")) + 4);
+                if (command.StartsWith(GalriVia.Encrypt.TEXT("\"")))
+                {
+                    fileName = command.Substring(0, command.ToLower().IndexOf(GalriVia.Encrypt.TEXT(".exe")) + 5);
+                }
+                Process.Start(fileName, arguments);
+                return;
+            }
+            if (dialog.method_3() == UpdateDialog.UpdateDialogResult.const_21)
+            {
+                MainWindow.Instance.ScheduleExit();
+            }
+        }
+    }
+}

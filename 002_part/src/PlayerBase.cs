@@ -1,0 +1,15 @@
+/// <summary>
+/// Contract for player-specific readers that seek, match titles and report playback info.
+/// </summary>
+public abstract class PlayerBase
+{
+	public PlayerBase()
+	{
+	}
+
+	public abstract bool Seek(int position);
+
+	public abstract bool IsTitleMatch(string title);
+
+	public abstract string GetTrackInfo(ref string title, ref double position, ref double duration);
+}

@@ -1,0 +1,38 @@
+    
+    /// <summary>
+    /// Returns a lyric file's text by URL, downloading it only on a cache miss.
+    /// </summary>
+    public class TranslationService
+    {
+        // Fields
+        private TranslationCache cache;
+        private TranslationEntry entry = new TranslationEntry();
+
+        // Methods
+        public TranslationService()
+        {
+            this.SetCache(new TranslationCache());
+        }
+
+        public string GetLyricTranslation(string key)
+        {
+            if (this.GetCache().HasEntry(key))
+            {
+                return this.GetCache().GetTranslation(key);
+            }
+            // A failed download still stores its partial or empty text, so that URL is not fetched
+            // again.
+            this.GetCache().AddTranslation(key);
+            return this.GetCache().GetTranslation(key);
+        }
+
+        private TranslationCache GetCache()
+        {
+            return this.cache;
+        }
+
+        private void SetCache(TranslationCache value)
+        {
+            this.cache = value;
+        }
+    }

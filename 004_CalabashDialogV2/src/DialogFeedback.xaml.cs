@@ -1,0 +1,10 @@
+using System.Windows;
+
+namespace CalabashDialogV2
+{
+    /// <summary>
+    /// Callback passing the caller both the reporting dialog and its response data.
+    /// </summary>
+    public delegate void FeedbackResponeHandler(DialogFeedback dialog, string data);
+    
+}
