@@ -25,7 +25,7 @@ public class BgmApplication : Application
 
     private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
     {
-        Log.Write($"{e.Exception.Message}{Environment.NewLine}{e.Exception.StackTrace}", Log.LogType.ERROR);
+        Log.Write($"{e.Exception.Message}{Environment.NewLine}{e.Exception.StackTrace}", Log.LogType.Error);
         // Marking the error handled keeps the application running after it is logged.
         e.Handled = true;
     }

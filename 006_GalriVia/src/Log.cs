@@ -27,7 +27,8 @@ namespace GalriVia
             Warning,
             Fatal,
             Unknown,
-            SignIn
+            SignIn,
+            JSON
         }
 
         /// <summary>

@@ -528,7 +528,7 @@ namespace GalriVia
         /// <param name="url">Url.</param>
         public static void OpenSiteByDefaultBrowser(string url)
         {
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace GalriVia.ClientIPC
         /// <summary>
         /// 所请求平台
         /// </summary>
-        public Platform PlatformId;
+        public PlatformId PlatformId;
         /// <summary>
         /// 所请求进程
         /// </summary>
@@ -173,7 +173,7 @@ namespace GalriVia.ClientIPC
         /// ListCount is stored as given and never checked against list.Count, so the two can
         /// differ.
         /// </summary>
-        public HotkeySettingRequsetMessage(ActionType action, int clientId, Platform platformId, int processId, int listCount, List<HotkeyRequestInfo> list, long timeStamp)
+        public HotkeySettingRequsetMessage(ActionType action, int clientId, PlatformId platformId, int processId, int listCount, List<HotkeyRequestInfo> list, long timeStamp)
         {
             this.Action = action;
             this.ClientId = clientId;

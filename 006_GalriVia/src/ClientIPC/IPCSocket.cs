@@ -53,7 +53,7 @@ namespace GalriVia.ClientIPC
         //客户端业务部分
         private bool isRegisterSuccess = false;
         public bool IsRegisterSuccess { get { return isRegisterSuccess; } }
-        private Platform platformId;
+        private PlatformId platformId;
         /// <summary>
         /// Keyed by FunctionId, one entry per id. Adding an id that is already present keeps the
         /// first entry and drops the new one.

@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 using GalriVia.IPC.PacketWrapper;
-using GalriVia.IPC.Util;
 
 namespace GalriVia.ClientIPC
 {

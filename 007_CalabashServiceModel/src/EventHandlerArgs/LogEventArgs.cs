@@ -1,5 +1,5 @@
 using System;
-using GalriVia.Log;
+using static GalriVia.Log;
 using Newtonsoft.Json;
 
 namespace CalabashServiceModel.EventHandlerArgs

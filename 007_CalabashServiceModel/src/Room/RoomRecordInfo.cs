@@ -37,7 +37,7 @@ namespace CalabashServiceModel.Room
             this.isEnalbed = isEnabled;
             this.isLive = isLive;
             this.roomTitle = roomTitle;
-            this.timestamp = DateTimeBLL.GetTimeStamp();
+            this.timestamp = DateTimeBLL.CurrentSecondStamp();
         }
 
 

@@ -1,5 +1,5 @@
 using System;
-using Calabash.Serializer;
+using GalriVia.Model.Serialize;
 
 namespace GalriVia.Login.Cache
 {

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker for the date watchers.
+/// </summary>
+public interface IDateWatch
+{
+}
