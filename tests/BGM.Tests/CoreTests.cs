@@ -3,6 +3,9 @@ using System.IO;
 using GalriVia;
 using Xunit;
 
+// Tests share process-wide state (Log.basePath, the web proxy, named blocks): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BGM.Tests
 {
     public class CoreTests
