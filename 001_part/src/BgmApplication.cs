@@ -10,6 +10,11 @@ public class BgmApplication : Application
 {
     private static System.Threading.Mutex mutex;
 
+    /// <summary>
+    /// 控制台窗口的标题：MainWindow 用它作标题，再次启动时按它查找已运行的窗口
+    /// </summary>
+    public static readonly string Caption = Encrypt.TEXT("小葫芦BGM插件控制台");
+
     private bool contentLoaded;
 
     [DllImport("User32.dll", EntryPoint = "SendMessage")]
@@ -41,7 +46,7 @@ public class BgmApplication : Application
                 Random random = new Random();
 
                 // 检查是否重复启动
-                int num = FindWindow(null, Encrypt.TEXT("小葫芦BGM插件控制台"));
+                int num = FindWindow(null, Caption);
                 if (num > 0 && SysCtrl.IsProcessRunning("BGM"))
                 {
                     string text = "";
@@ -53,14 +58,14 @@ public class BgmApplication : Application
                     if (e.Args.Count() >= 4)
                     {
                         text = $"{e.Args[1].ToString()},{e.Args[2].ToString()},{e.Args[3].ToString()}";
-                        SharedMemoryChannel channel = new SharedMemoryChannel();
+                        ShareMemory channel = new ShareMemory();
                         // The block is 1024 bytes, so the joined arguments and their terminator
                         // must fit in it.
-                        channel.method_0($"BGM{num2}", 1024L, "");
+                        channel.Init($"BGM{num2}", 1024L, "");
                         // Encoding.Default is the system ANSI code page, so the reader must decode
                         // with the same page.
                         byte[] bytes = System.Text.Encoding.Default.GetBytes(text + Encrypt.TEXT("\0"));
-                        channel.method_3(bytes, 0, bytes.Length);
+                        channel.Write(bytes, 0, bytes.Length);
                         SendMessage(num, 1040, 0, num2);
                     }
                     Current.Shutdown();
@@ -87,11 +92,13 @@ public class BgmApplication : Application
         finally
         {
             // The mutex is released only when this copy created and owns it, because ReleaseMutex
-            // throws otherwise. Since it is released once startup finishes, it guards only the
-            // startup step.
+            // throws otherwise. It is released and closed once startup finishes, so it guards only
+            // the startup step and a later start can create it again and hand off.
             if (mutex != null && flag)
             {
                 mutex.ReleaseMutex();
+                mutex.Close();
+                mutex = null;
             }
         }
     }

@@ -33,15 +33,15 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     public string SceneGuid;
     private bool isUpdateDialogOpen = false;
     private int captureState = 0;
-    private SharedMemoryChannel songTextChannel;
-    private SharedMemoryChannel lyricTextChannel;
-    private SharedMemoryChannel songFontChannel;
-    private SharedMemoryChannel lyricFontChannel;
-    private SharedMemoryChannel captureChannel;
+    private ShareMemory songTextChannel;
+    private ShareMemory lyricTextChannel;
+    private ShareMemory songFontChannel;
+    private ShareMemory lyricFontChannel;
+    private ShareMemory captureChannel;
     private GalriVia.Check2 usageCheck = new GalriVia.Check2();
     private int launchMode = 1;
-    public PlayerDetector Detector = new PlayerDetector();
-    public PlayerReaderBase ActiveReader = null;
+    public MusicWindowFinder Detector = new MusicWindowFinder();
+    public PlayerBase ActiveReader = null;
     private bool fipsRepairAttempted = false;
     private Thread parentWatchThread = null;
     private System.Windows.Forms.NotifyIcon trayIcon;
@@ -69,14 +69,15 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     public MainWindow(string[] args)
     {
         this.InitializeComponent();
+        this.Title = BgmApplication.Caption;
         new BGMJsonRPC().main(this);
         try
         {
-            AppearanceSettings appearance = AppearanceSettings.Instance();
-            appearance.method_0(GalriVia.Encrypt.TEXT("pack://application:,,,/BGM;component/Images/Logo/logo.ico"));
-            appearance.method_2(GalriVia.Encrypt.TEXT("pack://application:,,,/BGM;component/Images/Logo/logo-small.png"));
-            appearance.method_4(GalriVia.Encrypt.TEXT("#FF2E9DCD"));
-            appearance.method_6(GalriVia.Encrypt.TEXT("#FF2E9DCD"));
+            SettingsStore appearance = SettingsStore.GetInstance();
+            appearance.IconUri = GalriVia.Encrypt.TEXT("pack://application:,,,/BGM;component/Images/Logo/logo.ico");
+            appearance.ImageUri = GalriVia.Encrypt.TEXT("pack://application:,,,/BGM;component/Images/Logo/logo-small.png");
+            appearance.ThemeColor = GalriVia.Encrypt.TEXT("#FF2E9DCD");
+            appearance.AccentColor = GalriVia.Encrypt.TEXT("#FF2E9DCD");
             MainWindow.Instance = this;
             MainWindow.CurrentSetting = new BGM.Setting();
             if (AppOptions.bool_0)
@@ -175,7 +176,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             if (this.songTextChannel != null)
             {
-                this.songTextChannel.method_1();
+                this.songTextChannel.Close();
                 this.songTextChannel = null;
             }
             this.songTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
@@ -184,7 +185,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             songTextWorker.RunWorkerAsync();
             if (this.songFontChannel != null)
             {
-                this.songFontChannel.method_1();
+                this.songFontChannel.Close();
                 this.songFontChannel = null;
             }
             this.songFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
@@ -193,7 +194,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             songFontWorker.RunWorkerAsync();
             if (this.lyricTextChannel != null)
             {
-                this.lyricTextChannel.method_1();
+                this.lyricTextChannel.Close();
                 this.lyricTextChannel = null;
             }
             this.lyricTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
@@ -202,7 +203,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             lyricTextWorker.RunWorkerAsync();
             if (this.lyricFontChannel != null)
             {
-                this.lyricFontChannel.method_1();
+                this.lyricFontChannel.Close();
                 this.lyricFontChannel = null;
             }
             this.lyricFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
@@ -211,7 +212,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             lyricFontWorker.RunWorkerAsync();
             if (this.captureChannel != null)
             {
-                this.captureChannel.method_1();
+                this.captureChannel.Close();
                 this.captureChannel = null;
             }
             this.captureChannel = this.OpenCaptureChannel();
@@ -219,14 +220,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
     }
 
-    private SharedMemoryChannel OpenCaptureChannel()
+    private ShareMemory OpenCaptureChannel()
     {
-        SharedMemoryChannel channel = new SharedMemoryChannel();
-        if (channel.method_0(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), 2048L, this.SceneGuid) >= 0)
+        ShareMemory channel = new ShareMemory();
+        if (channel.Init(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), 2048L, this.SceneGuid) >= 0)
         {
             return channel;
         }
-        channel.method_1();
+        channel.Close();
         return null;
     }
 
@@ -265,7 +266,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void ReadPlayerText(ref string songText, ref string lyricText, ref string translatedText)
     {
-        IntPtr mainPlayerHWND = this.Detector.method_6();
+        IntPtr mainPlayerHWND = this.Detector.FindPlayerWindow();
         if (mainPlayerHWND == IntPtr.Zero)
         {
         }
@@ -273,8 +274,8 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             int processId = 0;
             MainWindow.GetWindowProcessId(mainPlayerHWND, out processId);
-            string playerName = this.Detector.method_3();
-            string songName = this.Detector.method_1();
+            string playerName = this.Detector.GetPlayerName();
+            string songName = this.Detector.GetCurrentTitle();
             string player;
             if ((player = playerName) != null)
             {
@@ -295,19 +296,19 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                         this.ActiveReader = new NetEasePlayerReader();
                     }
                 }
-                else if (!(this.ActiveReader is KugouPlayerReader))
+                else if (!(this.ActiveReader is LyricSource))
                 {
-                    this.ActiveReader = new KugouPlayerReader();
+                    this.ActiveReader = new LyricSource();
                 }
             }
             if (this.ActiveReader != null)
             {
-                this.ActiveReader.vmethod_0(processId);
-                this.ActiveReader.vmethod_2(songName);
+                this.ActiveReader.Seek(processId);
+                this.ActiveReader.IsTitleMatch(songName);
                 double total = -1.0;
                 double position = -1.0;
                 string translation = "";
-                string lyric = this.ActiveReader.vmethod_1(ref translation, ref total, ref position);
+                string lyric = this.ActiveReader.GetTrackInfo(ref translation, ref total, ref position);
                 songText = songName + this.FormatProgress(total, position);
                 lyricText = lyric;
                 translatedText = translation;
@@ -350,10 +351,10 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             if (this.Detector == null)
             {
-                this.Detector = new PlayerDetector();
+                this.Detector = new MusicWindowFinder();
             }
-            string playerName = this.Detector.method_3();
-            string songName = this.Detector.method_1();
+            string playerName = this.Detector.GetPlayerName();
+            string songName = this.Detector.GetCurrentTitle();
             string message;
             if (string.IsNullOrEmpty(playerName))
             {
@@ -370,7 +371,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     string translation = "";
                     double total = 0.0;
                     double position = 0.0;
-                    string lyric = this.ActiveReader.vmethod_1(ref translation, ref total, ref position);
+                    string lyric = this.ActiveReader.GetTrackInfo(ref translation, ref total, ref position);
                     message = string.Format(GalriVia.Encrypt.TEXT("检测到{0}: {1}"), playerName, songName);
                     bool? isChecked = this.ShowProgressRadio.IsChecked;
                     if (isChecked.GetValueOrDefault() == false && isChecked != null)
@@ -441,12 +442,12 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             this.Show();
             this.Topmost = true;
             this.Topmost = false;
-            SharedMemoryChannel messageChannel = new SharedMemoryChannel();
-            messageChannel.method_0(GalriVia.Encrypt.TEXT("BGM") + lParam.ToString(), 1024L, "");
+            ShareMemory messageChannel = new ShareMemory();
+            messageChannel.Init(GalriVia.Encrypt.TEXT("BGM") + lParam.ToString(), 1024L, "");
             byte[] buffer = new byte[1024];
-            messageChannel.method_2(ref buffer, 0, 1024);
+            messageChannel.Read(ref buffer, 0, 1024);
             string text = Encoding.Default.GetString(buffer);
-            text = text.Substring(0, text.IndexOf(GalriVia.Encrypt.TEXT("\0")));
+            text = text.Substring(0, text.IndexOf('\0'));
             GalriVia.Log.Write("3：收到传递消息消息" + text, (GalriVia.Log.LogType)5);
             string[] parts = text.Split(new char[] { ',' });
             if (parts.Count<string>() != 3)
@@ -489,22 +490,22 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.LoadOptions();
                 if (this.songTextChannel != null)
                 {
-                    this.songTextChannel.method_1();
+                    this.songTextChannel.Close();
                     this.songTextChannel = null;
                 }
                 if (this.songFontChannel != null)
                 {
-                    this.songFontChannel.method_1();
+                    this.songFontChannel.Close();
                     this.songFontChannel = null;
                 }
                 if (this.lyricTextChannel != null)
                 {
-                    this.lyricTextChannel.method_1();
+                    this.lyricTextChannel.Close();
                     this.lyricTextChannel = null;
                 }
                 if (this.lyricFontChannel != null)
                 {
-                    this.lyricFontChannel.method_1();
+                    this.lyricFontChannel.Close();
                     this.lyricFontChannel = null;
                 }
                 this.OpenChannels(sourceName, pluginKind);
@@ -1173,13 +1174,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.ReadPlayerText(ref songText, ref lyricText, ref translatedText);
                 if (this.songTextChannel != null)
                 {
-                    if (string.IsNullOrEmpty(songText) && this.Detector != null && string.IsNullOrEmpty(this.Detector.method_3()))
+                    if (string.IsNullOrEmpty(songText) && this.Detector != null && string.IsNullOrEmpty(this.Detector.GetPlayerName()))
                     {
                         songText = GalriVia.Encrypt.TEXT("请打开支持的播放器, 这里将显示歌名");
                     }
-                    else if (this.Detector != null && !string.IsNullOrEmpty(this.Detector.method_4()) && !string.IsNullOrEmpty(this.Detector.method_5()))
+                    else if (this.Detector != null && !string.IsNullOrEmpty(this.Detector.GetArtist()) && !string.IsNullOrEmpty(this.Detector.GetAlbum()))
                     {
-                        songText = string.Format(GalriVia.Encrypt.TEXT("{0}({1}/{2})"), songText, this.Detector.method_5(), this.Detector.method_4());
+                        songText = string.Format(GalriVia.Encrypt.TEXT("{0}({1}/{2})"), songText, this.Detector.GetAlbum(), this.Detector.GetArtist());
                     }
                     if (MainWindow.CurrentSetting.bool_2)
                     {
@@ -1224,7 +1225,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 }
                 if (this.lyricTextChannel != null)
                 {
-                    if (string.IsNullOrEmpty(lyricOutput.Trim()) && this.Detector != null && string.IsNullOrEmpty(this.Detector.method_3()))
+                    if (string.IsNullOrEmpty(lyricOutput.Trim()) && this.Detector != null && string.IsNullOrEmpty(this.Detector.GetPlayerName()))
                     {
                         lyricOutput = GalriVia.Encrypt.TEXT("请打开支持的播放器, 这里将显示歌词");
                     }
