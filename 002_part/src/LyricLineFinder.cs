@@ -85,7 +85,7 @@ public class LyricLineFinder
                     Regex timeRegex = new Regex("([0-9][0-9])+(:)+([0-9.]+)", RegexOptions.Compiled);
                     // The text after a time is at count + 1. A credit such as "x-y" or a stacked
                     // timestamp there yields no lyric.
-                    if (lines[count + 3] != null)
+                    if (count + 3 < lines.Count)
                     {
                          //如果是 唱作人 表达式，类似 编曲-某某某
 
@@ -133,9 +133,9 @@ public class LyricLineFinder
                         break;
 
                     }
-                    // result is still "" here, so this branch always takes the next piece as the
-                    // lyric.
-                    if (result != "x-trans")
+                    // result is still "" here, so this branch takes the next piece as the lyric,
+                    // if there is one.
+                    if (result != "x-trans" && count + 1 < lines.Count)
                     {
                         result = lines[count + 1];
                         translation = "";

@@ -59,8 +59,12 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
         }
 
         // ReadDouble is taken as seconds and scaled to milliseconds, so that it matches the
-        // startTime and endTime units of the lyric lines.
-        double num5 = GetPlaybackPosition() * 1000.0;
+        // startTime and endTime units of the lyric lines. An unknown position (-1) stays -1.
+        double num5 = GetPlaybackPosition();
+        if (num5 != -1.0)
+        {
+            num5 *= 1000.0;
+        }
         string result = "";
         duration = 0.0;
         position = num5;

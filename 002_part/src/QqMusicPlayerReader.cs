@@ -1,0 +1,21 @@
+/// <summary>
+/// Stand-in: nothing in the code base shows this player's memory layout or lyric source, so this
+/// reader gives no lyric and leaves the progress unknown.
+/// </summary>
+public class QqMusicPlayerReader : PlayerBase
+{
+	public override bool Seek(int position)
+	{
+		return true;
+	}
+
+	public override bool IsTitleMatch(string title)
+	{
+		return true;
+	}
+
+	public override string GetTrackInfo(ref string title, ref double position, ref double duration)
+	{
+		return "";
+	}
+}
