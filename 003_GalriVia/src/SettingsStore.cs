@@ -1,39 +1,40 @@
 using System;
 
 /// <summary>
-/// Holds connection settings in memory for the life of the process. Nothing here saves them.
+/// Holds the appearance that the dialogs inherit from the program (icon URI, logo image URI and
+/// two colours) in memory for the life of the process. Nothing here saves them.
 /// </summary>
 [Obsolete("新方法改用 DialogFactory.Skin")]
 public class SettingsStore
 {
     private static SettingsStore instance;
-    private string serverAddress;
-    private string userName;
-    private string apiKey;
-    private string token;
+    private string iconUri;
+    private string imageUri;
+    private string themeColor;
+    private string accentColor;
 
-    public string ServerAddress
+    public string IconUri
     {
-        set => this.serverAddress = value;
-        get => this.serverAddress;
+        set => this.iconUri = value;
+        get => this.iconUri;
     }
 
-    public string UserName
+    public string ImageUri
     {
-        set => this.userName = value;
-        get => this.userName;
+        set => this.imageUri = value;
+        get => this.imageUri;
     }
 
-    public string ApiKey
+    public string ThemeColor
     {
-        set => this.apiKey = value;
-        get => this.apiKey;
+        set => this.themeColor = value;
+        get => this.themeColor;
     }
 
-    public string Token
+    public string AccentColor
     {
-        set => this.token = value;
-        get => this.token;
+        set => this.accentColor = value;
+        get => this.accentColor;
     }
 
     /// <summary>
