@@ -42,6 +42,15 @@ namespace CalabashFont
             this.color = color;
         }
 
+        /// <summary>
+        /// One custom-colour slot: the colour in the dialog's 0x00BBGGRR form.
+        /// </summary>
+        public WpfColor(Color color, int customColor)
+        {
+            this.customColors = new int[] { customColor };
+            this.color = color;
+        }
+
         public static String ToSaveJsonString(WpfColor wpfColor)
 		{
 			return JsonConvert.SerializeObject(wpfColor);
