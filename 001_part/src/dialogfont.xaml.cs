@@ -30,16 +30,16 @@ public partial class FontSettingsDialog : Window
         this.fontSetting = fontSetting;
         this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
         this.iniFile = iniFile;
-        AppearanceSettings info = AppearanceSettings.Instance();
+        SettingsStore info = SettingsStore.GetInstance();
         // The icon and logo are replaced only when the shared appearance settings supply an
         // absolute URI. Otherwise the XAML defaults stay.
-        if (!string.IsNullOrEmpty(info.DialogFontInheritIconUri()))
+        if (!string.IsNullOrEmpty(info.IconUri))
         {
-            this.Icon = new BitmapImage(new Uri(info.DialogFontInheritIconUri(),UriKind.Absolute));
+            this.Icon = new BitmapImage(new Uri(info.IconUri,UriKind.Absolute));
         }
-        if (!string.IsNullOrEmpty(info.DialogFontInheritImageUri()))
+        if (!string.IsNullOrEmpty(info.ImageUri))
         {
-            this.LogoImage.Source = new BitmapImage(new Uri(info.DialogFontInheritImageUri(), UriKind.Absolute));
+            this.LogoImage.Source = new BitmapImage(new Uri(info.ImageUri, UriKind.Absolute));
         }
         if (IsLyric)
         {
@@ -70,36 +70,36 @@ public partial class FontSettingsDialog : Window
             this.OutlineColorSwatch.SetBinding(Shape.FillProperty, new Binding() { Source = WpfColor.Convert2SolidColorBrush(fontSetting.outlineColor.color) });
             // When the stored size is zero or negative, the box shows 40. onSaveAndClose only
             // writes a size back when the parsed value is above 0.
-            this.textBox_size.SetBinding(TextBox.TextProperty, new Binding() { Source = fontSetting.wpfFont.fontSize > 0 ? fontSetting.wpfFont.fontSize : 40 });
-            this.TextOpacitySlider.SetBinding(Slider.ValueProperty, new Binding() { Source = fontSetting.textOpacity });
+            this.textBox_size.SetBinding(TextBox.TextProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.wpfFont.fontSize > 0 ? fontSetting.wpfFont.fontSize : 40 });
+            this.TextOpacitySlider.SetBinding(Slider.ValueProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.textOpacity });
             // This binds a snapshot string, so it does not follow the slider. The slider handlers
             // below rebind the text on every change.
             this.TextOpacityValueText.SetBinding(TextBlock.TextProperty, new Binding() { Source = fontSetting.textOpacity.ToString() });
-            this.VerticalCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.vertical });
-            this.UnderlineCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.underline });
-            this.ScrollSpeedComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Source = fontSetting.scrollSpeed });
-            this.UserScrollSpeedTextBox.SetBinding(TextBox.TextProperty, new Binding() { Source = fontSetting.userScrollSpeed });
+            this.VerticalCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.vertical });
+            this.UnderlineCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.underline });
+            this.ScrollSpeedComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.scrollSpeed });
+            this.UserScrollSpeedTextBox.SetBinding(TextBox.TextProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.userScrollSpeed });
             // The handler is called directly because setting SelectedIndex through the binding
             // above may not have raised SelectionChanged yet. This makes the custom speed panel
             // match the stored speed from the start.
             onComboBox_scrollspeedSelectionChanged(null, null);
-            this.RandomColorCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.isRandomColor });
-            this.RandomColorStyleComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Source = fontSetting.randomColorStyle });
-            this.RandomColorFrequencyComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Source = fontSetting.randomColorFrequence });
-            this.BackgroundColorCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.isBackgroundColor });
-            this.BackgroundOpacitySlider.SetBinding(Slider.ValueProperty, new Binding() { Source = fontSetting.backgroundOpacity });
+            this.RandomColorCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.isRandomColor });
+            this.RandomColorStyleComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.randomColorStyle });
+            this.RandomColorFrequencyComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.randomColorFrequence });
+            this.BackgroundColorCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.isBackgroundColor });
+            this.BackgroundOpacitySlider.SetBinding(Slider.ValueProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.backgroundOpacity });
             this.BackgroundOpacityValueText.SetBinding(TextBlock.TextProperty, new Binding() { Source = fontSetting.backgroundOpacity.ToString() });
-            this.OutlineCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.useOutline });
-            this.OutlineSizeSlider.SetBinding(Slider.ValueProperty, new Binding() { Source = fontSetting.outlineSize });
+            this.OutlineCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.useOutline });
+            this.OutlineSizeSlider.SetBinding(Slider.ValueProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.outlineSize });
             this.OutlineSizeValueText.SetBinding(TextBlock.TextProperty, new Binding() { Source = fontSetting.outlineSize.ToString() });
-            this.OutlineOpacitySlider.SetBinding(Slider.ValueProperty, new Binding() { Source = fontSetting.outlineOpacity });
+            this.OutlineOpacitySlider.SetBinding(Slider.ValueProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.outlineOpacity });
             this.OutlineOpacityValueText.SetBinding(TextBlock.TextProperty, new Binding() { Source = fontSetting.outlineOpacity.ToString() });
-            this.TextExtentsCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.useTextExtents });
-            this.ExtendWidthTextBox.SetBinding(TextBox.TextProperty, new Binding() { Source = fontSetting.extendWidth.ToString() });
-            this.ExtendHeightTextBox.SetBinding(TextBox.TextProperty, new Binding() { Source = fontSetting.extendHeight.ToString() });
-            this.WrapCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.wrap });
-            this.ScrollModeCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Source = fontSetting.scrollMode });
-            this.AlignComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Source = fontSetting.align });
+            this.TextExtentsCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.useTextExtents });
+            this.ExtendWidthTextBox.SetBinding(TextBox.TextProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.extendWidth.ToString() });
+            this.ExtendHeightTextBox.SetBinding(TextBox.TextProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.extendHeight.ToString() });
+            this.WrapCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.wrap });
+            this.ScrollModeCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.scrollMode });
+            this.AlignComboBox.SetBinding(Selector.SelectedIndexProperty, new Binding() { Mode = BindingMode.OneWay, Source = fontSetting.align });
             // This is the same visibility rule as onAlignChecked, applied once at load. If
             // IsChecked were null, .Value would throw, and the catch below would end the binding
             // early.
