@@ -6,5 +6,15 @@ namespace CalabashDialogV2
     /// Callback passing the caller both the reporting dialog and its response data.
     /// </summary>
     public delegate void FeedbackResponeHandler(DialogFeedback dialog, string data);
-    
+
+    /// <summary>
+    /// The feedback dialog. Nothing shows it yet; the handler above names it.
+    /// </summary>
+    public partial class DialogFeedback : Window
+    {
+        public DialogFeedback()
+        {
+            InitializeComponent();
+        }
+    }
 }

@@ -1,0 +1,70 @@
+using System.Windows;
+
+namespace CalabashDialogV2
+{
+    /// <summary>
+    /// Tells of a new version and lets the user download it or exit the program. The caller reads
+    /// the choice with method_3 after ShowDialog; closing the window without a choice gives null.
+    /// </summary>
+    public partial class UpdateDialog : Window
+    {
+        public enum UpdateDialogResult
+        {
+            /// <summary>download</summary>
+            const_12,
+            /// <summary>exit</summary>
+            const_21
+        }
+
+        private UpdateDialogResult? result;
+
+        public UpdateDialog()
+        {
+            InitializeComponent();
+        }
+
+        public UpdateDialogResult? method_3()
+        {
+            return this.result;
+        }
+
+        /// <summary>
+        /// Sets the title.
+        /// </summary>
+        public UpdateDialog method_4(string title)
+        {
+            this.Title = title;
+            return this;
+        }
+
+        /// <summary>
+        /// Sets the message.
+        /// </summary>
+        public UpdateDialog method_5(string text)
+        {
+            this.MessageText.Text = text;
+            return this;
+        }
+
+        /// <summary>
+        /// Shows the download address where it can be copied.
+        /// </summary>
+        public UpdateDialog method_6(string downloadUrl)
+        {
+            this.UrlTextBox.Text = downloadUrl;
+            return this;
+        }
+
+        private void DownloadButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.result = UpdateDialogResult.const_12;
+            this.Close();
+        }
+
+        private void ExitButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.result = UpdateDialogResult.const_21;
+            this.Close();
+        }
+    }
+}
