@@ -311,7 +311,7 @@ namespace GalriVia.Login
 
         private void SaveLoginInfoCache()
         {
-            if (this.loginInfoCache == null) 
+            if (this.loginInfoCache == null || string.IsNullOrEmpty(this.CachePath)) 
             {
                 return;
             }
