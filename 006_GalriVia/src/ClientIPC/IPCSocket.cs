@@ -163,6 +163,9 @@ namespace GalriVia.ClientIPC
         {
             this.localAddress = ipAddress;
             this.tcpPort = port;
+            this.userClient = new User(-1, null, 0);
+            this.userClient.udpClient = new UdpClient(port);
+            this.userClient.udpClient.BeginReceive(new AsyncCallback(this.ReceiveUdpMessage), new IPEndPoint(IPAddress.Any, 0));
         }
         /// <summary>
         /// 客户端初始化Socket
@@ -291,7 +294,7 @@ namespace GalriVia.ClientIPC
                     }
                     // Starts the receive loop. ReceiveTcpMessage re-arms itself for as long as the
                     // socket stays connected.
-                    userClient.networkStream_0.BeginRead(userClient.buffer, 0, BUFFER_SIZE, ReceiveTcpMessage, userClient);
+                    userClient.networkStream.BeginRead(userClient.buffer, 0, BUFFER_SIZE, ReceiveTcpMessage, userClient);
 
                     if (sendHeartbeatTimer != null)
                     {
@@ -413,7 +416,6 @@ namespace GalriVia.ClientIPC
                 {
                     lock (hotkeyInfoDictionaryLocker)
                     {
-                        hotkeyInfoDictionary[functionId].KeyList.Clear();
                         hotkeyInfoDictionary[functionId].KeyList = new List<int>(keyList);
                         hotkeyInfoDictionary[functionId].ColdTime = codeTime;
                         // Stamped locally here. The list overloads copy the caller's TimeStamp
@@ -462,7 +464,6 @@ namespace GalriVia.ClientIPC
                     {
                         lock (hotkeyInfoDictionaryLocker)
                         {
-                            hotkeyInfoDictionary[info.FunctionId].KeyList.Clear();
                             hotkeyInfoDictionary[info.FunctionId].KeyList = new List<int>(info.KeyList);
                             hotkeyInfoDictionary[info.FunctionId].ColdTime = info.ColdTime;
                             hotkeyInfoDictionary[info.FunctionId].TimeStamp = info.TimeStamp;
@@ -504,7 +505,6 @@ namespace GalriVia.ClientIPC
                 {
                     lock (hotkeyInfoDictionaryLocker)
                     {
-                        hotkeyInfoDictionary[keyInfo.FunctionId].KeyList.Clear();
                         hotkeyInfoDictionary[keyInfo.FunctionId].KeyList = new List<int>(keyInfo.KeyList);
                         hotkeyInfoDictionary[keyInfo.FunctionId].ColdTime = keyInfo.ColdTime;
                         hotkeyInfoDictionary[keyInfo.FunctionId].TimeStamp = keyInfo.TimeStamp;
@@ -667,8 +667,8 @@ namespace GalriVia.ClientIPC
                 // Delays every send by 10 ms on whichever thread calls it, including timer and
                 // receive callback threads.
                 Thread.Sleep(10);
-                userClient.networkStream_0.Write(packet.RawData, 0, packet.Length);
-                userClient.networkStream_0.Flush();
+                userClient.networkStream.Write(packet.RawData, 0, packet.Length);
+                userClient.networkStream.Flush();
                 ConsoleBLL.WriteLine(string.Format("向服务器发送：{1}", userClient.tcpClient.Client.RemoteEndPoint, content), ConsoleColor.White);
                 if (SetText != null)
                 {
@@ -689,8 +689,8 @@ namespace GalriVia.ClientIPC
             }
             try
             {
-                userClient.networkStream_0.Write(buffer, 0, buffer.Length);
-                userClient.networkStream_0.Flush();
+                userClient.networkStream.Write(buffer, 0, buffer.Length);
+                userClient.networkStream.Flush();
             }
             catch (Exception ex)
             {
@@ -754,7 +754,7 @@ namespace GalriVia.ClientIPC
             try
             {
                 //获取接收数据的长度
-                int count = this.userClient.networkStream_0.EndRead(asyncResult);
+                int count = this.userClient.networkStream.EndRead(asyncResult);
                 if (count == 0)
                 {
                     if (this.SetText != null)
@@ -791,7 +791,7 @@ namespace GalriVia.ClientIPC
                 {
                     // The next read is posted before OnReceivedMessage runs. The handler gets the
                     // raw bytes of this read, not one message per packet.
-                    this.userClient.networkStream_0.BeginRead(this.userClient.buffer, 0, this.BUFFER_SIZE, ReceiveTcpMessage, this.userClient);
+                    this.userClient.networkStream.BeginRead(this.userClient.buffer, 0, this.BUFFER_SIZE, ReceiveTcpMessage, this.userClient);
                     if (this.OnReceivedMessage != null)
                     {
                         string @string = Encoding.UTF8.GetString(this.userClient.buffer, 0, count);

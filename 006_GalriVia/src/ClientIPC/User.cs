@@ -45,6 +45,11 @@ namespace GalriVia.ClientIPC
 					this.tcpClient.Close();
 					this.tcpClient = null;
 				}
+				if (this.udpClient != null)
+				{
+					this.udpClient.Close();
+					this.udpClient = null;
+				}
 				if (this.networkStream != null)
 				{
 					this.networkStream.Close();
