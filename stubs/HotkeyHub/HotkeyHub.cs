@@ -57,7 +57,7 @@ namespace Stubs
                         new Thread(() => Serve(tcp)) { IsBackground = true }.Start();
                     }
                 }
-                catch (SocketException) { }   // Stop
+                catch (Exception) { }   // Stop
             }) { IsBackground = true }.Start();
         }
 
