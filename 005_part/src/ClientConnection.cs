@@ -2,6 +2,8 @@ using GalriVia;
 using System;
 using System.Net.Sockets;
 
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Holds a client's sockets and the TCP stream, created when the connection is built.
 /// </summary>

@@ -1,5 +1,7 @@
 using System;
 
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Raised after a new client has been added to the list.
 /// </summary>

@@ -1,5 +1,7 @@
 using System;
 
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Raised after the session has been removed but before its sockets are closed.
 /// </summary>

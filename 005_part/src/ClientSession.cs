@@ -1,5 +1,7 @@
 using GalriVia;
 
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Per-client state; the verified flag is what keeps the client from being removed as stale.
 /// </summary>

@@ -1,5 +1,7 @@
 using System;
 
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Carries the two ports once they have been published.
 /// </summary>

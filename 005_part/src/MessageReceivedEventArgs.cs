@@ -1,5 +1,7 @@
 using System;
 
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Carries one decoded read chunk together with the session it came from.
 /// </summary>

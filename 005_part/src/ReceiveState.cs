@@ -1,3 +1,5 @@
+namespace CalabashIPCServer;
+
 /// <summary>
 /// Pairs a session with the buffer its reads reuse.
 /// </summary>

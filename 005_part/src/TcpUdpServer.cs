@@ -1,6 +1,7 @@
 using CalabashServiceModel;
 using CalabashServiceModel.EventHandlerArgs;
 using CalabashServiceModel.IPC;
+using CalabashShareMemory;
 using GalriVia;
 using static GalriVia.ErrorCode;
 using static GalriVia.Log;
@@ -12,6 +13,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+
+namespace CalabashIPCServer;
 
 /// <summary>
 /// Listens for local TCP clients on one port and broadcasts over UDP on another; both ports are
@@ -30,8 +33,12 @@ public class TcpUdpServer
   public int TcpPort = -1;
   public int UdpPort = -1;
   public List<ClientSession> Clients = new List<ClientSession>();
-  private SocketChannel tcpPortChannel;
-  private SocketChannel udpPortChannel;
+  /// <summary>
+  /// Where UDP broadcasts go; runs and tests point it at a loopback address.
+  /// </summary>
+  public IPAddress BroadcastAddress = IPAddress.Broadcast;
+  private ShareMemory tcpPortChannel;
+  private ShareMemory udpPortChannel;
   private TcpListener tcpListener;
   private UdpClient udpBroadcaster;
   private IPAddress listenAddress;
@@ -110,7 +117,7 @@ public class TcpUdpServer
         this.udpBroadcaster.EnableBroadcast = true;
       }
       // Connecting the UDP client fixes the broadcast target, so later sends need no endpoint.
-      this.udpBroadcaster.Connect(new IPEndPoint(IPAddress.Broadcast, this.UdpPort));
+      this.udpBroadcaster.Connect(new IPEndPoint(this.BroadcastAddress, this.UdpPort));
       // Only one accept is pending at a time; each accept callback queues the next.
       this.tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
       return true;
@@ -514,14 +521,14 @@ public class TcpUdpServer
     }
     else
     {
-      this.tcpPortChannel = SocketChannelFactory.smethod_1(this.tcpPortMemoryName, this.portMemorySize);
+      this.tcpPortChannel = ChannelFactory.smethod_1(this.tcpPortMemoryName, this.portMemorySize);
       // The port is written as text followed by a terminator character in the system default
       // encoding.
       byte[] bytes1 = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
-      this.tcpPortChannel.method_3(bytes1, 0, bytes1.Length);
-      this.udpPortChannel = SocketChannelFactory.smethod_1(this.udpPortMemoryName, this.portMemorySize);
+      this.tcpPortChannel.Write(bytes1, 0, bytes1.Length);
+      this.udpPortChannel = ChannelFactory.smethod_1(this.udpPortMemoryName, this.portMemorySize);
       byte[] bytes2 = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
-      this.udpPortChannel.method_3(bytes2, 0, bytes2.Length);
+      this.udpPortChannel.Write(bytes2, 0, bytes2.Length);
       if (this.listeningStarted == null)
         return;
       this.listeningStarted((object) this, new ListeningStartedEventArgs(this.TcpPort, this.UdpPort));

@@ -20,8 +20,9 @@ namespace CalabashServiceModel.EventHandlerArgs
 
         /// <summary>
         /// Wraps a plain message in a prompt-type ErrorInfo and does not touch the shared ErrorCode
-        /// dictionary.
+        /// dictionary. The deserializer uses this one, then fills the fields from the JSON.
         /// </summary>
+        [JsonConstructor]
         public ErrorEventArgs(int code, string message)
         {
             this.code = code;

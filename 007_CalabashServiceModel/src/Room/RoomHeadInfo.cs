@@ -34,8 +34,7 @@ namespace CalabashServiceModel.Room
         public int GetIdInt()
         {
             int idInt = -1;
-            int.TryParse(this.id, out idInt);
-            if (idInt >= 0)
+            if (int.TryParse(this.id, out idInt) && idInt >= 0)
             {
                 return idInt;
             }
