@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CalabashIPCServer;
+using CalabashServiceModel.EventHandlerArgs;
+using CalabashServiceModel.IPC;
+using GalriVia;
+using Xunit;
+
+namespace BGM.Tests
+{
+    public class IpcServerTests
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+        private static int FreeTcpPort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static TcpUdpServer StartFixed()
+        {
+            TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, FreeTcpPort(), FreeTcpPort());
+            server.BroadcastAddress = IPAddress.Parse("127.255.255.255");
+            Assert.True(server.StartListening());
+            return server;
+        }
+
+        private static TcpClient Connect(TcpUdpServer server, int count)
+        {
+            TcpClient client = new TcpClient();
+            client.Connect(IPAddress.Loopback, server.TcpPort);
+            client.ReceiveTimeout = 10000;
+            Assert.True(SpinWait.SpinUntil(() => server.Clients.Count == count, Wait));
+            return client;
+        }
+
+        [Fact]
+        public void DefaultStartFindsPortsFrom19840AndPublishesThem()
+        {
+            TcpUdpServer server = null;
+            ManualResetEventSlim started = new ManualResetEventSlim();
+            try
+            {
+                // the workers would post to xunit's sync context, which waits for the never-ending heartbeat worker
+                SynchronizationContext context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null);
+                server = new TcpUdpServer();
+                SynchronizationContext.SetSynchronizationContext(context);
+                server.BroadcastAddress = IPAddress.Loopback;
+                server.Event_ConnectionPortSucceed += (s, e) => started.Set();
+                Assert.True(started.Wait(Wait));
+                Assert.True(server.TcpPort >= 19840 && server.UdpPort > server.TcpPort);
+
+                foreach (var block in new[] { ("CalabashServiceTcpPort", server.TcpPort), ("CalabashServiceUdpPort", server.UdpPort) })
+                {
+                    ShareMemory reader = new ShareMemory();
+                    Assert.Equal(0, reader.Init(block.Item1, 8));
+                    byte[] buffer = new byte[8];
+                    reader.Read(ref buffer, 0, 8);
+                    Assert.Equal(block.Item2 + "\0", Encoding.Default.GetString(buffer).Substring(0, block.Item2.ToString().Length + 1));
+                    reader.Close();
+                }
+            }
+            finally
+            {
+                server?.StopListening();
+            }
+        }
+
+        [Fact]
+        public void PortInUseFailsTheStartWithItsError()
+        {
+            TcpListener taken = new TcpListener(IPAddress.Loopback, 0);
+            taken.Start();
+            try
+            {
+                TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, ((IPEndPoint)taken.LocalEndpoint).Port, FreeTcpPort());
+                List<int> codes = new List<int>();
+                server.Event_Error += (s, e) => codes.Add(e.code);
+                Assert.False(server.StartListening());
+                Assert.Equal(new[] { 91020004 }, codes);
+            }
+            finally
+            {
+                taken.Stop();
+            }
+        }
+
+        [Fact]
+        public void ClientMessageArrivesAndReplyReachesTheClient()
+        {
+            TcpUdpServer server = StartFixed();
+            List<MessageReceivedEventArgs> received = new List<MessageReceivedEventArgs>();
+            server.ReceiveTcpDataEvent += (s, e) => received.Add(e);
+            try
+            {
+                using TcpClient client = Connect(server, 1);
+                string auth = new IPCMessage(IPCMessage.MessageAction.Auth, new IPCClass.IPCAuth { id = 7, pName = "obs" }, IPCMessage.MessageType.String, IPCMessage.DistributeMethod.ClientToServer).ToJson();
+                byte[] bytes = Encoding.UTF8.GetBytes(auth);
+                client.GetStream().Write(bytes, 0, bytes.Length);
+                Assert.True(SpinWait.SpinUntil(() => received.Count == 1, Wait));
+                Assert.Same(server.Clients[0], received[0].Session);
+                Assert.Equal(IPCMessage.MessageAction.Auth, IPCMessage.Generate(received[0].Message).action);
+
+                string reply = new IPCMessage(IPCMessage.MessageAction.SignalConnected, "ok", IPCMessage.MessageType.String, IPCMessage.DistributeMethod.ServerToClient).ToJson();
+                server.SendMessage(server.Clients[0].Connection, IPCMessage.Generate(reply));
+                byte[] buffer = new byte[4096];
+                int count = client.GetStream().Read(buffer, 0, buffer.Length);
+                Assert.Equal(reply, Encoding.UTF8.GetString(buffer, 0, count));
+            }
+            finally
+            {
+                server.StopListening();
+            }
+        }
+
+        [Fact]
+        public void BroadcastGoesToTheConfiguredLoopbackAddress()
+        {
+            TcpUdpServer server = StartFixed();
+            using UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Any, server.UdpPort));
+            listener.Client.ReceiveTimeout = 10000;
+            try
+            {
+                IPCMessage message = new IPCMessage(IPCMessage.MessageAction.SendReport, "report", IPCMessage.MessageType.String, IPCMessage.DistributeMethod.UdpBroadcast);
+                server.SendMessage(null, message, true);
+                IPEndPoint from = null;
+                Assert.Equal(message.ToJson(), Encoding.UTF8.GetString(listener.Receive(ref from)));
+            }
+            finally
+            {
+                server.StopListening();
+            }
+        }
+
+        [Fact]
+        public void ClosedClientIsRemoved()
+        {
+            TcpUdpServer server = StartFixed();
+            bool left = false;
+            server.Event_TcpClientClosed += (s, e) => left = true;
+            try
+            {
+                TcpClient client = Connect(server, 1);
+                client.Close();
+                Assert.True(SpinWait.SpinUntil(() => server.Clients.Count == 0 && left, Wait));
+            }
+            finally
+            {
+                server.StopListening();
+            }
+        }
+
+        [Fact]
+        public void StaleCheckDropsUnverifiedClientsAfterFiveSeconds()
+        {
+            TcpUdpServer server = StartFixed();
+            try
+            {
+                using TcpClient verified = Connect(server, 1);
+                using TcpClient unverified = Connect(server, 2);
+                server.RemoveStaleClients();
+                Assert.Equal(2, server.Clients.Count);
+
+                // five seconds pass: only the client that never got verified goes
+                ClientSession kept = server.Clients[0];
+                kept.IsVerified = true;
+                foreach (ClientSession session in server.Clients)
+                    session.LastActiveStamp -= 5;
+                server.RemoveStaleClients();
+                Assert.Equal(new[] { kept }, server.Clients);
+                Assert.Equal(0, unverified.GetStream().Read(new byte[1], 0, 1));
+            }
+            finally
+            {
+                server.StopListening();
+            }
+        }
+    }
+}
