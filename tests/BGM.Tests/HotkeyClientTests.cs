@@ -110,23 +110,4 @@ namespace BGM.Tests
             while (!text.Contains("\"Action\":10"));
         }
     }
-
-    public class BroadcastListenerTests
-    {
-        [Fact]
-        public void DatagramOnThePortIsShown()
-        {
-            int port;
-            using (var probe = new UdpClient(0))
-                port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
-            var listener = new IPCSocket(IPAddress.Loopback, port);
-            var shown = new BlockingCollection<string>();
-            listener.SetText = shown.Add;
-            using (var sender = new UdpClient())
-                sender.Send(Encoding.UTF8.GetBytes("19840,19841"), 11, new IPEndPoint(IPAddress.Loopback, port));
-            Assert.True(shown.TryTake(out string text, 5000));
-            Assert.Equal("收到广播：19840,19841", text);
-            listener.DisConnect();
-        }
-    }
 }

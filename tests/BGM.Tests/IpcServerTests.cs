@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -8,6 +9,7 @@ using CalabashIPCServer;
 using CalabashServiceModel.EventHandlerArgs;
 using CalabashServiceModel.IPC;
 using GalriVia;
+using GalriVia.ClientIPC;
 using Xunit;
 
 namespace BGM.Tests
@@ -123,20 +125,22 @@ namespace BGM.Tests
         }
 
         [Fact]
-        public void BroadcastGoesToTheConfiguredLoopbackAddress()
+        public void BroadcastToTheConfiguredLoopbackAddressReachesTheClientsListener()
         {
             TcpUdpServer server = StartFixed();
-            using UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Any, server.UdpPort));
-            listener.Client.ReceiveTimeout = 10000;
+            IPCSocket listener = new IPCSocket(IPAddress.Loopback, server.UdpPort);
+            BlockingCollection<string> shown = new BlockingCollection<string>();
+            listener.SetText = shown.Add;
             try
             {
                 IPCMessage message = new IPCMessage(IPCMessage.MessageAction.SendReport, "report", IPCMessage.MessageType.String, IPCMessage.DistributeMethod.UdpBroadcast);
                 server.SendMessage(null, message, true);
-                IPEndPoint from = null;
-                Assert.Equal(message.ToJson(), Encoding.UTF8.GetString(listener.Receive(ref from)));
+                Assert.True(shown.TryTake(out string text, Wait));
+                Assert.Equal("收到广播：" + message.ToJson(), text);
             }
             finally
             {
+                listener.DisConnect();
                 server.StopListening();
             }
         }
