@@ -143,6 +143,8 @@ namespace BGM.Tests
             try
             {
                 string url = "http://127.0.0.1:" + port + "/song.lrc";
+                // The downloader gives up after one second: warm the first request of this process up.
+                for (int i = 0; i < 5 && new WebDownloader().DownloadText(url) == ""; i++) { }
                 LyricLineFinder finder = new LyricLineFinder();
                 string translation;
                 Assert.Equal("", finder.GetLyricAtTime(url, "0.5", out translation));
