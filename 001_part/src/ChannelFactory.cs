@@ -1,4 +1,5 @@
 using GalriVia;
+using Newtonsoft.Json;
 using System.Text;
 
 namespace CalabashShareMemory
@@ -45,6 +46,11 @@ namespace CalabashShareMemory
                 return;
             byte[] bytes = Encoding.UTF8.GetBytes(terminate ? text + Encrypt.TEXT("\0") : text);
             block.Write(bytes, 0, bytes.Length);
+        }
+
+        public static void smethod_4(ShareMemory block, FontPayload payload, bool terminate)
+        {
+            ChannelFactory.smethod_3(block, JsonConvert.SerializeObject(payload), terminate);
         }
     }
 }

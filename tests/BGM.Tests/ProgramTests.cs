@@ -1,11 +1,54 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using BGMProtocol;
+using CalabashIPCServer;
 using CalabashPlatformsModel;
+using CalabashServiceModel.IPC;
+using CalabashShareMemory;
+using GalriVia;
 using Xunit;
 
 namespace BGM.Tests
 {
     public class ProgramTests
     {
+        private static string ReadText(string name, string tag)
+        {
+            ShareMemory reader = new ShareMemory();
+            Assert.Equal(0, reader.Init(name, 2048, tag));
+            byte[] buffer = new byte[2048];
+            reader.Read(ref buffer, 0, buffer.Length);
+            reader.Close();
+            string text = Encoding.UTF8.GetString(buffer);
+            return text.Substring(0, text.IndexOf('\0'));
+        }
+
+        [Fact]
+        public void ChannelFactoryWritesSongLyricAndCaptureStateIntoTheScenesBlocks()
+        {
+            string guid = Guid.NewGuid().ToString("N");
+            ShareMemory song = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, "T" + guid, 2048);
+            ShareMemory lyric = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, "L" + guid, 2048);
+            ShareMemory capture = new ShareMemory();
+            Assert.Equal(0, capture.Init("CalabashBGMLyricCapture", 2048, guid));
+
+            ChannelFactory.smethod_3(song, "歌名(01:02/03:04)", true);
+            ChannelFactory.smethod_3(lyric, "歌词 lyric", true);
+            ChannelFactory.smethod_2(capture, 1, true);
+
+            Assert.Equal("歌名(01:02/03:04)", ReadText("T" + guid, "12"));
+            Assert.Equal("歌词 lyric", ReadText("L" + guid, "12"));
+            Assert.Equal("1", ReadText("CalabashBGMLyricCapture", guid));
+            song.Close();
+            lyric.Close();
+            capture.Close();
+        }
+
         [Fact]
         public void SceneRegistryAddsAndUpdatesAScene()
         {
@@ -18,6 +61,42 @@ namespace BGM.Tests
             SceneRegistry scene = scenes.Find(s => s.SceneGuid == "g1");
             Assert.Equal("lyric source", scene.SourceName);
             Assert.Equal(12, (int)scene.Kind);
+        }
+
+        [Fact]
+        public void BgmJsonRpcKeepsAnAuthenticatedClientAndDropsOneThatNeverAuthenticates()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, port, port);
+            server.BroadcastAddress = IPAddress.Loopback;
+            new BGMJsonRPC().Start(server);
+            Assert.True(server.StartListening());
+            TimeSpan wait = TimeSpan.FromSeconds(10);
+            using (TcpClient silent = new TcpClient())
+            using (TcpClient authed = new TcpClient())
+            {
+                silent.Connect(IPAddress.Loopback, port);
+                authed.Connect(IPAddress.Loopback, port);
+                Assert.True(SpinWait.SpinUntil(() => server.Clients.Count == 2, wait));
+                IPCMessage auth = new IPCMessage(IPCMessage.MessageAction.Auth, new IPCClass.IPCAuth { id = 3, pName = "lyric source" }, IPCMessage.MessageType.None, IPCMessage.DistributeMethod.ClientToServer);
+                byte[] bytes = Encoding.UTF8.GetBytes(auth.ToJson());
+                authed.GetStream().Write(bytes, 0, bytes.Length);
+                Assert.True(SpinWait.SpinUntil(() => server.Clients.Any(s => s.IsVerified), wait));
+
+                foreach (ClientSession session in server.Clients.ToList())
+                    session.LastActiveStamp -= 5;
+                server.RemoveStaleClients();
+
+                ClientSession kept = Assert.Single(server.Clients);
+                Assert.True(kept.IsVerified);
+                Assert.Equal("lyric source", kept.Label);
+                Assert.Equal(3, kept.Slot);
+                Assert.Equal(((IPEndPoint)authed.Client.LocalEndPoint).Port, ((IPEndPoint)kept.Connection.TcpSocket.Client.RemoteEndPoint).Port);
+            }
+            server.StopListening();
         }
     }
 }
