@@ -18,18 +18,9 @@ namespace BGM.Tests
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-        private static int FreeTcpPort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         private static TcpUdpServer StartFixed()
         {
-            TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, FreeTcpPort(), FreeTcpPort());
+            TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, CoreTests.FreePort(), CoreTests.FreePort());
             server.BroadcastAddress = IPAddress.Parse("127.255.255.255");
             Assert.True(server.StartListening());
             return server;
@@ -84,7 +75,7 @@ namespace BGM.Tests
             taken.Start();
             try
             {
-                TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, ((IPEndPoint)taken.LocalEndpoint).Port, FreeTcpPort());
+                TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, ((IPEndPoint)taken.LocalEndpoint).Port, CoreTests.FreePort());
                 List<int> codes = new List<int>();
                 server.Event_Error += (s, e) => codes.Add(e.code);
                 Assert.False(server.StartListening());

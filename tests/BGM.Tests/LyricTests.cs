@@ -6,7 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using Xunit;
 
 namespace BGM.Tests
@@ -122,14 +122,12 @@ namespace BGM.Tests
         [Fact]
         public void LyricLineFinderReadsTheLineForATimeFromAnLrcUrl()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = CoreTests.FreePort();
             HttpListener server = new HttpListener();
             server.Prefixes.Add("http://127.0.0.1:" + port + "/");
             server.Start();
-            Task.Run(() =>
+            // A thread of its own: the downloader's one-second timeout leaves no room to wait for a pool thread.
+            new Thread(() =>
             {
                 while (server.IsListening)
                 {
@@ -139,12 +137,10 @@ namespace BGM.Tests
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 }
-            });
+            }) { IsBackground = true }.Start();
             try
             {
                 string url = "http://127.0.0.1:" + port + "/song.lrc";
-                // The downloader gives up after one second: warm the first request of this process up.
-                for (int i = 0; i < 5 && new WebDownloader().DownloadText(url) == ""; i++) { }
                 LyricLineFinder finder = new LyricLineFinder();
                 string translation;
                 Assert.Equal("", finder.GetLyricAtTime(url, "0.5", out translation));

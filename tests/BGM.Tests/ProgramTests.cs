@@ -66,10 +66,7 @@ namespace BGM.Tests
         [Fact]
         public void BgmJsonRpcKeepsAnAuthenticatedClientAndDropsOneThatNeverAuthenticates()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = CoreTests.FreePort();
             TcpUdpServer server = new TcpUdpServer(IPAddress.Loopback, port, port);
             server.BroadcastAddress = IPAddress.Loopback;
             new BGMJsonRPC().Start(server);
