@@ -70,8 +70,8 @@ public class DateWatcher : IDateWatch
 
     private bool CheckWeek(DateTime date)
     {
-        // Week, month and year compare against the unshifted DateTime.Now, unlike CheckDay.
-        if (DateTimeBLL.WeekStartStampByDate(date) != DateTimeBLL.WeekStartStampByDate(DateTime.Now))
+        // Like CheckDay, week, month and year compare against the shifted time the stamps are reset to.
+        if (DateTimeBLL.WeekStartStampByDate(date) != DateTimeBLL.WeekStartStampByDate(this.GetReferenceTime()))
         {
             DateChangedHandler handler = this.WeekChanged;
             if (handler != null)
@@ -88,7 +88,7 @@ public class DateWatcher : IDateWatch
 
     private bool CheckMonth(DateTime date)
     {
-        if (date.Month != DateTime.Now.Month)
+        if (date.Month != this.GetReferenceTime().Month)
         {
             DateChangedHandler handler = this.MonthChanged;
             if (handler != null)
@@ -105,7 +105,7 @@ public class DateWatcher : IDateWatch
 
     private bool CheckYear(DateTime date)
     {
-        if (date.Year != DateTime.Now.Year)
+        if (date.Year != this.GetReferenceTime().Year)
         {
             DateChangedHandler handler = this.YearChanged;
             if (handler != null)

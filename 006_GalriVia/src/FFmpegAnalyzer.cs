@@ -13,7 +13,8 @@ namespace GalriVia
     {
         public CompletedEventHandler Completed;
         private static CompletedEventHandler dg;
-        private string path = "ffmpeg.exe";
+        // A bare name: found on PATH, and on Windows ".exe" is appended.
+        private string path = "ffmpeg";
         private FFmpegProcess ffmpeg = new FFmpegProcess();
         public FFmpegAnalyzer(string path = null)
         {
@@ -21,7 +22,7 @@ namespace GalriVia
             {
                 this.path = path;
             }
-            FFmpegConfig.FFmpegPath = path;
+            FFmpegConfig.FFmpegPath = this.path;
         }
 
         public int GetDuration(string video)
@@ -61,11 +62,15 @@ namespace GalriVia
 
         public void Analysis(string command, Action<Boolean> action)
         {
-            // The action receives true only when the process reports Success.
-            ffmpeg.Completed += (sender, e) =>
+            // The action receives true only when the process reports Success, once: the handler
+            // leaves the event so that a later run on this analyzer does not call it again.
+            CompletedEventHandler handler = null;
+            handler = (sender, e) =>
             {
+                ffmpeg.Completed -= handler;
                 action(CompletionStatus.Success == e.Status);
             };
+            ffmpeg.Completed += handler;
 
             // Returns at once; the outcome arrives later through the action.
             new TaskFactory().StartNew(() =>
