@@ -34,17 +34,24 @@ namespace BGM.Tests
             string guid = Guid.NewGuid().ToString("N");
             ShareMemory song = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, "T" + guid, 2048);
             ShareMemory lyric = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, "L" + guid, 2048);
+            // the song's font block shares the name "T" + guid: the kind keeps the two apart
+            ShareMemory songFont = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, "T" + guid, 2048);
             ShareMemory capture = new ShareMemory();
             Assert.Equal(0, capture.Init("CalabashBGMLyricCapture", 2048, guid));
 
             ChannelFactory.smethod_3(song, "歌名(01:02/03:04)", true);
             ChannelFactory.smethod_3(lyric, "歌词 lyric", true);
             ChannelFactory.smethod_2(capture, 1, true);
+            ChannelFactory.smethod_2(songFont, 7, true);
+            // without a scene the capture block is null, and writing to it is skipped
+            ChannelFactory.smethod_2(null, 0, true);
 
             Assert.Equal("歌名(01:02/03:04)", ReadText("T" + guid, "12"));
             Assert.Equal("歌词 lyric", ReadText("L" + guid, "12"));
             Assert.Equal("1", ReadText("CalabashBGMLyricCapture", guid));
+            Assert.Equal("7", ReadText("T" + guid, "11"));
             song.Close();
+            songFont.Close();
             lyric.Close();
             capture.Close();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using CalabashShareMemory;
 using GalriVia;
 using GalriVia.ClientIPC;
 using Newtonsoft.Json;
@@ -48,26 +47,6 @@ namespace BGM.Tests
             ShareMemory block = new ShareMemory();
             Assert.True(block.Init("BGMTestFailed", -1) < 0);
             block.Write(new byte[] { 1 }, 0, 1);
-        }
-
-        [Fact]
-        public void FactoryWritesTerminatedTextIntoTheBlockOfItsKind()
-        {
-            string name = "TBGMTestScene";
-            ShareMemory text = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, name, 64);
-            ShareMemory font = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, name, 64);
-            ChannelFactory.smethod_3(text, "歌名", true);
-            ChannelFactory.smethod_2(font, 1, true);
-            ChannelFactory.smethod_3(null, "skipped", true);
-
-            ShareMemory reader = new ShareMemory();
-            reader.Init(name, 64, "12");
-            Assert.Equal("歌名\0", ReadText(reader, Encoding.UTF8.GetByteCount("歌名") + 1));
-            reader.Init(name, 64, "11");
-            Assert.Equal("1\0", ReadText(reader, 2));
-            text.Close();
-            font.Close();
-            reader.Close();
         }
 
         [Fact]
