@@ -13,9 +13,7 @@ namespace GalriVia
         /// </summary>
         public static int VirtualKeyFromKey(string keyString)
         {
-            // Always returns -1 whatever the input, so callers get the same value for every key
-            // string.
-            return -1;
+            return KeyInterop.VirtualKeyFromKey(System.Enum.Parse<Key>(keyString));
         }
     }
 }

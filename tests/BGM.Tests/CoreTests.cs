@@ -70,12 +70,14 @@ namespace BGM.Tests
         }
 
         [Fact]
-        public void HotkeyTextPutsModifiersFirstInCtrlShiftAltOrder()
+        public void HotkeyTextPutsModifiersFirstInCtrlShiftAltOrderAndKeypadDigitsReadAsDigits()
         {
             // A, Alt, Shift, Ctrl as pressed: the text reads Ctrl, Shift, Alt, then the key.
             string text = IPCUtils.HotkeyTextFromKeyCodeList(new List<int> { 65, 164, 160, 162 });
             Assert.Equal("Ctrl + Shift + Alt + A", text);
             Assert.Equal("F5", IPCUtils.HotkeyTextFromKeyCodeList(new List<int> { 116, 0, 65 }));
+            Assert.Equal("Ctrl + 0", IPCUtils.HotkeyTextFromKeyCodeList(new List<int> { 96, 162 }));
+            Assert.Equal("9", IPCUtils.HotkeyTextFromKeyCode(105));
         }
 
         [Fact]
@@ -173,6 +175,11 @@ namespace BGM.Tests
             Assert.Equal(3, back.Revision);
             Assert.Equal("夜曲", back.Entries.Items.Single().Title);
             Assert.Equal(2, back.Entries.Items.Single().SortOrder);
+            // Deserialize fills the instance it is called on.
+            EntryItem item = new EntryItem();
+            item.Deserialize(back.Entries.Items.Single().Serialize());
+            Assert.Equal(7, item.Id);
+            Assert.Equal("夜曲", item.Title);
 
             Assert.Null(SerializeJson<PayloadContainer>.Instance("{not json"));
             Assert.Null(SerializeJson<PayloadContainer>.Instance(""));
@@ -181,20 +188,21 @@ namespace BGM.Tests
         [Fact]
         public void IniFileKeepsValuesInTheNamedEncoding()
         {
+            // gb2312 works from a plain start: no lyric reader has to register the code pages first.
             string path = Path.Combine(Path.GetTempPath(), "bgm-ini-" + Guid.NewGuid().ToString("N"), "setting.ini");
             try
             {
                 CalabashIni.IniFile ini = new CalabashIni.IniFile(path);
-                ini.WriteString("base", "info", "小葫芦", "UTF-16");
-                ini.WriteInteger("base", "platform_id", 6, "UTF-16");
-                ini.WriteBool("font", "wrap", true, "UTF-16");
+                ini.WriteString("base", "info", "小葫芦", "gb2312");
+                ini.WriteInteger("base", "platform_id", 6, "gb2312");
+                ini.WriteBool("font", "wrap", true, "gb2312");
 
-                Assert.Contains("小葫芦", File.ReadAllText(path, Encoding.Unicode));
+                Assert.Contains("小葫芦", File.ReadAllText(path, Encoding.GetEncoding("gb2312")));
                 CalabashIni.IniFile again = new CalabashIni.IniFile(path);
-                Assert.Equal("小葫芦", again.ReadString("base", "info", "", "UTF-16"));
-                Assert.Equal(6, again.ReadInteger("base", "platform_id", -1, "UTF-16"));
-                Assert.True(again.ReadBool("font", "wrap", false, "UTF-16"));
-                Assert.Equal(-1, again.ReadInteger("base", "missing", -1, "UTF-16"));
+                Assert.Equal("小葫芦", again.ReadString("base", "info", "", "gb2312"));
+                Assert.Equal(6, again.ReadInteger("base", "platform_id", -1, "gb2312"));
+                Assert.True(again.ReadBool("font", "wrap", false, "gb2312"));
+                Assert.Equal(-1, again.ReadInteger("base", "missing", -1, "gb2312"));
                 Assert.Equal("d", new CalabashIni.IniFile(path + ".none").ReadString("a", "b", "d", "UTF-8"));
             }
             finally

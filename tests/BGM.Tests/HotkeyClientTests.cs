@@ -73,12 +73,21 @@ namespace BGM.Tests
         }
 
         [Fact]
-        public void UnregisterOneThenAll()
+        public void UnregisterOneKeepsTheOtherPastTheResendTimeoutThenAll()
         {
+            var pressed = new BlockingCollection<int>();
+            client.OnHotkeyPressed = pressed.Add;
+            // a send log that takes its time, as a window's text box does: the answer comes first
+            client.SetText = text => { if (text.StartsWith("向服务器发送")) Thread.Sleep(200); };
             Register();
             Assert.True(client.UnRegisterHotkey(1));
             Next(ActionType.CLIENT_UNREGISTER_REQUEST);
+            // past the 5 s response timeout: the answered request is not sent again
+            Thread.Sleep(5500);
             Assert.Equal(new[] { 2 }, hub.Hotkeys.Keys);
+            Assert.True(hub.Press(2));
+            Assert.True(pressed.TryTake(out int functionId, 5000));
+            Assert.Equal(2, functionId);
             Assert.True(client.UnRegisterHotkey());
             Next(ActionType.CLIENT_UNREGISTER_REQUEST);
             Assert.Empty(hub.Hotkeys);

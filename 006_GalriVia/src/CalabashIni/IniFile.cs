@@ -12,6 +12,11 @@ namespace CalabashIni
     {
         private readonly string path;
 
+        static IniFile()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public IniFile(string path)
         {
             this.path = path;

@@ -587,7 +587,6 @@ namespace GalriVia.ClientIPC
             {
                 var message = new HotkeySettingRequsetMessage(action, clientId, platformId, processId, list.Count, list, IPCUtils.GetTimeStampMs());
                 string jsonString = JsonConvert.SerializeObject(message);
-                SendMessage(jsonString);
                 switch (action)
                 {
                     case ActionType.CLIENT_REGISTER_REQUEST:
@@ -600,6 +599,7 @@ namespace GalriVia.ClientIPC
                         unregisterResponseTimer.Start();
                         break;
                 }
+                SendMessage(jsonString);
             }
             catch (Exception ex)
             {
@@ -639,8 +639,8 @@ namespace GalriVia.ClientIPC
             {
                 var message = new HeartbeatMessage(ActionType.CLIENT_HEARTBEAT_REQUEST, clientId, IPCUtils.GetTimeStampMs());
                 string jsonString = JsonConvert.SerializeObject(message);
-                SendMessage(jsonString);
                 heartbeatResponseTimer.Start();
+                SendMessage(jsonString);
             }
             catch (Exception ex)
             {

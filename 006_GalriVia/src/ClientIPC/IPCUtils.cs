@@ -176,7 +176,7 @@ namespace GalriVia.ClientIPC
             string keyString = "空";
             if (keyCode >= 96 && keyCode <= 105 || keyCode >= 48 && keyCode <= 57 || keyCode >= 65 && keyCode <= 90)
             {
-                keyString = ((char)keyCode).ToString().ToUpper();
+                keyString = ((char)(keyCode >= 96 ? keyCode - 48 : keyCode)).ToString().ToUpper();
 
             }
             else

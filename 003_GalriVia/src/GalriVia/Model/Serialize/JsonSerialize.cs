@@ -1,4 +1,5 @@
 using GalriVia;
+using Newtonsoft.Json;
 
 namespace GalriVia.Model.Serialize
 {
@@ -15,6 +16,7 @@ namespace GalriVia.Model.Serialize
 
         public void Deserialize(string text)
         {
+            JsonConvert.PopulateObject(text, this);
         }
     }
 }
