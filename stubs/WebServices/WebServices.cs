@@ -1,10 +1,12 @@
 // Stand-in for the suite's web services that GalriVia calls: the sign-in service of
-// LoginProxy (query_login.php, query_login_web.php) and the usage-check server of Check2
-// (check.php). It is a plain HTTP proxy on 127.0.0.1: point WebRequest's proxy (or
-// http_proxy) at it and the code's fixed host names reach it unchanged. It answers those
-// three pages for any host and refuses HTTPS tunnels (CONNECT) and every other page, so
-// nothing leaves this machine.
-// Start: dotnet run --project stubs/WebServices -- [port]   (default 18080)
+// LoginProxy (query_login.php, query_login_web.php), the usage-check server of Check2
+// (check.php) and the update server of MainWindow.CheckForUpdate (update.php). It is a plain
+// HTTP proxy on 127.0.0.1: point WebRequest's proxy (or http_proxy) at it and the code's fixed
+// host names reach it unchanged; a direct request (http://127.0.0.1:<port>/update.php) is
+// answered too. It answers those four pages for any host and refuses HTTPS tunnels (CONNECT)
+// and every other page, so nothing leaves this machine.
+// Start: dotnet run --project stubs/WebServices -- [port [number version downloadUrl notes]]
+//        (default 18080; the latest release update.php offers, default 1 1.0.1 ...)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +39,9 @@ namespace Stubs
         public List<Beat> Beats { get; } = new List<Beat>();
         public List<string> Refused { get; } = new List<string>();
         public int Port { get; private set; }
+        // The latest release that update.php offers: its number, then version text, download URL, notes.
+        public int ReleaseNumber = 1;
+        public string[] Release = { "1.0.1", "http://127.0.0.1/bgm-setup.exe", "stand-in release" };
 
         public WebServices(int port = 0)
         {
@@ -46,8 +51,11 @@ namespace Stubs
         public static void Main(string[] args)
         {
             WebServices services = new WebServices(args.Length > 0 ? int.Parse(args[0]) : 18080);
+            if (args.Length > 1) services.ReleaseNumber = int.Parse(args[1]);
+            for (int i = 2; i < args.Length && i < 5; i++) services.Release[i - 2] = args[i];
             services.Start();
             Console.WriteLine("web services stand-in: proxy on http://127.0.0.1:{0}/", services.Port);
+            Console.WriteLine("update.php offers release {0}: {1}", services.ReleaseNumber, string.Join(" ", services.Release));
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -185,6 +193,16 @@ namespace Stubs
                         Beats.Add(new Beat { Host = uri.Host, Values = text.Split(',') });
                     }
                     return "1";
+                }
+                case "/update.php":
+                {
+                    // "number^version^downloadUrl^notes" for an older code, "-1^^^" when it is current.
+                    int code;
+                    if (!int.TryParse(Param(uri, "code"), out code))
+                    {
+                        return "";
+                    }
+                    return code >= ReleaseNumber ? "-1^^^" : ReleaseNumber + "^" + string.Join("^", Release);
                 }
             }
             return null;
