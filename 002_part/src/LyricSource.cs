@@ -28,12 +28,6 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
     private ProcessMemoryScanner memoryScanner;
     private FileVersionInfo playerVersion;
 
-    static LyricSource()
-    {
-        // KuGou.ini is gb2312, a code page .NET reaches only through this provider.
-        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-    }
-
     public override bool Seek(int pid)
     {
         // A new process id invalidates both cached addresses and makes the lyric directory be read

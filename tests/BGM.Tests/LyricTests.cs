@@ -43,7 +43,7 @@ namespace BGM.Tests
             string saved = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             try
             {
-                LyricSource source = new LyricSource(); // registers gb2312
+                LyricSource source = new LyricSource();
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
                 string lyricDir = Path.Combine(root, "歌词缓存");
                 Directory.CreateDirectory(lyricDir);

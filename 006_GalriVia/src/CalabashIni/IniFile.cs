@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text;
 using IniParser;
 using IniParser.Model;
@@ -12,7 +13,12 @@ namespace CalabashIni
     {
         private readonly string path;
 
-        static IniFile()
+        /// <summary>
+        /// Code pages such as gb2312 (INI files, the player's KuGou.ini), which .NET reaches only
+        /// through this provider, for the whole program from its start.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void RegisterCodePages()
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         }
