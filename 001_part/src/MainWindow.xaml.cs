@@ -395,10 +395,8 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             {
                 try
                 {
-                    RegistryKey localMachine = Registry.LocalMachine;
-                    RegistryKey systemKey = localMachine.OpenSubKey(GalriVia.Encrypt.TEXT("System"), true);
-                    RegistryKey fipsKey = systemKey.CreateSubKey(GalriVia.Encrypt.TEXT("CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy"));
-                    fipsKey.SetValue(GalriVia.Encrypt.TEXT("Enabled"), 0);
+                    // The system-wide FIPS policy is the user's to change: it is left as it is, and
+                    // the error is shown with its cause.
                     if (!this.fipsRepairAttempted)
                     {
                         this.fipsRepairAttempted = true;
@@ -406,7 +404,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     }
                     else
                     {
-                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
+                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), ex);
                         errorWindow.Show();
                     }
                     return;
@@ -420,7 +418,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             }
             notFoundText = GalriVia.Encrypt.TEXT("未发现播放器, 请先打开播放器后重试");
             this.DetectedPlayerText.Text = notFoundText;
-            this.Detector = null;
+            this.Detector = new MusicWindowFinder();
             this.ActiveReader = null;
         }
     }
@@ -1240,6 +1238,9 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception)
         {
+            // A failed round must not end the updates: the pump starts again after its pause.
+            Thread.Sleep(500);
+            this.StartTextPump();
         }
     }
 
