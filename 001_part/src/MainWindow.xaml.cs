@@ -328,8 +328,8 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             total /= 1000.0;
             position /= 1000.0;
-            Math.Round(total);
-            Math.Round(position);
+            total = Math.Round(total);
+            position = Math.Round(position);
             int totalMinutes = (int)total / 60;
             int totalSeconds = (int)total % 60;
             int positionMinutes = (int)position / 60;
@@ -444,6 +444,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             messageChannel.Init(GalriVia.Encrypt.TEXT("BGM") + lParam.ToString(), 1024L, "");
             byte[] buffer = new byte[1024];
             messageChannel.Read(ref buffer, 0, 1024);
+            messageChannel.Close();
             string text = Encoding.Default.GetString(buffer);
             text = text.Substring(0, text.IndexOf('\0'));
             GalriVia.Log.Write("3：收到传递消息消息" + text, (GalriVia.Log.LogType)5);
@@ -668,7 +669,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         int code = 0;
         if (parts.Length >= 4)
         {
-            code = int.Parse(parts[0]);
+            int.TryParse(parts[0], out code);
         }
         if (code == -1)
         {
@@ -695,7 +696,11 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         else if (showResult)
         {
-            GalriVia.Error.ShowError(GalriVia.Encrypt.TEXT("未知错误"));
+            MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+            {
+                GalriVia.Error.ShowError(GalriVia.Encrypt.TEXT("未知错误"));
+                this.UpdateCheckText.IsEnabled = true;
+            }));
         }
     }
 

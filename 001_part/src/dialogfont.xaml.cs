@@ -298,9 +298,9 @@ public partial class FontSettingsDialog : Window
         this.fontSetting.scrollSpeed = this.ScrollSpeedComboBox.SelectedIndex;
         string userScrollSpeed = this.UserScrollSpeedTextBox.Text.Trim();
         int tempUserScrollSpeed = -1;
-        int.TryParse(userScrollSpeed, out tempUserScrollSpeed);
-        // A failed parse also yields 0, and 0 passes this check. So an empty custom speed box
-        // stores 0 rather than keeping the old value.
+        // A failed parse yields 0, which would pass the check below, so it is put back to -1 and an
+        // empty custom speed box keeps the old value.
+        if (!int.TryParse(userScrollSpeed, out tempUserScrollSpeed)) tempUserScrollSpeed = -1;
         if (tempUserScrollSpeed >= 0) this.fontSetting.userScrollSpeed = tempUserScrollSpeed;
         // The cast throws if IsChecked is null, which a three-state checkbox can be. This handler
         // has no try/catch, so the exception escapes.
