@@ -395,8 +395,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             {
                 try
                 {
-                    // The system-wide FIPS policy is the user's to change: it is left as it is, and
-                    // the error is shown with its cause.
+                    // The system-wide FIPS policy is changed only when the user agrees to it.
+                    if (!this.fipsRepairAttempted && MessageBox.Show(GalriVia.Encrypt.TEXT("系统已启用FIPS加密策略, 是否关闭后重试?"), GalriVia.Encrypt.TEXT("FIPS"), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    {
+                        RegistryKey localMachine = Registry.LocalMachine;
+                        RegistryKey systemKey = localMachine.OpenSubKey(GalriVia.Encrypt.TEXT("System"), true);
+                        RegistryKey fipsKey = systemKey.CreateSubKey(GalriVia.Encrypt.TEXT("CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy"));
+                        fipsKey.SetValue(GalriVia.Encrypt.TEXT("Enabled"), 0);
+                    }
                     if (!this.fipsRepairAttempted)
                     {
                         this.fipsRepairAttempted = true;
@@ -404,7 +410,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     }
                     else
                     {
-                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), ex);
+                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
                         errorWindow.Show();
                     }
                     return;
