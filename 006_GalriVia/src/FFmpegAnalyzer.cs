@@ -63,7 +63,9 @@ namespace GalriVia
         public void Analysis(string command, Action<Boolean> action)
         {
             // The action receives true only when the process reports Success, once: the handler
-            // leaves the event so that a later run on this analyzer does not call it again.
+            // leaves the event so that a later run on this analyzer does not call it again. Each run
+            // has its own process, so runs at the same time don't share its event or its Cancel.
+            FFmpegProcess ffmpeg = new FFmpegProcess();
             CompletedEventHandler handler = null;
             handler = (sender, e) =>
             {

@@ -47,10 +47,16 @@ namespace BGM.Tests
                 Assert.True(done.Wait(10000));
                 analyzer.Cut(clip, cut, 0, 1, ok => { cutOk = ok; Interlocked.Increment(ref cutCalls); done.Release(); });
                 Assert.True(done.Wait(10000));
+                Assert.True(frameOk && cutOk);
+                // two runs at once on the same analyzer: each action gets its own run's result
+                analyzer.ExtractFrame(Path.Combine(folder, "missing.mp4"), frame, 0, ok => { frameOk = ok; Interlocked.Increment(ref frameCalls); done.Release(); });
+                analyzer.Cut(clip, cut, 0, 1, ok => { cutOk = ok; Interlocked.Increment(ref cutCalls); done.Release(); });
+                Assert.True(done.Wait(10000) && done.Wait(10000));
             }
-            Assert.True(frameOk && cutOk);
-            Assert.Equal(1, frameCalls);
-            Assert.Equal(1, cutCalls);
+            Assert.False(frameOk);
+            Assert.True(cutOk);
+            Assert.Equal(2, frameCalls);
+            Assert.Equal(2, cutCalls);
             Assert.True(new FileInfo(frame).Length > 0);
             Assert.Equal(1, new FFmpegAnalyzer().GetDuration(cut));
         }
