@@ -109,14 +109,18 @@ namespace MP3Player
 					Name = GetCurrPath(Name);
 					Name = "open " + Convert.ToChar(34) + Name+ Convert.ToChar(34) + " alias media";
 
+					//先关闭已打开的文件,别名media才能再用
+					ilong = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
 					ilong = APIClass.mciSendString(Name, TemStr, TemStr.Length, 0); //建立设备
 					//给设备建立时间表:种格式方式为毫秒单位
 					ilong = APIClass.mciSendString("set media time format milliseconds", TemStr, TemStr.Length, 0);
 					mciInfo.state = State.mStop;
 					mciInfo.iVol = GetNowVolumn();
 				}
-				catch
+				catch (Exception ex)
 				{
+					//文件不存在时取不到短路径,设备没有打开
+					throw new System.IO.FileNotFoundException("Cannot open " + value, value, ex);
 				}
 			}
 		}
@@ -142,7 +146,7 @@ namespace MP3Player
 			TemStr = "";
 			TemStr = TemStr.PadLeft(127, Convert.ToChar(" "));
 			APIClass.mciSendString("play media", TemStr, TemStr.Length, 0);
-			SetVolumeTo(200);
+			SetVolumeTo(mciInfo.iVol);
 			mciInfo.state = State.mPlaying;
 		}
 
@@ -152,7 +156,6 @@ namespace MP3Player
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
 			ilong = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
-			ilong = APIClass.mciSendString("close all", TemStr, TemStr.Length, 0);
 			mciInfo.state = State.mStop;
 		}
 
@@ -171,7 +174,7 @@ namespace MP3Player
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
 			ilong = APIClass.mciSendString("play media repeat", TemStr, TemStr.Length, 0);
-			SetVolumeTo(200);
+			SetVolumeTo(mciInfo.iVol);
 			mciInfo.state = State.mPlaying;
 		}
 
@@ -183,14 +186,14 @@ namespace MP3Player
 				TemStr = "";
 				steps = -steps;
 				TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-				ilong = APIClass.mciSendString("step media by reverse", TemStr, steps, 0);
+				ilong = APIClass.mciSendString("step media reverse by " + steps, TemStr, TemStr.Length, 0);
 				mciInfo.state = State.mPlaying;
 			}
 			else
 			{
 				TemStr = "";
 				TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-				ilong = APIClass.mciSendString("step media by", TemStr, steps, 0);
+				ilong = APIClass.mciSendString("step media by " + steps, TemStr, TemStr.Length, 0);
 				mciInfo.state = State.mPlaying;
 			}
 		}
@@ -199,20 +202,20 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("status media volumn", TemStr, 0, 0);
-			mciInfo.state = State.mPlaying;
-			return 0;
+			ilong = APIClass.mciSendString("status media volume", TemStr, TemStr.Length, 0);
+			int volume = 0;
+			int.TryParse(TemStr.Trim(), out volume);
+			return volume / 10;
 		}
 
 		//设置声音
 		public void SetVolumeTo(int volume)
 		{
 			TemStr = "";
-			volume *= 10;
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("setaudio media volume to "+volume.ToString(), TemStr, 128, 0);
+			//设备音量为0到1000
+			ilong = APIClass.mciSendString("setaudio media volume to "+(volume * 10).ToString(), TemStr, 128, 0);
 			mciInfo.iVol = volume;
-			mciInfo.state = State.mPlaying;
 		}
 
 		//结束后就停止
