@@ -27,7 +27,6 @@ namespace GalriVia
             ISampleProvider provider = this.CreateInputStream(mediaPath);                                                        
             this.wavePlayer.Init(provider);
 
-            // reader stays null when the file could not be opened, and Duration then stays 0.
             if (this.reader != null)
             {
                 // Whole minutes (hours included) times 60 plus the seconds part, dropping the
@@ -56,17 +55,22 @@ namespace GalriVia
         {
             if (this.wavePlayer != null)
             {
+                this.wavePlayer.PlaybackStopped -= new EventHandler<StoppedEventArgs>(this.wavePlayer_PlaybackStopped);
                 this.wavePlayer.Dispose();
+            }
+            if (this.reader != null)
+            {
+                this.reader.Dispose();
+                this.reader = null;
             }
         }
 
         private void wavePlayer_PlaybackStopped(object sender, StoppedEventArgs e)
         {
-            // Rewinds the reader before releasing the player.
+            // Rewinds the reader, so that a later Play starts again from the beginning.
             if (this.reader != null)
             {
                 this.reader.Position = 0L;
-                this.Dispose();
             }
         }
 
@@ -94,8 +98,8 @@ namespace GalriVia
             catch (Exception ex)
             {
                 Console.WriteLine(string.Format("CreateInputStream: {0}{1}", Environment.NewLine, ex.StackTrace));
-                // Callers get null instead of an exception.
-                return null;
+                // The caller gets the reader's exception.
+                throw;
             }
         }
     }
