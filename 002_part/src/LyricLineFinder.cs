@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -35,7 +36,7 @@ public class LyricLineFinder
         // tags, so the walk below starts on a time.
         for (int i = 0; i < lines.Count<string>(); i++)
         {
-            Regex regex = new Regex("([0-9][0-9])+(:)+([0-9.]+)", RegexOptions.Compiled);
+            Regex regex = new Regex("^([0-9][0-9])+(:)+([0-9.]+)$", RegexOptions.Compiled);
             Match match = regex.Match(lines[i]);
             if (match.Success)
             {
@@ -50,7 +51,7 @@ public class LyricLineFinder
         // the entry just before it.
         while (index < lines.Count<string>())
         {
-            Regex regex = new Regex("([0-9][0-9])+(:)+([0-9.]+)", RegexOptions.Compiled);
+            Regex regex = new Regex("^([0-9][0-9])+(:)+([0-9.]+)$", RegexOptions.Compiled);
             Match match = regex.Match(lines[index]);
             int count = index;
             if (match.Success)
@@ -76,13 +77,15 @@ public class LyricLineFinder
                 string fraction = rest.Substring(2);
 
                 wholeSeconds = (double)int.Parse(minutes) * 60.0 + (double)int.Parse(seconds);
-                time = wholeSeconds + Convert.ToDouble(fraction);
+                // A time with no fraction, such as "01:23", leaves the fraction empty.
+                time = wholeSeconds + (fraction == "" ? 0.0 : Convert.ToDouble(fraction, CultureInfo.InvariantCulture));
                 // An exact double comparison, so playerTime must carry the same digits as the
-                // file's timestamp.
-                if (Convert.ToDouble(time) == Convert.ToDouble(playerTime))
+                // file's timestamp. A player past the last timestamp is taken to be at it.
+                if (Convert.ToDouble(time) == Convert.ToDouble(playerTime, CultureInfo.InvariantCulture)
+                    || (Convert.ToDouble(time) < Convert.ToDouble(playerTime, CultureInfo.InvariantCulture) && !lines.Skip(count + 1).Any(l => regex.IsMatch(l))))
                 {
                     Regex creditRegex = new Regex("([\\w]+(-)[\\w]+)", RegexOptions.Compiled);
-                    Regex timeRegex = new Regex("([0-9][0-9])+(:)+([0-9.]+)", RegexOptions.Compiled);
+                    Regex timeRegex = new Regex("^([0-9][0-9])+(:)+([0-9.]+)$", RegexOptions.Compiled);
                     // The text after a time is at count + 1. A credit such as "x-y" or a stacked
                     // timestamp there yields no lyric.
                     if (count + 3 < lines.Count)
@@ -154,10 +157,10 @@ public class LyricLineFinder
                     
                     // When the time is earlier, the index moves on here and the continue below
                     // skips the increment at the loop's end, so it moves once per pass.
-                    if (Convert.ToDouble(time) < Convert.ToDouble(playerTime))
+                    if (Convert.ToDouble(time) < Convert.ToDouble(playerTime, CultureInfo.InvariantCulture))
                         index++;
 
-                    if (Convert.ToDouble(time) > Convert.ToDouble(playerTime))
+                    if (Convert.ToDouble(time) > Convert.ToDouble(playerTime, CultureInfo.InvariantCulture))
                     {
 
                         // The player is before the first timestamp, so nothing is shown yet.
@@ -170,17 +173,18 @@ public class LyricLineFinder
                         {
                             Match previousIsTime = regex.Match(lines[count - 1]);
                             // The previous piece being a time means two timestamps share the text
-                            // two places back.
+                            // two places back. Stacked timestamps at the start have none before
+                            // them, so nothing is shown yet.
                             if (previousIsTime.Success)
                             {
-                                result = lines[count - 2];
+                                result = count > 1 ? lines[count - 2] : "";
                                 translation = "";
 
                             }
                             else
                             {
                                 Regex creditRegex = new Regex("([\\w]+(-)[\\w]+)", RegexOptions.Compiled);
-                                Regex timeRegex = new Regex("([0-9][0-9])+(:)+([0-9.]+)", RegexOptions.Compiled);
+                                Regex timeRegex = new Regex("^([0-9][0-9])+(:)+([0-9.]+)$", RegexOptions.Compiled);
                                 Match secondPreviousIsCredit = creditRegex.Match(lines[count - 2]);
                                 Match previousIsCredit = creditRegex.Match(lines[count - 1]);
                                 Match secondPreviousIsTime = timeRegex.Match(lines[count - 2]);

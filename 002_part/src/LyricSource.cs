@@ -10,6 +10,7 @@ using GalriVia;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Diagnostics;
+using System.ComponentModel;
 
 public class LyricSource : PlayerBase  //KGGEC MEMORY
 {
@@ -200,7 +201,16 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
 
     public double GetPlaybackPosition()
     {
-        Process processById = Process.GetProcessById(processId);
+        Process processById;
+        try
+        {
+            processById = Process.GetProcessById(processId);
+        }
+        catch (ArgumentException)
+        {
+            // The player has exited since Seek, so the id names no process.
+            return -1.0;
+        }
         if (processId == 0)
         {
             return -1.0;
@@ -214,6 +224,11 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             }
             catch (ArgumentException)
             {
+                return -1.0;
+            }
+            catch (Win32Exception)
+            {
+                // Reading the player's modules is denied, or its bitness differs from ours.
                 return -1.0;
             }
 

@@ -46,8 +46,8 @@ public class ProcessMemoryScanner
 	}
 
 	/// <summary>
-	/// Boyer-Moore-Horspool search that returns the match offset within buffer, or IntPtr.Zero if
-	/// there is none. A match at offset 0 also returns IntPtr.Zero.
+	/// Boyer-Moore-Horspool search that returns the match offset within buffer, or -1 if there is
+	/// none.
 	/// </summary>
 	protected IntPtr FindPattern(byte[] buffer, byte[] pattern)
 	{
@@ -78,12 +78,12 @@ public class ProcessMemoryScanner
 			// The shift depends on the buffer byte under the pattern's last position.
 			offset += skipTable[buffer[offset + last]];
 		}
-		return IntPtr.Zero;
+		return new IntPtr(-1);
 	}
 
 	public IntPtr FindPatternInProcess(byte[] pattern)
 	{
-		Process process = Process.GetProcessById((int)processId);
+		using Process process = Process.GetProcessById((int)processId);
 		if (process.Id == 0)
 		{
 			return IntPtr.Zero;
@@ -99,7 +99,7 @@ public class ProcessMemoryScanner
 			if (ReadProcessMemory(process.Handle, Regions[index].BaseAddress, buffer, Regions[index].RegionSize, out bytesRead))
 			{
 				IntPtr found = FindPattern(buffer, pattern);
-				if (found != IntPtr.Zero)
+				if (found != new IntPtr(-1))
 				{
 					IntPtr baseAddress = Regions[index].BaseAddress;
 					return new IntPtr(baseAddress.ToInt32() + found.ToInt32());
@@ -112,7 +112,7 @@ public class ProcessMemoryScanner
 
 	public int ReadShort(IntPtr address)
 	{
-		Process process = Process.GetProcessById((int)processId);
+		using Process process = Process.GetProcessById((int)processId);
 		if (process.Id == 0)
 		{
 			return 0;
@@ -130,7 +130,7 @@ public class ProcessMemoryScanner
 
 	public int ReadInt32(IntPtr address)
 	{
-		Process process = Process.GetProcessById((int)processId);
+		using Process process = Process.GetProcessById((int)processId);
 		if (process.Id == 0)
 		{
 			return 0;
@@ -148,7 +148,7 @@ public class ProcessMemoryScanner
 
 	public double ReadDouble(IntPtr address)
 	{
-		Process process = Process.GetProcessById((int)processId);
+		using Process process = Process.GetProcessById((int)processId);
 		if (process.Id == 0)
 		{
 			return 0.0;
@@ -169,7 +169,7 @@ public class ProcessMemoryScanner
 	/// </summary>
 	public bool ReadBytes(IntPtr address, ref byte[] buffer)
 	{
-		Process process = Process.GetProcessById((int)processId);
+		using Process process = Process.GetProcessById((int)processId);
 		if (process.Id == 0)
 		{
 			return false;

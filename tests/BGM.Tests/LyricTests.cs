@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -71,6 +73,14 @@ namespace BGM.Tests
                 Assert.Equal(185000, file.totalDuration);
                 Assert.Equal(new[] { "第一行", "第二行" }, file.Lines.ConvertAll(l => l.text));
                 Assert.Equal(new[] { "first", "second" }, file.Translations.ConvertAll(t => t.text));
+
+                // The player has exited: its id names no process any more.
+                Process exited = Process.Start("true");
+                exited.WaitForExit();
+                source.Seek(exited.Id);
+                position = 0;
+                Assert.Equal("", source.GetTrackInfo(ref translation, ref duration, ref position));
+                Assert.Equal(-1.0, position);
             }
             finally
             {
@@ -133,7 +143,9 @@ namespace BGM.Tests
                 {
                     HttpListenerContext context;
                     try { context = server.GetContext(); } catch { return; }
-                    byte[] body = Encoding.UTF8.GetBytes("[ti:Song]\r\n[00:01.00]Hello[x-trans]你好\r\n[00:05.00]World[x-trans]世界\r\n[00:09.00]End\r\n[00:12.00]\r\n");
+                    byte[] body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/song.lrc"
+                        ? "[ti:Song]\r\n[00:01.00]Hello[x-trans]你好\r\n[00:05.00]World[x-trans]世界\r\n[00:09.00]End\r\n[00:12.00]\r\n"
+                        : "[ti:Other]\r\n[00:01.00][00:05.00]Hello\r\n[00:07]Seven at 10:30\r\n[00:09.50]Last[x-trans]最后\r\n");
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 }
@@ -151,6 +163,26 @@ namespace BGM.Tests
                 // The last timestamps: fewer than three pieces follow them.
                 Assert.Equal("End", finder.GetLyricAtTime(url, "9", out translation));
                 Assert.Equal("", finder.GetLyricAtTime(url, "12", out translation));
+                Assert.Equal("", finder.GetLyricAtTime(url, "13", out translation));
+
+                url = "http://127.0.0.1:" + port + "/other.lrc";
+                // Between two stacked timestamps at the start.
+                Assert.Equal("", finder.GetLyricAtTime(url, "3", out translation));
+                // A timestamp with no fraction, and a clock time in the text.
+                Assert.Equal("Seven at 10:30", finder.GetLyricAtTime(url, "7", out translation));
+                // Past the last timestamp.
+                Assert.Equal("Last", finder.GetLyricAtTime(url, "10", out translation));
+                Assert.Equal("最后", translation);
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal("Last", finder.GetLyricAtTime(url, "9.5", out translation));
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
             }
             finally
             {
@@ -165,13 +197,13 @@ namespace BGM.Tests
         }
 
         [Fact]
-        public void FindPatternGivesTheFirstOffsetAndZeroForNone()
+        public void FindPatternGivesTheFirstOffsetAndMinusOneForNone()
         {
             Scanner scanner = new Scanner();
             Assert.Equal(new IntPtr(2), scanner.Find("xxABCAyyABCA", "ABCA"));
             Assert.Equal(new IntPtr(8), scanner.Find("xABCxxABABCA", "ABCA"));
-            Assert.Equal(IntPtr.Zero, scanner.Find("xxABCByy", "ABCA"));
-            Assert.Equal(IntPtr.Zero, scanner.Find("ABCAyy", "ABCA")); // a match at offset 0 reads as none
+            Assert.Equal(new IntPtr(-1), scanner.Find("xxABCByy", "ABCA"));
+            Assert.Equal(IntPtr.Zero, scanner.Find("ABCAyy", "ABCA"));
         }
     }
 }
