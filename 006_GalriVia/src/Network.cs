@@ -208,6 +208,8 @@ namespace GalriVia
                             }
                         }
                     }
+                    // Left open, the error response would hold its connection.
+                    errResp.Close();
                 }
             }
             catch (Exception ex)
@@ -242,7 +244,7 @@ namespace GalriVia
                     {
                         stringBuilder.Append("&");
                     }
-                    stringBuilder.AppendFormat("{0}={1}", keyValuePair.Key, keyValuePair.Value);
+                    stringBuilder.AppendFormat("{0}={1}", WebUtility.UrlEncode(keyValuePair.Key), WebUtility.UrlEncode(keyValuePair.Value));
                     num++;
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(stringBuilder.ToString());
@@ -259,8 +261,9 @@ namespace GalriVia
                 }
                 return result;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 // Every failure, including a null dictionary or a non-200 status, comes back as an
                 // empty string.
                 return "";
@@ -288,7 +291,7 @@ namespace GalriVia
                     {
                         stringBuilder.Append("&");
                     }
-                    stringBuilder.AppendFormat("{0}={1}", keyValuePair.Key, keyValuePair.Value);
+                    stringBuilder.AppendFormat("{0}={1}", WebUtility.UrlEncode(keyValuePair.Key), WebUtility.UrlEncode(keyValuePair.Value));
                     num++;
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(stringBuilder.ToString());
@@ -305,8 +308,9 @@ namespace GalriVia
                 }
                 return result;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 return "";
             }
         }
@@ -408,8 +412,9 @@ namespace GalriVia
                 reader.Close();
                 return returnValue;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 // Timeouts, HTTP error statuses and decode errors all yield an empty string, which
                 // callers cannot tell apart from an empty body.
                 return string.Empty;
@@ -443,8 +448,9 @@ namespace GalriVia
                 reader.Close();
                 return returnValue;
             }
-            catch
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 return string.Empty;
             }
         }
@@ -481,8 +487,9 @@ namespace GalriVia
                 reader.Close();
                 return returnValue;
             }
-            catch
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 return string.Empty;
             }
         }
@@ -516,8 +523,9 @@ namespace GalriVia
                 reader.Close();
                 return returnValue;
             }
-            catch
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 return string.Empty;
             }
         }
@@ -723,8 +731,9 @@ namespace GalriVia
                 reader.Close();
                 return returnValue;
             }
-            catch
+            catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 return string.Empty;
             }
         }

@@ -184,9 +184,7 @@ namespace GalriVia
         /// <param name="value">参数值.</param>
         public static bool IsNumberic(string value)
         {
-            // The pattern also matches an empty string and a lone sign, because \d* allows zero
-            // digits.
-            return Regex.IsMatch(value, @"^[+-]?\d*$");
+            return Regex.IsMatch(value, @"^[+-]?\d+$");
         }
         /// <summary>
         /// 将十进制数值转化为指定进制的字符串

@@ -60,6 +60,8 @@ namespace BGM.Tests
         {
             Assert.Equal(42, NumberUtils.GetIntFromString("42"));
             Assert.Equal(-1, NumberUtils.GetIntFromString("4x2"));
+            Assert.True(NumberUtils.IsNumberic("-12"));
+            Assert.False(NumberUtils.IsNumberic("") || NumberUtils.IsNumberic("+"));
             Assert.True(NumberUtils.GetBoolFromString("bad", true));
             Assert.Equal("zz", NumberUtils.ToString(35 * 36 + 35, 36));
             Assert.Equal(255, NumberUtils.ConvertHexToDecimal(NumberUtils.ConverDecimalToHex(255)));
@@ -101,15 +103,22 @@ namespace BGM.Tests
                 listener.Start();
                 Thread server = new Thread(() =>
                 {
-                    for (int i = 0; i < 3; i++)
+                    try
                     {
-                        HttpListenerContext context = listener.GetContext();
-                        string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                        string answer = context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " " + body + " " + context.Request.Headers["cookie"];
-                        context.Response.StatusCode = context.Request.Url.AbsolutePath == "/missing" ? 404 : 200;
-                        byte[] bytes = Encoding.UTF8.GetBytes(answer.Trim());
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        context.Response.Close();
+                        for (int i = 0; i < 8; i++)
+                        {
+                            HttpListenerContext context = listener.GetContext();
+                            string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                            string answer = context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " " + body + " " + context.Request.Headers["cookie"];
+                            context.Response.StatusCode = context.Request.Url.AbsolutePath == "/missing" ? 404 : context.Request.Url.AbsolutePath == "/fail" ? 500 : 200;
+                            byte[] bytes = Encoding.UTF8.GetBytes(answer.Trim());
+                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                            context.Response.Close();
+                        }
+                    }
+                    catch (HttpListenerException)
+                    {
+                        // A failed assertion closed the listener early.
                     }
                 });
                 server.IsBackground = true;
@@ -118,8 +127,24 @@ namespace BGM.Tests
                 string url = $"http://127.0.0.1:{port}";
                 Assert.Equal("GET /song?id=1  token=abc", Contact.HttpGetConnectToServer(url + "/song?id=1", Encoding.UTF8, "abc"));
                 Assert.Equal("POST /post a=1&b=2", Network.PostWebRequest(url + "/post", "a=1&b=2", Encoding.UTF8));
-                // An error status gives an empty answer, not an exception.
+                // An error status gives an empty answer, not an exception, and the answer's connection
+                // is not left held open.
+                Func<int> held = () => System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                    .Count(c => c.RemoteEndPoint.Port == port && (c.State == System.Net.NetworkInformation.TcpState.Established || c.State == System.Net.NetworkInformation.TcpState.CloseWait));
+                int before = held();
                 Assert.Equal("", Network.HttpGetConnectToServer(url + "/missing"));
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Equal("", Network.PostWebRequest(url + "/fail", "a=1", Encoding.UTF8));
+                }
+                Assert.InRange(held(), 0, before);
+                // Form values are URL-encoded, so the server reads back the very values sent.
+                Dictionary<string, string> form = new Dictionary<string, string> { { "user", "a b" }, { "pass", "p&q=r+s 歌" } };
+                foreach (string answer in new[] { Network.PostWebRequest(url + "/form", form), Network.PostWebRequest(url + "/form", (IDictionary<string, string>)form) })
+                {
+                    var fields = System.Web.HttpUtility.ParseQueryString(answer.Substring("POST /form ".Length));
+                    Assert.Equal(new[] { "a b", "p&q=r+s 歌" }, new[] { fields["user"], fields["pass"] });
+                }
                 Assert.True(server.Join(5000));
             }
         }
