@@ -87,8 +87,12 @@ namespace BGM.Tests
             first.LoginAnonymous();
 
             LoginProxy second = new LoginProxy { Guid = "pc-1", CachePath = cachePath };
+            LoginEventArgs raised = null;
+            second.OnLoginResp += (sender, e) => raised = e;
             second.Login();
             Assert.Single(web.Requests);
+            // A login from the cache is announced as any other.
+            Assert.Same(second.LoginInfo, raised.LoginInfo);
             Assert.Equal(first.LoginInfo.AccessToken, second.LoginInfo.AccessToken);
             Assert.Equal(first.LoginInfo.UserName, second.LoginInfo.UserName);
 

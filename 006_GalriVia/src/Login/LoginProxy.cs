@@ -45,6 +45,7 @@ namespace GalriVia.Login
          */ 
         public void Login()
         {
+            long stopwatch = DateTimeBLL.CurrentMillisStamp();
             if (string.IsNullOrEmpty(CachePath)) 
             {
                 LoginAnonymous();
@@ -61,15 +62,25 @@ namespace GalriVia.Login
             }
 
             ResetLoginInfo(loginInfoCache);
+            MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
+
+            if (OnLoginResp != null)
+            {
+                OnLoginResp(this, new LoginEventArgs
+                {
+                    MillisConsuming = MillisUsed,
+                    LoginInfo = this.LoginInfo
+                });
+            }
         }
 
        
         /**
          * 未登录的状态，异步登录方法
          */ 
-        public void LoginAsync()
+        public Task LoginAsync()
         {
-            new TaskFactory().StartNew(() =>
+            return new TaskFactory().StartNew(() =>
             {
                 Login();
             });
@@ -121,9 +132,9 @@ namespace GalriVia.Login
         /// <summary>
         /// 匿名登录，异步请求登录接口
         /// </summary>
-        public void LoginAnonymousAsync()
+        public Task LoginAnonymousAsync()
         {
-            new TaskFactory().StartNew(() =>
+            return new TaskFactory().StartNew(() =>
             {
                 LoginAnonymous();
             });
@@ -141,7 +152,7 @@ namespace GalriVia.Login
 
 
             string param = string.Format("code={0}&guid={1}&type={2}",
-                token, string.IsNullOrEmpty(Guid) ? "" : Guid, type);
+                System.Net.WebUtility.UrlEncode(token), string.IsNullOrEmpty(Guid) ? "" : Guid, type);
 
 
 
@@ -196,9 +207,9 @@ namespace GalriVia.Login
         /// 平台账户登录， 异步请求登录接口
         /// </summary>
         /// <param name="token"></param>
-        public void LoginAsync(string token)
+        public Task LoginAsync(string token)
         {
-            new TaskFactory().StartNew(() =>
+            return new TaskFactory().StartNew(() =>
             {
                 Login(token, 1);
             });
