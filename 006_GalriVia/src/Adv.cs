@@ -85,11 +85,12 @@ namespace GalriVia
                     return false;
                 }
 
-                // Requires serverModel to be set already. A disabled list only clears its
-                // isEnabled flag and keeps its entries.
+                // A disabled list only clears the isEnabled flag of the list already held and
+                // keeps its entries; with none held yet, the disabled list is taken.
                 if (!queryServerModel.isEnabled)
                 {
                     //这个不广告显示
+                    this.serverModel = this.serverModel ?? queryServerModel;
                     this.serverModel.isEnabled = false;
                     return true;
                 }
@@ -235,6 +236,11 @@ namespace GalriVia
                             {
                                 for (int i = 0; i < images.Count(); i++)
                                 {
+                                    // A picture that failed to download keeps the ad shown before.
+                                    if (!System.IO.File.Exists(picPathList[i]))
+                                    {
+                                        continue;
+                                    }
                                     //更新lottery URL内容
                                     var lottery = lotteryList[i];
                                     var image = images[i];

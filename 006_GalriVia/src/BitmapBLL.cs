@@ -38,6 +38,9 @@ namespace GalriVia
         [DllImport("gdi32.dll")]
         public static extern int DeleteDC(IntPtr hdc);
 
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
+
         [DllImport("user32.dll")]
         public static extern bool PrintWindow(IntPtr hwnd, IntPtr hdcBlt, uint nFlags);
 
@@ -102,12 +105,13 @@ namespace GalriVia
             int iWidth = Convert.ToInt32(width);
             int iHeught = Convert.ToInt32(height);
 
-            // Format16bppArgb1555 stores 1 alpha bit and 5 bits for each colour channel.
-            Bitmap bmp = new Bitmap(iWidth, iHeught, PixelFormat.Format16bppArgb1555);
-            using (Graphics gpanel = Graphics.FromImage(GetSmall(bmp, 10)))
+            // Format16bppRgb555 stores 5 bits for each colour channel; GDI+ can draw into it,
+            // unlike Format16bppArgb1555.
+            Bitmap bmp = new Bitmap(iWidth, iHeught, PixelFormat.Format16bppRgb555);
+            using (Graphics gpanel = Graphics.FromImage(bmp))
             {
                 //设置宽高
-                gpanel.CopyFromScreen(x, y, x, y, new Size(iWidth, iHeught), CopyPixelOperation.SourceCopy);
+                gpanel.CopyFromScreen(x, y, 0, 0, new Size(iWidth, iHeught), CopyPixelOperation.SourceCopy);
             }
             return bmp;
         }
@@ -154,7 +158,7 @@ namespace GalriVia
             // The virtual screen spans every monitor, and its X and Y can be negative. The copy
             // therefore reads from rect.X, rect.Y and writes to 0,0.
             Rectangle rect = SystemInformation.VirtualScreen;
-            Bitmap bRet = new Bitmap(rect.Width, rect.Height, PixelFormat.Format16bppArgb1555);
+            Bitmap bRet = new Bitmap(rect.Width, rect.Height, PixelFormat.Format16bppRgb555);
             using (Graphics graph = Graphics.FromImage(bRet))
             {
                 graph.CopyFromScreen(rect.X, rect.Y, 0, 0, rect.Size, CopyPixelOperation.SourceCopy);
@@ -175,11 +179,14 @@ namespace GalriVia
             Bitmap m_Bitmap = new Bitmap(Width, Height, PixelFormat.Format16bppArgb1555);
             // A factor of 1 keeps the size. The copy it returns uses the default 32bpp ARGB
             // format.
+            Bitmap origin = m_Bitmap;
             m_Bitmap = GetSmall(m_Bitmap, 1);
+            origin.Dispose();
             Graphics gpanel = Graphics.FromImage(m_Bitmap);
 
             //设置宽高
             gpanel.CopyFromScreen(rect.left, rect.top, 0, 0, new Size(Width, Height), CopyPixelOperation.SourceCopy);
+            gpanel.Dispose();
             return m_Bitmap;
         }
         /// <summary>
@@ -190,8 +197,11 @@ namespace GalriVia
         public static Bitmap GetWindow(IntPtr hWnd)
         {
             IntPtr hscrdc = GetWindowDC(hWnd);
-            Control c = Control.FromHandle(hWnd);
-            IntPtr hbitmap = BitmapBLL.CreateCompatibleBitmap(hscrdc, c.Width, c.Height);
+            // The window's own rectangle, frame included: any window has one, not only a control
+            // of this process.
+            User32.Rect rect = default(User32.Rect);
+            User32.GetWindowRect(hWnd, ref rect);
+            IntPtr hbitmap = BitmapBLL.CreateCompatibleBitmap(hscrdc, rect.right - rect.left, rect.bottom - rect.top);
             IntPtr hmemdc = BitmapBLL.CreateCompatibleDC(hscrdc);
             // The bitmap must be selected into the memory DC before PrintWindow, so the window
             // draws into it.
@@ -199,8 +209,10 @@ namespace GalriVia
             // Flag 0 renders the whole window, including its frame, not just the client area.
             BitmapBLL.PrintWindow(hWnd, hmemdc, 0);
             Bitmap bitmap = Image.FromHbitmap(hbitmap);
-            BitmapBLL.DeleteDC(hscrdc);     //删除用过的对象
+            ReleaseDC(new HandleRef(null, hWnd), new HandleRef(null, hscrdc));     //释放窗口的DC
             BitmapBLL.DeleteDC(hmemdc);       //删除用过的对象
+            // FromHbitmap copies the pixels, so the GDI bitmap is deleted here.
+            BitmapBLL.DeleteObject(hbitmap);
             return bitmap;
         }
 
@@ -220,7 +232,10 @@ namespace GalriVia
                 stream = new MemoryStream(Bytes);
                 // GDI+ needs a stream-backed Bitmap's stream to stay open for the bitmap's
                 // lifetime. Copying into a new Bitmap lets the stream be closed in finally.
-                return new Bitmap((Image)new Bitmap(stream));
+                using (Bitmap streamBitmap = new Bitmap(stream))
+                {
+                    return new Bitmap((Image)streamBitmap);
+                }
             }
             catch (ArgumentNullException ex)
             {
