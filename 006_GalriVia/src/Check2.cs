@@ -152,12 +152,13 @@ namespace GalriVia
             try
             {
                 // A heartbeat goes out only when the platform or room actually changes.
-                if (platformId!=item.platformID || roomname != item.roomName)
+                bool changed = platformId!=item.platformID || roomname != item.roomName;
+                item.platformID = platformId;
+                item.roomName = roomname;
+                if (changed)
                 {
                     doWork(null, null);
                 }
-                item.platformID = platformId;
-                item.roomName = roomname;
             }
             catch (Exception ex)
             {

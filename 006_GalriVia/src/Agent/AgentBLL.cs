@@ -81,11 +81,9 @@ namespace GalriVia.Agent
 
         private static string QuoteArgument(string value)
         {
-            string escaped = (value ?? "").Replace("\"", "\\\"");
-            if (escaped.EndsWith("\\"))
-            {
-                escaped += "\\";
-            }
+            // Backslashes before a quote or the closing quote are doubled, so each stays literal.
+            string escaped = System.Text.RegularExpressions.Regex.Replace(value ?? "", @"(\\*)""", "$1$1\\\"");
+            escaped = System.Text.RegularExpressions.Regex.Replace(escaped, @"(\\+)\z", "$1$1");
             return "\"" + escaped + "\"";
         }
 
