@@ -147,6 +147,7 @@ public class TcpUdpServer
         this.Clients.Clear();
         this.tcpListener.Stop();
         this.udpBroadcaster.Close();
+        this.udpBroadcaster = (UdpClient) null;
       }
     }
     catch (Exception ex)
@@ -156,8 +157,8 @@ public class TcpUdpServer
   }
 
   /// <summary>
-  /// Wraps the accepted socket in a session, starts its first read, registers it, then queues the
-  /// next accept.
+  /// Queues the next accept, then wraps the accepted socket in a session, starts its first read and
+  /// registers it.
   /// </summary>
   private void OnAcceptTcpClient(IAsyncResult result)
   {
@@ -169,6 +170,9 @@ public class TcpUdpServer
       if (asyncState == null)
         return;
       ClientConnection connection = new ClientConnection(asyncState.EndAcceptTcpClient(result), (UdpClient) null);
+      // Queued before anything about this client can throw, so one failed client does not end the
+      // accepting.
+      asyncState.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
       ClientSession session = new ClientSession(connection);
       byte[] numArray = new byte[this.bufferSize];
       ReceiveState state = new ReceiveState(session, numArray);
@@ -179,13 +183,12 @@ public class TcpUdpServer
       connection.TcpSocket.GetStream().BeginRead(numArray, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
       if (this.Clients == null)
         this.Clients = new List<ClientSession>();
-      this.Clients.Add(session);
+      lock (this.Clients)
+        this.Clients.Add(session);
       if (this.clientJoined != null)
         this.clientJoined((object) this, new ClientJoinedEventArgs(connection));
       this.Report(string.Format("用户[{0}]进入", (object) connection.TcpSocket.Client.RemoteEndPoint));
       this.Report(string.Format("当前连接用户数：{0}", (object) this.Clients.Count));
-      // If anything above throws, this line is skipped and no further clients are accepted.
-      asyncState.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
     }
     catch (Exception ex)
     {
@@ -283,7 +286,8 @@ public class TcpUdpServer
       return;
     ClientConnection connection = session.Connection;
     this.Report(string.Format("用户[{0}]已经下线", (object) connection.TcpSocket.Client.RemoteEndPoint));
-    this.Clients.Remove(session);
+    lock (this.Clients)
+      this.Clients.Remove(session);
     if (this.clientLeft != null)
       this.clientLeft((object) this, new ClientLeftEventArgs(connection));
     session.Close();
@@ -323,6 +327,7 @@ public class TcpUdpServer
       // would invalidate the enumerator.
       List<ClientSession> staleSessions = new List<ClientSession>();
       long second = DateTimeBLL.CurrentSecondStamp();
+      lock (this.Clients)
       foreach (ClientSession session in this.Clients)
       {
         if (session != null && second - session.LastActiveStamp >= 5L && !session.IsVerified)
@@ -502,8 +507,15 @@ public class TcpUdpServer
             flag = true;
             break;
           }
-          // When listening fails, the whole search restarts after another second from where
-          // nextPort now is.
+          // When listening fails, both sockets and both ports are dropped, and the whole search
+          // restarts after another second from where nextPort now is.
+          this.tcpListener.Stop();
+          this.tcpListener = (TcpListener) null;
+          if (this.udpBroadcaster != null)
+            this.udpBroadcaster.Close();
+          this.udpBroadcaster = (UdpClient) null;
+          this.TcpPort = -1;
+          this.UdpPort = -1;
           BackgroundWorker backgroundWorker = new BackgroundWorker();
           backgroundWorker.DoWork += new DoWorkEventHandler(TcpUdpServer.WaitBeforeRetry);
           backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.RetryAfterWait);

@@ -69,6 +69,32 @@ namespace BGM.Tests
         }
 
         [Fact]
+        public void DefaultStartSearchesAgainAfterAFailedStart()
+        {
+            TcpUdpServer server = null;
+            ManualResetEventSlim started = new ManualResetEventSlim();
+            List<int> codes = new List<int>();
+            try
+            {
+                SynchronizationContext context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null);
+                server = new TcpUdpServer();
+                SynchronizationContext.SetSynchronizationContext(context);
+                // the first start fails on a broadcast target it cannot reach; the next one can
+                server.BroadcastAddress = IPAddress.IPv6Loopback;
+                server.Event_Error += (s, e) => { codes.Add(e.code); server.BroadcastAddress = IPAddress.Parse("127.255.255.255"); };
+                server.Event_ConnectionPortSucceed += (s, e) => started.Set();
+                Assert.True(started.Wait(Wait));
+                Assert.Equal(new[] { 91020004 }, codes);
+                using TcpClient client = Connect(server, 1);
+            }
+            finally
+            {
+                server?.StopListening();
+            }
+        }
+
+        [Fact]
         public void PortInUseFailsTheStartWithItsError()
         {
             TcpListener taken = new TcpListener(IPAddress.Loopback, 0);
@@ -132,6 +158,26 @@ namespace BGM.Tests
             finally
             {
                 listener.DisConnect();
+                server.StopListening();
+            }
+        }
+
+        [Fact]
+        public void AcceptingGoesOnAfterAJoinHandlerThrows()
+        {
+            TcpUdpServer server = StartFixed();
+            List<int> codes = new List<int>();
+            server.Event_Error += (s, e) => codes.Add(e.code);
+            server.Event_TcpClientConnected += (s, e) => { if (codes.Count == 0) throw new InvalidOperationException("handler"); };
+            try
+            {
+                using TcpClient first = Connect(server, 1);
+                Assert.True(SpinWait.SpinUntil(() => codes.Count == 1, Wait));
+                using TcpClient second = Connect(server, 2);
+                Assert.Equal(new[] { 91020001 }, codes);
+            }
+            finally
+            {
                 server.StopListening();
             }
         }
