@@ -52,6 +52,16 @@ namespace BGM.Tests
         }
 
         [Fact]
+        public void ErrorCodeTableTakesTheFirstRealInfo()
+        {
+            Assert.Null(new ErrorEventArgs(90000002).errorInfo);
+            ErrorCode.ErrorInfo info = new ErrorCode.ErrorInfo(ErrorCode.ErrorInfo.TipType.PopTip, "端口被占用");
+            new ErrorEventArgs(90000002, info);
+            new ErrorEventArgs(90000002, new ErrorCode.ErrorInfo(ErrorCode.ErrorInfo.TipType.Prompt, "other"));
+            Assert.Same(info, new ErrorEventArgs(90000002).errorInfo);
+        }
+
+        [Fact]
         public void RoomRecordRoundTripsAndHeadIdParses()
         {
             RoomRecordInfo record = new RoomRecordInfo("http://127.0.0.1/a", "", RoomRecordInfo.Quality.High1080P, "title", false);

@@ -31,7 +31,7 @@ namespace CalabashServiceModel.EventHandlerArgs
 
         /// <summary>
         /// Fills the shared ErrorCode dictionary the first time a code is seen. Later calls with
-        /// the same code but a different info leave the dictionary entry unchanged.
+        /// the same code but a different info leave the dictionary entry unchanged, unless it is null.
         /// </summary>
         public ErrorEventArgs(int code, ErrorCode.ErrorInfo info = null, Exception exception = null)
         {
@@ -47,7 +47,8 @@ namespace CalabashServiceModel.EventHandlerArgs
                     }
                     else
                     {
-                        // Here errorInfo is still null, so a null entry is cached for this code.
+                        // Here errorInfo is still null, so a null entry is cached for this code
+                        // until a call with a real info replaces it.
                         // Any exception from the dictionary is swallowed and errorInfo stays null.
                         ErrorCode.dictionary.Add(code, this.errorInfo);
                     }
@@ -56,9 +57,9 @@ namespace CalabashServiceModel.EventHandlerArgs
             }
             else
             {
-                if (!ErrorCode.dictionary.ContainsKey(code))
+                if (!ErrorCode.dictionary.ContainsKey(code) || ErrorCode.dictionary[code] == null)
                 {
-                    ErrorCode.dictionary.Add(code, this.errorInfo);
+                    ErrorCode.dictionary[code] = this.errorInfo;
                 }
             }
             this.exception = exception;
