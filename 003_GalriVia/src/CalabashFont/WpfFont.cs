@@ -135,10 +135,9 @@ namespace CalabashFont
                         {
                             result.Style |= System.Drawing.FontStyle.Strikeout;
                         }
-                        // Underline is stored as the Baseline decoration, not
-                        // TextDecorations.Underline; Convert2WpfFont uses the same pairing, so a
-                        // round trip keeps it.
-                        if (ReferenceEquals(decoration, TextDecorations.Baseline[0]))
+                        // Underline is stored as the Baseline decoration; Convert2WpfFont uses the
+                        // same pairing, so a round trip keeps it. TextDecorations.Underline counts too.
+                        if (ReferenceEquals(decoration, TextDecorations.Baseline[0]) || ReferenceEquals(decoration, TextDecorations.Underline[0]))
                         {
                             result.Style |= System.Drawing.FontStyle.Underline;
                         }

@@ -22,8 +22,7 @@ namespace GalriVia.Model.Protocol
         public string RoomName { get; set; }
 
         /// <summary>
-        /// Equality compares hash codes, not the fields. Two rooms are equal when their formatted
-        /// hashes match, so a hash collision between different rooms would also count as equal.
+        /// Two rooms are equal when the combined texts that GetHashCode hashes match.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -37,7 +36,8 @@ namespace GalriVia.Model.Protocol
                 return false;
             }
 
-            return (obj as UniqueRoom).GetHashCode() == this.GetHashCode();
+            UniqueRoom room = obj as UniqueRoom;
+            return string.Format("{0}|{1}", room.PlatformId, room.RoomName) == string.Format("{0}|{1}", this.PlatformId, this.RoomName);
         }
 
         /// <summary>
