@@ -31,6 +31,7 @@ namespace Stubs
         }
 
         readonly TcpListener listener;
+        readonly ConcurrentBag<TcpClient> clients = new ConcurrentBag<TcpClient>();
         int lastClientId;
         /// <summary>Registered hotkeys by function id.</summary>
         public readonly ConcurrentDictionary<int, Binding> Hotkeys = new ConcurrentDictionary<int, Binding>();
@@ -54,6 +55,7 @@ namespace Stubs
                     while (true)
                     {
                         TcpClient tcp = listener.AcceptTcpClient();
+                        clients.Add(tcp);
                         new Thread(() => Serve(tcp)) { IsBackground = true }.Start();
                     }
                 }
@@ -61,7 +63,13 @@ namespace Stubs
             }) { IsBackground = true }.Start();
         }
 
-        public void Stop() => listener.Stop();
+        /// <summary>Stops listening and closes every client's connection.</summary>
+        public void Stop()
+        {
+            listener.Stop();
+            foreach (TcpClient tcp in clients)
+                tcp.Close();
+        }
 
         /// <summary>Sends the pressed notice to the client that registered the function id.</summary>
         public bool Press(int functionId)

@@ -45,6 +45,11 @@ namespace BGM.Tests
             throw new TimeoutException(action.ToString());
         }
 
+        System.Timers.Timer Timer(string name)
+        {
+            return (System.Timers.Timer)typeof(IPCSocket).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+        }
+
         void Register()
         {
             Assert.True(client.RegisterHotkey());
@@ -94,15 +99,50 @@ namespace BGM.Tests
         }
 
         [Fact]
+        public void UnregisterOneResentAfterItsTimeoutKeepsTheOther()
+        {
+            Register();
+            // an answer slower than the response timeout, made short: the request goes out again
+            Timer("unregisterResponseTimer").Interval = 5;
+            Assert.True(client.UnRegisterHotkey(1));
+            Next(ActionType.CLIENT_UNREGISTER_REQUEST);
+            Next(ActionType.CLIENT_UNREGISTER_REQUEST);
+            Timer("unregisterResponseTimer").Interval = 5000;
+            Thread.Sleep(300);
+            Assert.Equal(new[] { 2 }, hub.Hotkeys.Keys);
+        }
+
+        [Fact]
         public void PressedNoticeCallsOnHotkeyPressedAndIsAcknowledged()
         {
             var pressed = new BlockingCollection<int>();
-            client.OnHotkeyPressed = pressed.Add;
+            var notices = new ConcurrentQueue<string>();
+            client.OnReceiveMessage += (sender, message) => { if (message.Contains("OnHotkeyPressedMessage")) notices.Enqueue(message); };
+            // the notice of 2 is already waiting when the read after the notice of 1 is posted
+            client.OnHotkeyPressed = id => { pressed.Add(id); if (id == 1) { hub.Press(2); Thread.Sleep(100); } };
             Register();
-            Assert.True(hub.Press(2));
+            Assert.True(hub.Press(1));
             Assert.True(pressed.TryTake(out int functionId, 5000));
+            Assert.Equal(1, functionId);
+            Assert.True(pressed.TryTake(out functionId, 5000));
             Assert.Equal(2, functionId);
+            Assert.Equal(1, (int)Next(ActionType.CLIENT_ON_HOTKEY_PRESSED_RESPONSE)["FunctionId"]);
             Assert.Equal(2, (int)Next(ActionType.CLIENT_ON_HOTKEY_PRESSED_RESPONSE)["FunctionId"]);
+            // each read reaches OnReceiveMessage with its own bytes
+            Assert.True(SpinWait.SpinUntil(() => notices.Count == 2, 5000));
+            Assert.Single(notices, text => text.Contains("\"FunctionId\":1,"));
+            Assert.Single(notices, text => text.Contains("\"FunctionId\":2,"));
+        }
+
+        [Fact]
+        public void ServerCloseIsReportedToOnDisconnedWithoutSetText()
+        {
+            var disconnected = new ManualResetEventSlim();
+            client.SetText = null;
+            client.OnDisconned += disconnected.Set;
+            Register();
+            hub.Stop();
+            Assert.True(disconnected.Wait(5000));
         }
 
         [Fact]
@@ -110,8 +150,7 @@ namespace BGM.Tests
         {
             Register();
             // the 30 s heartbeat timer, made short
-            var timer = (System.Timers.Timer)typeof(IPCSocket).GetField("sendHeartbeatTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
-            timer.Interval = 50;
+            Timer("sendHeartbeatTimer").Interval = 50;
             Assert.Equal(hub.Hotkeys[1].ClientId, (int)Next(ActionType.CLIENT_HEARTBEAT_REQUEST)["ClientId"]);
             string text;
             do

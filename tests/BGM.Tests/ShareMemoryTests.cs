@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading;
 using GalriVia;
 using GalriVia.ClientIPC;
 using Newtonsoft.Json;
@@ -69,6 +70,13 @@ namespace BGM.Tests
             sender.SendMessage("KeyboardStateMessageMem", JsonConvert.SerializeObject(new KeyboardStateMessage(keys, false, true, stamp + 1)));
             receiver.ReceiveMessage("KeyboardStateMessageMem");
             Assert.Equal(2, pressed.Count);
+
+            // the reader, started again while it runs, reads the next stamp on its own
+            receiver.StartReader();
+            receiver.StartReader();
+            sender.SendMessage("KeyboardStateMessageMem", JsonConvert.SerializeObject(new KeyboardStateMessage(keys, false, true, stamp + 2)));
+            Assert.True(SpinWait.SpinUntil(() => pressed.Count == 3, 5000));
+            receiver.StopReader();
             sender.Close();
             receiver.Close();
         }

@@ -91,7 +91,7 @@ namespace GalriVia.ClientIPC
 
         public void StartReader()
         {
-            if (readShareMemWorker != null && !readShareMemWorker.IsBusy)
+            if (readShareMemWorker != null && readShareMemWorker.IsBusy)
             {
                 readShareMemWorker.CancelAsync();
                 readShareMemWorker = null;

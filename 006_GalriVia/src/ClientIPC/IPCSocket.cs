@@ -36,6 +36,7 @@ namespace GalriVia.ClientIPC
 
         //客户端连接部分
         private readonly object hotkeyInfoDictionaryLocker = new object();
+        private readonly object sendMessageLocker = new object();
         private int tcpPort = -1;
         /// <summary>
         /// Stays -1 until a register response assigns the server's id. Requests sent before that
@@ -65,8 +66,8 @@ namespace GalriVia.ClientIPC
         //超时定时器
         private System.Timers.Timer heartbeatResponseTimer;             //心跳超时
         /// <summary>
-        /// Each retry count is reset only when its limit is passed. A response stops the matching
-        /// timer but leaves the count as it was.
+        /// Each retry count is reset when its limit is passed, and when a response stops the
+        /// matching timer.
         /// </summary>
         private int heartbeatResponseTimerCount = 0;
         private System.Timers.Timer registerResponseTimer;              //注册超时
@@ -75,6 +76,7 @@ namespace GalriVia.ClientIPC
         private int regUpdateResponseTimerCount = 0;
         private System.Timers.Timer unregisterResponseTimer;            //反注册超时
         private int unregisterResponseTimerCount = 0;
+        private List<HotkeyRequestInfo> unregisterRequestList;           //待响应的反注册请求
 
         public delegate void ShowMessageDelegate(string title, string message);
         public delegate void SetTextBoxContentDelegate(string content);
@@ -241,7 +243,12 @@ namespace GalriVia.ClientIPC
             }
             // The resend carries every entry in the dictionary, not only the hotkeys of the
             // request that timed out.
-            SendHotkeySettingRequest(ActionType.CLIENT_REGISTER_REQUEST, hotkeyInfoDictionary.Values.ToList<HotkeyRequestInfo>());
+            List<HotkeyRequestInfo> list;
+            lock (hotkeyInfoDictionaryLocker)
+            {
+                list = hotkeyInfoDictionary.Values.ToList<HotkeyRequestInfo>();
+            }
+            SendHotkeySettingRequest(ActionType.CLIENT_REGISTER_REQUEST, list);
         }
         private void regUpdateResponseTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
@@ -250,7 +257,12 @@ namespace GalriVia.ClientIPC
                 regUpdateResponseTimerCount = 0;
                 return;
             }
-            SendHotkeySettingRequest(ActionType.CLIENT_REG_UPDATE_REQUEST, hotkeyInfoDictionary.Values.ToList<HotkeyRequestInfo>());
+            List<HotkeyRequestInfo> list;
+            lock (hotkeyInfoDictionaryLocker)
+            {
+                list = hotkeyInfoDictionary.Values.ToList<HotkeyRequestInfo>();
+            }
+            SendHotkeySettingRequest(ActionType.CLIENT_REG_UPDATE_REQUEST, list);
         }
         private void unregisterResponseTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
@@ -259,7 +271,9 @@ namespace GalriVia.ClientIPC
                 unregisterResponseTimerCount = 0;
                 return;
             }
-            SendHotkeySettingRequest(ActionType.CLIENT_UNREGISTER_REQUEST, hotkeyInfoDictionary.Values.ToList<HotkeyRequestInfo>());
+            // The unregistered hotkeys are already gone from the dictionary: the resend carries
+            // the request that timed out.
+            SendHotkeySettingRequest(ActionType.CLIENT_UNREGISTER_REQUEST, unregisterRequestList);
         }
         //心跳消息超时
         private void heartbeatResponseTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
@@ -353,7 +367,7 @@ namespace GalriVia.ClientIPC
                 {
                     foreach (HotkeyRequestInfo info in list)
                     {
-                        lock (hotkeyInfoDictionary)
+                        lock (hotkeyInfoDictionaryLocker)
                         {
                             if (!hotkeyInfoDictionary.ContainsKey(info.FunctionId))
                             {
@@ -384,7 +398,7 @@ namespace GalriVia.ClientIPC
         {
             try
             {
-                lock (hotkeyInfoDictionary)
+                lock (hotkeyInfoDictionaryLocker)
                 {
                     if (!hotkeyInfoDictionary.ContainsKey(keyInfo.FunctionId))
                     {
@@ -596,6 +610,7 @@ namespace GalriVia.ClientIPC
                         regUpdateResponseTimer.Start();
                         break;
                     case ActionType.CLIENT_UNREGISTER_REQUEST:
+                        unregisterRequestList = list;
                         unregisterResponseTimer.Start();
                         break;
                 }
@@ -667,8 +682,11 @@ namespace GalriVia.ClientIPC
                 // Delays every send by 10 ms on whichever thread calls it, including timer and
                 // receive callback threads.
                 Thread.Sleep(10);
-                userClient.networkStream.Write(packet.RawData, 0, packet.Length);
-                userClient.networkStream.Flush();
+                lock (sendMessageLocker)
+                {
+                    userClient.networkStream.Write(packet.RawData, 0, packet.Length);
+                    userClient.networkStream.Flush();
+                }
                 ConsoleBLL.WriteLine(string.Format("向服务器发送：{1}", userClient.tcpClient.Client.RemoteEndPoint, content), ConsoleColor.White);
                 if (SetText != null)
                 {
@@ -689,8 +707,11 @@ namespace GalriVia.ClientIPC
             }
             try
             {
-                userClient.networkStream.Write(buffer, 0, buffer.Length);
-                userClient.networkStream.Flush();
+                lock (sendMessageLocker)
+                {
+                    userClient.networkStream.Write(buffer, 0, buffer.Length);
+                    userClient.networkStream.Flush();
+                }
             }
             catch (Exception ex)
             {
@@ -760,11 +781,10 @@ namespace GalriVia.ClientIPC
                     if (this.SetText != null)
                     {
                         SetText("已与服务器断开连接");
-                        // In this branch OnDisconnected fires only when SetText is also set.
-                        if (OnDisconnected != null)
-                        {
-                            OnDisconnected();
-                        }
+                    }
+                    if (OnDisconnected != null)
+                    {
+                        OnDisconnected();
                     }
                     Console.WriteLine("已与服务器断开连接");
                     this.DisConnect();
@@ -776,8 +796,8 @@ namespace GalriVia.ClientIPC
                 PacketMessage packet;
                 while ((packet = this.userClient.parser.TryParseMessage()) != null)
                 {
-                    // Packet bodies are decoded as ASCII here, while SendMessage encodes UTF-8.
-                    string tmpMsg = Encoding.ASCII.GetString(packet.MsgContent);
+                    // Packet bodies are decoded as UTF-8, as SendMessage encodes them.
+                    string tmpMsg = Encoding.UTF8.GetString(packet.MsgContent);
                     Console.WriteLine(string.Format(Encrypt.TEXT("[INFO] packet.message:{0}"), tmpMsg));
                     if (this.SetText != null)
                     {
@@ -789,12 +809,12 @@ namespace GalriVia.ClientIPC
 
                 if (this.userClient.tcpClient != null && this.userClient.tcpClient.Connected)
                 {
-                    // The next read is posted before OnReceivedMessage runs. The handler gets the
-                    // raw bytes of this read, not one message per packet.
+                    // This read is decoded before the next read is posted into the same buffer. The
+                    // handler gets the raw bytes of this read, not one message per packet.
+                    string @string = Encoding.UTF8.GetString(this.userClient.buffer, 0, count);
                     this.userClient.networkStream.BeginRead(this.userClient.buffer, 0, this.BUFFER_SIZE, ReceiveTcpMessage, this.userClient);
                     if (this.OnReceivedMessage != null)
                     {
-                        string @string = Encoding.UTF8.GetString(this.userClient.buffer, 0, count);
                         this.OnReceivedMessage(this, @string.Trim());
                     }
                 }
@@ -808,6 +828,11 @@ namespace GalriVia.ClientIPC
                         this.SetText(Encrypt.TEXT("[ERROR] 接收Tcp数据失败"));
                     }
                     Console.WriteLine(string.Format(Encrypt.TEXT("[ERROR] 接收Tcp数据失败:{0}{1}{2}"), ex2.Message, Environment.NewLine, ex2.StackTrace));
+                    // Closes the failed connection, unless a later Connect has replaced it.
+                    if (asyncResult.AsyncState == this.userClient)
+                    {
+                        this.DisConnect();
+                    }
                 }
                 else
                 {
@@ -869,14 +894,17 @@ namespace GalriVia.ClientIPC
                 // fails to deserialize the message.
                 case ActionType.SERVER_REGISTER_RESPONSE:
                     registerResponseTimer.Stop();
+                    registerResponseTimerCount = 0;
                     ProcessRegisterResponse(messageObject);
                     break;
                 case ActionType.SERVER_REG_UPDATE_RESPONSE:
                     regUpdateResponseTimer.Stop();
+                    regUpdateResponseTimerCount = 0;
                     ProcessRegUpdateResponse(messageObject);
                     break;
                 case ActionType.SERVER_UNREGISTER_RESPONSE:
                     unregisterResponseTimer.Stop();
+                    unregisterResponseTimerCount = 0;
                     ProcessUnRegisterResponse(messageObject);
                     break;
                 case ActionType.SERVER_ON_HOTKEY_PRESSED_NOTIFY:
@@ -885,6 +913,7 @@ namespace GalriVia.ClientIPC
                 //心跳返回消息，停止响应定时器
                 case ActionType.SERVER_HEARTBEAT_RESPONSE:
                     heartbeatResponseTimer.Stop();
+                    heartbeatResponseTimerCount = 0;
                     ProcessHeartbeatResponse(messageObject);
                     break;
                 default:

@@ -25,7 +25,7 @@ namespace GalriVia.ClientIPC
         public const int SCROLLLOCK = 0x91;
         public const int DELETE = 0x2E;
         public const int PAUSEBREAK = 0x13;
-        public const int PRINTSCREEN = 0x2A;
+        public const int PRINTSCREEN = 0x2C;
         public const int TAB = 0x09;
         public const int ENTER = 0x0D;
         public const int BACK = 0x08;
