@@ -26,6 +26,16 @@ namespace BGM.Tests
             return server;
         }
 
+        private static TcpUdpServer StartDefault()
+        {
+            // the workers would post to xunit's sync context, which waits for the never-ending heartbeat worker
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            TcpUdpServer server = new TcpUdpServer();
+            SynchronizationContext.SetSynchronizationContext(context);
+            return server;
+        }
+
         private static TcpClient Connect(TcpUdpServer server, int count)
         {
             TcpClient client = new TcpClient();
@@ -42,11 +52,7 @@ namespace BGM.Tests
             ManualResetEventSlim started = new ManualResetEventSlim();
             try
             {
-                // the workers would post to xunit's sync context, which waits for the never-ending heartbeat worker
-                SynchronizationContext context = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(null);
-                server = new TcpUdpServer();
-                SynchronizationContext.SetSynchronizationContext(context);
+                server = StartDefault();
                 server.BroadcastAddress = IPAddress.Loopback;
                 server.Event_ConnectionPortSucceed += (s, e) => started.Set();
                 Assert.True(started.Wait(Wait));
@@ -76,10 +82,7 @@ namespace BGM.Tests
             List<int> codes = new List<int>();
             try
             {
-                SynchronizationContext context = SynchronizationContext.Current;
-                SynchronizationContext.SetSynchronizationContext(null);
-                server = new TcpUdpServer();
-                SynchronizationContext.SetSynchronizationContext(context);
+                server = StartDefault();
                 // the first start fails on a broadcast target it cannot reach; the next one can
                 server.BroadcastAddress = IPAddress.IPv6Loopback;
                 server.Event_Error += (s, e) => { codes.Add(e.code); server.BroadcastAddress = IPAddress.Parse("127.255.255.255"); };
