@@ -129,9 +129,9 @@ namespace CalabashServiceModel.Danmu
         /// <summary>
         /// Values outside the declared devices fall back to the unknown label.
         /// </summary>
-        public static string GetClientDeviceName(ClientDevice role)
+        public static string GetClientDeviceName(ClientDevice device)
         {
-            switch (role)
+            switch (device)
             {
                 case ClientDevice.其他:
                     return Encrypt.TEXT("其他");

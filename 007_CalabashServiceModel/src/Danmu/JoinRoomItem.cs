@@ -96,9 +96,9 @@ namespace CalabashServiceModel.Danmu
         /// <summary>
         /// 获取交通工具名称
         /// </summary>
-        public string GetJoinTransportString(JoinTransport action)  
+        public string GetJoinTransportString(JoinTransport transport)  
         {
-            switch (action)
+            switch (transport)
             {
                 case JoinTransport.奔驰:
                     return Encrypt.TEXT("奔驰");
