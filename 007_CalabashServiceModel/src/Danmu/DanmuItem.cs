@@ -117,10 +117,10 @@ namespace CalabashServiceModel.Danmu
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Parse errors make the method return null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(DanmuItem));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(DanmuItem));
 
                 DanmuItem r = result as DanmuItem;
                 return r;

@@ -92,10 +92,10 @@ namespace CalabashServiceModel.Danmu
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Malformed JSON returns null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(FollowItem));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(FollowItem));
 
                 FollowItem r = result as FollowItem;
                 return r;

@@ -159,10 +159,10 @@ namespace CalabashServiceModel.Danmu
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Deserialization errors return null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(GiftItem));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(GiftItem));
 
                 GiftItem r = result as GiftItem;
                 return r;

@@ -170,10 +170,10 @@ namespace CalabashServiceModel.Danmu
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // A parse failure returns null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(JoinRoomItem));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(JoinRoomItem));
 
                 JoinRoomItem r = result as JoinRoomItem;
                 return r;

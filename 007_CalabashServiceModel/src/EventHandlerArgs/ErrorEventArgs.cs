@@ -78,10 +78,10 @@ namespace CalabashServiceModel.EventHandlerArgs
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Any parse failure is caught below and also turns into null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(ErrorEventArgs));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(ErrorEventArgs));
 
                 ErrorEventArgs r = result as ErrorEventArgs;
                 return r;

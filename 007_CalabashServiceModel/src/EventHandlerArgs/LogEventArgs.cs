@@ -54,11 +54,11 @@ namespace CalabashServiceModel.EventHandlerArgs
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Malformed JSON, or JSON that does not map to this type, makes the method return
                 // null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(LogEventArgs));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(LogEventArgs));
 
                 // The as-cast gives null rather than throwing if the result is not a LogEventArgs.
                 LogEventArgs r = result as LogEventArgs;

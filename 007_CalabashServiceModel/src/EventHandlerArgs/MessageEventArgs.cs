@@ -89,10 +89,10 @@ namespace CalabashServiceModel.EventHandlerArgs
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Deserialization failures end in the catch and return null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(MessageEventArgs));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(MessageEventArgs));
 
                 // A non-matching result becomes null through the as-cast.
                 MessageEventArgs r = result as MessageEventArgs;

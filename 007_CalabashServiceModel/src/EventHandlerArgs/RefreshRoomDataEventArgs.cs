@@ -37,10 +37,10 @@ namespace CalabashServiceModel.EventHandlerArgs
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Any exception during parsing returns null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(RefreshRoomDataEventArgs));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(RefreshRoomDataEventArgs));
 
                 // The as-cast yields null if the result is not of this type.
                 RefreshRoomDataEventArgs r = result as RefreshRoomDataEventArgs;

@@ -34,10 +34,10 @@ namespace CalabashServiceModel.EventHandlerArgs
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // Malformed JSON makes the method return null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(ReportEventArgs));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(ReportEventArgs));
 
                 // Returns null when the deserialized object is not a ReportEventArgs.
                 ReportEventArgs r = result as ReportEventArgs;
