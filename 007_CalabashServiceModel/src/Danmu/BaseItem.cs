@@ -105,9 +105,7 @@ namespace CalabashServiceModel.Danmu
                 return null;
             }
             // The queue is returned empty; no items are added to it.
-            Queue<ShowStyleItem> q = new Queue<ShowStyleItem>();
-
-            return q;
+            return new Queue<ShowStyleItem>();
         }
 
         /// <summary>

@@ -122,8 +122,7 @@ namespace CalabashServiceModel.Danmu
                 // Parse errors make the method return null.
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(DanmuItem));
 
-                DanmuItem r = result as DanmuItem;
-                return r;
+                return result as DanmuItem;
             }
             catch (Exception)
             {

@@ -97,8 +97,7 @@ namespace CalabashServiceModel.Danmu
                 // Malformed JSON returns null.
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(FollowItem));
 
-                FollowItem r = result as FollowItem;
-                return r;
+                return result as FollowItem;
             }
             catch (Exception)
             {

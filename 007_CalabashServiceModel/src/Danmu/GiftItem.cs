@@ -164,8 +164,7 @@ namespace CalabashServiceModel.Danmu
                 // Deserialization errors return null.
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(GiftItem));
 
-                GiftItem r = result as GiftItem;
-                return r;
+                return result as GiftItem;
             }
             catch (Exception)
             {

@@ -175,8 +175,7 @@ namespace CalabashServiceModel.Danmu
                 // A parse failure returns null.
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(JoinRoomItem));
 
-                JoinRoomItem r = result as JoinRoomItem;
-                return r;
+                return result as JoinRoomItem;
             }
             catch (Exception)
             {                

@@ -83,8 +83,7 @@ namespace CalabashServiceModel.EventHandlerArgs
                 // Any parse failure is caught below and also turns into null.
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(ErrorEventArgs));
 
-                ErrorEventArgs r = result as ErrorEventArgs;
-                return r;
+                return result as ErrorEventArgs;
             }
             catch (Exception)
             {

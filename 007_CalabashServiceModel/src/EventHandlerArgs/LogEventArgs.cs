@@ -61,8 +61,7 @@ namespace CalabashServiceModel.EventHandlerArgs
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(LogEventArgs));
 
                 // The as-cast gives null rather than throwing if the result is not a LogEventArgs.
-                LogEventArgs r = result as LogEventArgs;
-                return r;
+                return result as LogEventArgs;
             }
             catch (Exception)
             {

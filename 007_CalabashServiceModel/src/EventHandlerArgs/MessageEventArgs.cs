@@ -95,8 +95,7 @@ namespace CalabashServiceModel.EventHandlerArgs
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(MessageEventArgs));
 
                 // A non-matching result becomes null through the as-cast.
-                MessageEventArgs r = result as MessageEventArgs;
-                return r;
+                return result as MessageEventArgs;
             }
             catch (Exception)
             {

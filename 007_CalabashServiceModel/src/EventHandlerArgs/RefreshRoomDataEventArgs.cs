@@ -43,8 +43,7 @@ namespace CalabashServiceModel.EventHandlerArgs
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(RefreshRoomDataEventArgs));
 
                 // The as-cast yields null if the result is not of this type.
-                RefreshRoomDataEventArgs r = result as RefreshRoomDataEventArgs;
-                return r;
+                return result as RefreshRoomDataEventArgs;
             }
             catch (Exception)
             {

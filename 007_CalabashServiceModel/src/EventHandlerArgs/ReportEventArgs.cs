@@ -40,8 +40,7 @@ namespace CalabashServiceModel.EventHandlerArgs
                 var result = serializer.Deserialize(new JsonTextReader(sr), typeof(ReportEventArgs));
 
                 // Returns null when the deserialized object is not a ReportEventArgs.
-                ReportEventArgs r = result as ReportEventArgs;
-                return r;
+                return result as ReportEventArgs;
             }
             catch (Exception)
             {

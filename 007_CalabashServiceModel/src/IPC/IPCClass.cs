@@ -41,8 +41,7 @@ namespace CalabashServiceModel.IPC
                     JsonSerializer serializer = new JsonSerializer();
                     StringReader sr = new StringReader(json);
                     object o = serializer.Deserialize(new JsonTextReader(sr), typeof(IPCQueryConnect));
-                    IPCQueryConnect model = o as IPCQueryConnect;
-                    return model;
+                    return o as IPCQueryConnect;
                 }
                 catch (Exception) { }
                 return null;
@@ -75,9 +74,7 @@ namespace CalabashServiceModel.IPC
 
                     object o = serializer.Deserialize(new JsonTextReader(sr), typeof(IPCSetRoomInfoDesc));
 
-                    IPCSetRoomInfoDesc model = o as IPCSetRoomInfoDesc;
-
-                    return model;
+                    return o as IPCSetRoomInfoDesc;
                 }
                 catch (Exception) { }
                 return null;
@@ -222,9 +219,7 @@ namespace CalabashServiceModel.IPC
                 // Without type-name handling the parser cannot rebuild para as its original class.
                 object o = serializer.Deserialize(new JsonTextReader(sr), typeof(IPCMessage));
 
-                IPCMessage info = o as IPCMessage;
-
-                return info;
+                return o as IPCMessage;
             }
             catch (Exception) { }
             return null;

@@ -70,8 +70,7 @@ namespace CalabashServiceModel.Room
                 object o = serializer.Deserialize(new JsonTextReader(sr), typeof(RoomRecordInfo));
                 // The "as" cast turns a JSON null literal into a null result rather than an
                 // exception.
-                RoomRecordInfo info = o as RoomRecordInfo;
-                return info;
+                return o as RoomRecordInfo;
             }
             catch (Exception) { }
             return null;
