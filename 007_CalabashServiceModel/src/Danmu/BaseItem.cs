@@ -105,9 +105,7 @@ namespace CalabashServiceModel.Danmu
                 return null;
             }
             // The queue is returned empty; no items are added to it.
-            Queue<ShowStyleItem> q = new Queue<ShowStyleItem>();
-
-            return q;
+            return new Queue<ShowStyleItem>();
         }
 
         /// <summary>
@@ -129,9 +127,9 @@ namespace CalabashServiceModel.Danmu
         /// <summary>
         /// Values outside the declared devices fall back to the unknown label.
         /// </summary>
-        public static string GetClientDeviceName(ClientDevice role)
+        public static string GetClientDeviceName(ClientDevice device)
         {
-            switch (role)
+            switch (device)
             {
                 case ClientDevice.其他:
                     return Encrypt.TEXT("其他");

@@ -96,9 +96,9 @@ namespace CalabashServiceModel.Danmu
         /// <summary>
         /// 获取交通工具名称
         /// </summary>
-        public string GetJoinTransportString(JoinTransport action)  
+        public string GetJoinTransportString(JoinTransport transport)  
         {
-            switch (action)
+            switch (transport)
             {
                 case JoinTransport.奔驰:
                     return Encrypt.TEXT("奔驰");
@@ -170,13 +170,12 @@ namespace CalabashServiceModel.Danmu
             }
             try
             {
-                JsonSerializer _serializer = new JsonSerializer();
-                var sw = new System.IO.StringReader(json);
+                JsonSerializer serializer = new JsonSerializer();
+                var sr = new System.IO.StringReader(json);
                 // A parse failure returns null.
-                var result = _serializer.Deserialize(new JsonTextReader(sw), typeof(JoinRoomItem));
+                var result = serializer.Deserialize(new JsonTextReader(sr), typeof(JoinRoomItem));
 
-                JoinRoomItem r = result as JoinRoomItem;
-                return r;
+                return result as JoinRoomItem;
             }
             catch (Exception)
             {                
