@@ -11,7 +11,7 @@ namespace MP3Player
 		public enum State //播放状态：正在运行，暂 停和停止
 		{
 			mPlaying = 1,
-			mPuase= 2,
+			mPause= 2,
 			mStop = 3
 		}
 		public struct structMCI
@@ -39,7 +39,7 @@ namespace MP3Player
 			{
 				if (State.mPlaying == mciInfo.state)
 					return 1;
-				else if (State.mPuase == mciInfo.state)
+				else if (State.mPause == mciInfo.state)
 					return 2;
 				else
 					return 3;
@@ -49,7 +49,7 @@ namespace MP3Player
 				if (1 == value)
 					mciInfo.state = State.mPlaying;
 				else if (2 == value)
-					mciInfo.state = State.mPuase;
+					mciInfo.state = State.mPause;
 				else if (3 == value)
 					mciInfo.state = State.mStop;
 			}
@@ -115,7 +115,7 @@ namespace MP3Player
 					//给设备建立时间表:种格式方式为毫秒单位
 					ilong = APIClass.mciSendString("set media time format milliseconds", TemStr, TemStr.Length, 0);
 					mciInfo.state = State.mStop;
-					mciInfo.iVol = GetNowVolumn();
+					mciInfo.iVol = GetNowVolume();
 				}
 				catch (Exception ex)
 				{
@@ -160,12 +160,12 @@ namespace MP3Player
 		}
 
 		//暂停设备
-		public void Puase()
+		public void Pause()
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
 			ilong = APIClass.mciSendString("pause media", TemStr, TemStr.Length, 0);
-			mciInfo.state = State.mPuase;
+			mciInfo.state = State.mPause;
 		}
 
 		//循环
@@ -198,7 +198,7 @@ namespace MP3Player
 			}
 		}
 		//获得当前声音
-		public int GetNowVolumn()
+		public int GetNowVolume()
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
@@ -288,7 +288,7 @@ namespace MP3Player
 		}
 
 		//录音
-		public bool InitalDevice()
+		public bool InitDevice()
 		{
 			durLength = "";
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
