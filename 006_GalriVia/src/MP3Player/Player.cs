@@ -21,7 +21,7 @@ namespace MP3Player
 			public int iPos; //时间:位置
 			public int iVol; //音量
 			public int iBal; //声道:左右
-			public string iName;//文件名
+			public string fileName;//文件名
 			public MP3Player.State state; //播放状态
 		}
 		public structMCI mciInfo = new structMCI();
@@ -55,27 +55,27 @@ namespace MP3Player
 			}
 		}
 
-		public string PlayerNowTime(bool Tflag)
+		public string PlayerNowTime(bool elapsed)
 		{
 			int time = CurrentPosition;
 			string tmp = "";
-			if (Tflag == false)
+			if (elapsed == false)
 			{
 				time = Duration - time;
 				tmp = tmp + "-";
 			}
-			int t = time / 60;
-			int m = time % 60;
-			if (t < 10)
+			int minutes = time / 60;
+			int seconds = time % 60;
+			if (minutes < 10)
 				tmp = tmp + "0";
 			
-			tmp = tmp + t;
+			tmp = tmp + minutes;
 			tmp = tmp + ":";
 
-			if (m < 10)
+			if (seconds < 10)
 				tmp = tmp + "0";
 			
-			tmp = tmp + m;
+			tmp = tmp + seconds;
 			return tmp;
 		}
 
@@ -91,7 +91,7 @@ namespace MP3Player
 //设置播放的文件名称，附加播放文件(音乐文件)
 		public string FileName
 		{
-			get { return mciInfo.iName; }
+			get { return mciInfo.fileName; }
 			set
 			{
 				try
@@ -101,8 +101,8 @@ namespace MP3Player
 					TemStr = TemStr.PadLeft(127, Convert.ToChar(" ")); 
 					//作用：把原前面加空格成总长为n。 
 					Name = Name.PadLeft(260, Convert.ToChar(" "));
-					mciInfo.iName = value;
-					ilong = APIClass.GetShortPathName(mciInfo.iName, Name, Name.Length);
+					mciInfo.fileName = value;
+					ilong = APIClass.GetShortPathName(mciInfo.fileName, Name, Name.Length);
                                         //返回成功所复制的缓冲区中的字节数目为成功
 
                         
