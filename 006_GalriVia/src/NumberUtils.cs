@@ -162,7 +162,7 @@ namespace GalriVia
         /// 将10进制的数据转化成16进制的数据 
         /// </summary>
         /// <returns>The decimal to hex.</returns>
-        public static string ConverDecimalToHex(int deci)
+        public static string ConvertDecimalToHex(int deci)
         {
             // Negative input comes back in two's complement; -1 gives ffffffff.
             return Convert.ToString(deci, 16);
@@ -182,7 +182,7 @@ namespace GalriVia
         /// </summary>
         /// <returns>The IS numberic.</returns>
         /// <param name="value">参数值.</param>
-        public static bool IsNumberic(string value)
+        public static bool IsNumeric(string value)
         {
             return Regex.IsMatch(value, @"^[+-]?\d+$");
         }

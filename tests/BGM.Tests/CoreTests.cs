@@ -60,11 +60,11 @@ namespace BGM.Tests
         {
             Assert.Equal(42, NumberUtils.GetIntFromString("42"));
             Assert.Equal(-1, NumberUtils.GetIntFromString("4x2"));
-            Assert.True(NumberUtils.IsNumberic("-12"));
-            Assert.False(NumberUtils.IsNumberic("") || NumberUtils.IsNumberic("+"));
+            Assert.True(NumberUtils.IsNumeric("-12"));
+            Assert.False(NumberUtils.IsNumeric("") || NumberUtils.IsNumeric("+"));
             Assert.True(NumberUtils.GetBoolFromString("bad", true));
             Assert.Equal("zz", NumberUtils.ToString(35 * 36 + 35, 36));
-            Assert.Equal(255, NumberUtils.ConvertHexToDecimal(NumberUtils.ConverDecimalToHex(255)));
+            Assert.Equal(255, NumberUtils.ConvertHexToDecimal(NumberUtils.ConvertDecimalToHex(255)));
             Assert.Equal(123456789012L, ByteUtils.BytesToLong(ByteUtils.LongToBytes(123456789012L)));
             Assert.Equal(-7, IPCUtils.Convert2Int(ByteUtils.IntToBytes(-7)));
             Assert.Equal("[1, 2]", ByteUtils.Output(new byte[] { 1, 2 }));
