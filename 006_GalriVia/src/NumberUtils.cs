@@ -67,12 +67,12 @@ namespace GalriVia
         /// </summary>
         /// <returns>返回长整数.</returns>
         /// <param name="text">Long text.</param>
-        public static long GetLongFromString(string text, long defaultInt = -1)
+        public static long GetLongFromString(string text, long defaultLong = -1)
         {
             long result;
             if (!long.TryParse(text, out result))
             {
-                result = defaultInt;
+                result = defaultLong;
             }
             return result;
         }

@@ -15,7 +15,7 @@ namespace GalriVia
         /// </summary>
         /// <param name="obj">泛型参数，即某个类的实例化对象</param>
         /// <returns>属性集合和对应值</returns>
-        public static Dictionary<string, object> ChildrenFileds<T>(T obj)
+        public static Dictionary<string, object> ChildrenProperties<T>(T obj)
         {
             Dictionary<string, object> dictProper = new Dictionary<string, object>();
             foreach (PropertyInfo info in obj.GetType().GetProperties())
