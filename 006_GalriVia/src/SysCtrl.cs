@@ -27,7 +27,7 @@ namespace GalriVia
             KillSelf();
         }
 
-        public static void TaskkillByProgressName(string name)
+        public static void TaskkillByProcessName(string name)
         {
             foreach (Process process in Process.GetProcessesByName(name))
             {

@@ -64,8 +64,8 @@ namespace GalriVia.Agent
                 };
                 bgTaskkill.RunWorkerCompleted += (o, rct) => 
                 {
-                    SysCtrl.TaskkillByProgressName("agent_update");
-                    SysCtrl.TaskkillByProgressName("agent_update.vshost");
+                    SysCtrl.TaskkillByProcessName("agent_update");
+                    SysCtrl.TaskkillByProcessName("agent_update.vshost");
 
                     
                 };
