@@ -103,15 +103,15 @@ namespace GalriVia
             int x = Convert.ToInt32(left);
             int y = Convert.ToInt32(top);
             int iWidth = Convert.ToInt32(width);
-            int iHeught = Convert.ToInt32(height);
+            int iHeight = Convert.ToInt32(height);
 
             // Format16bppRgb555 stores 5 bits for each colour channel; GDI+ can draw into it,
             // unlike Format16bppArgb1555.
-            Bitmap bmp = new Bitmap(iWidth, iHeught, PixelFormat.Format16bppRgb555);
+            Bitmap bmp = new Bitmap(iWidth, iHeight, PixelFormat.Format16bppRgb555);
             using (Graphics gpanel = Graphics.FromImage(bmp))
             {
                 //设置宽高
-                gpanel.CopyFromScreen(x, y, 0, 0, new Size(iWidth, iHeught), CopyPixelOperation.SourceCopy);
+                gpanel.CopyFromScreen(x, y, 0, 0, new Size(iWidth, iHeight), CopyPixelOperation.SourceCopy);
             }
             return bmp;
         }
@@ -268,25 +268,25 @@ namespace GalriVia
         /// becomes FF FF FF FF. Returns false for a null array or one shorter than 4. Bytes past
         /// index 3 are left untouched.
         /// </summary>
-        public static bool ConvertIntToByteArray(int value, ref byte[] arry)
+        public static bool ConvertIntToByteArray(int value, ref byte[] array)
         {
-            if (arry == null)
+            if (array == null)
             {
                 return false;
             }
 
-            if (arry.Length < 4)
+            if (array.Length < 4)
             {
                 return false;
             }
             //换算的结果，最低位
-            arry[0] = (Byte)(value & 0xFF);
+            array[0] = (Byte)(value & 0xFF);
             //右移，次低位
-            arry[1] = (Byte)((value & 0xFF00) >> 8);
+            array[1] = (Byte)((value & 0xFF00) >> 8);
             //右移，次高位
-            arry[2] = (Byte)((value & 0xFF0000) >> 16);
+            array[2] = (Byte)((value & 0xFF0000) >> 16);
             //右移，最高位
-            arry[3] = (Byte)((value >> 24) & 0xFF);
+            array[3] = (Byte)((value >> 24) & 0xFF);
 
             return true;
         }
@@ -312,15 +312,15 @@ namespace GalriVia
 
         }
 
-        public static object BytesToStruct(byte[] bytes, Type strcutType)
+        public static object BytesToStruct(byte[] bytes, Type structType)
         {
-            int size = Marshal.SizeOf(strcutType);
+            int size = Marshal.SizeOf(structType);
             IntPtr buffer = Marshal.AllocHGlobal(size);
             try
             {
-                // bytes must hold at least SizeOf(strcutType) bytes, or Marshal.Copy throws.
+                // bytes must hold at least SizeOf(structType) bytes, or Marshal.Copy throws.
                 Marshal.Copy(bytes, 0, buffer, size);
-                return Marshal.PtrToStructure(buffer, strcutType);
+                return Marshal.PtrToStructure(buffer, structType);
             }
             finally
             {
