@@ -153,7 +153,7 @@ namespace GalriVia
             g.Dispose();//释放资源
             return resultBitmap;
         }
-        public static Bitmap CaptureWPFWindow()
+        public static Bitmap CaptureVirtualScreen()
         {
             // The virtual screen spans every monitor, and its X and Y can be negative. The copy
             // therefore reads from rect.X, rect.Y and writes to 0,0.
@@ -176,18 +176,18 @@ namespace GalriVia
             User32.GetWindowRect(handle, ref rect);
             int Width = rect.right - rect.left;
             int Height = rect.bottom - rect.top;
-            Bitmap m_Bitmap = new Bitmap(Width, Height, PixelFormat.Format16bppArgb1555);
+            Bitmap bitmap = new Bitmap(Width, Height, PixelFormat.Format16bppArgb1555);
             // A factor of 1 keeps the size. The copy it returns uses the default 32bpp ARGB
             // format.
-            Bitmap origin = m_Bitmap;
-            m_Bitmap = GetSmall(m_Bitmap, 1);
+            Bitmap origin = bitmap;
+            bitmap = GetSmall(bitmap, 1);
             origin.Dispose();
-            Graphics gpanel = Graphics.FromImage(m_Bitmap);
+            Graphics gpanel = Graphics.FromImage(bitmap);
 
             //设置宽高
             gpanel.CopyFromScreen(rect.left, rect.top, 0, 0, new Size(Width, Height), CopyPixelOperation.SourceCopy);
             gpanel.Dispose();
-            return m_Bitmap;
+            return bitmap;
         }
         /// <summary>
         /// 截屏函数
