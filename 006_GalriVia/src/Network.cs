@@ -22,10 +22,10 @@ namespace GalriVia
         {
             // A file named mutli.txt in the working directory overrides the browser store and is
             // returned trimmed for any url.
-            string muliCookie = "mutli.txt";
-            if (File.Exists(muliCookie))
+            string cookieFile = "mutli.txt";
+            if (File.Exists(cookieFile))
             {
-                return File.ReadAllText(muliCookie).Trim();
+                return File.ReadAllText(cookieFile).Trim();
             }
             // Size is a character count that WinINet updates in place, so a failed first call
             // leaves the needed size for the retry.
@@ -52,10 +52,10 @@ namespace GalriVia
         /// </summary>
         public static string GetCookies(string url)
         {
-            string muliCookie = "mutli.txt";
-            if (File.Exists(muliCookie))
+            string cookieFile = "mutli.txt";
+            if (File.Exists(cookieFile))
             {
-                return File.ReadAllText(muliCookie).Trim();
+                return File.ReadAllText(cookieFile).Trim();
             }
 
             uint size = 1024;
@@ -98,17 +98,17 @@ namespace GalriVia
         /// </summary>
         public static IPAddress GetAddressIP()
         {
-            IPAddress _IPAddress = null;
+            IPAddress result = null;
             // The loop never breaks, so on a multi-homed host a later address overwrites an
             // earlier one.
-            foreach (IPAddress _IPAddress_loopVariable in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
+            foreach (IPAddress address in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
             {
-                if (_IPAddress_loopVariable.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily.ToString() == "InterNetwork")
                 {
-                    _IPAddress = _IPAddress_loopVariable;
+                    result = address;
                 }
             }
-            return _IPAddress;
+            return result;
         }
 
         /// <summary>
@@ -116,14 +116,14 @@ namespace GalriVia
         /// </summary>
         /// <param name="imageFilename">保存文件路径</param>
         /// <returns></returns>
-        public static bool DownloadImage(string mimg, string imageFilename)
+        public static bool DownloadImage(string imageUrl, string imageFilename)
         {
             // Any failure, such as a bad url or an unwritable path, is printed to the console and
             // reported as false.
             try
             {
                 WebClient wc = new WebClient();
-                wc.DownloadFile(mimg, imageFilename);
+                wc.DownloadFile(imageUrl, imageFilename);
                 return true;
             }
             catch (Exception ee)
@@ -179,11 +179,11 @@ namespace GalriVia
                 HttpWebResponse webResponse = response as HttpWebResponse;
 
                 //return data convert to string.
-                StreamReader leader = new StreamReader(webResponse.GetResponseStream(), Encoding.Default);
-                returnValue = leader.ReadToEnd();
+                StreamReader reader = new StreamReader(webResponse.GetResponseStream(), Encoding.Default);
+                returnValue = reader.ReadToEnd();
 
                 //close stream.
-                leader.Close();
+                reader.Close();
                 webResponse.Close();
                 // The request stream is already closed above, so this second close has no further
                 // effect.
@@ -321,7 +321,7 @@ namespace GalriVia
         /// <returns></returns>
         public static bool NetworkPing(string ipAddress)
         {
-            bool ppingEnable = false;
+            bool pingSuccess = false;
             Ping pingSender = new Ping();
             PingOptions pingOptions = new PingOptions();
             pingOptions.DontFragment = true;
@@ -336,14 +336,14 @@ namespace GalriVia
                 PingReply reply = pingSender.Send(ipAddress, timeout, buffer, pingOptions);
                 string pingResultMsg = "";
                 pingResultMsg = reply.Status.ToString();
-                ppingEnable = pingResultMsg.Equals("Success");
+                pingSuccess = pingResultMsg.Equals("Success");
             }
             catch
             {
-                ppingEnable = false;
+                pingSuccess = false;
             }
 
-            return ppingEnable;
+            return pingSuccess;
         }
 
         /// <summary>
@@ -545,8 +545,8 @@ namespace GalriVia
         /// <returns></returns>
         public static long IpToInt(string ip)
         {
-            char[] ipPartis = new char[] { '.' };
-            string[] array = ip.Split(ipPartis);
+            char[] separators = new char[] { '.' };
+            string[] array = ip.Split(separators);
             return long.Parse(array[0]) << 24 | long.Parse(array[1]) << 16 | long.Parse(array[2]) << 8 | long.Parse(array[3]);
         }
 
@@ -570,15 +570,15 @@ namespace GalriVia
         /// <returns></returns>
         public static IPAddress LocalAddressIP()
         {
-            IPAddress _IPAddress = null;
-            foreach (IPAddress _IPAddress_loopVariable in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
+            IPAddress result = null;
+            foreach (IPAddress address in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
             {
-                if (_IPAddress_loopVariable.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily.ToString() == "InterNetwork")
                 {
-                    _IPAddress = _IPAddress_loopVariable;
+                    result = address;
                 }
             }
-            return _IPAddress;
+            return result;
         }
 
         /// <summary>
