@@ -26,7 +26,7 @@ namespace GalriVia
         public static string Decrypt(string toDecrypt, string key)
         {
             byte[] keyArray = Encoding.UTF8.GetBytes(key);
-            byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
+            byte[] toDecryptArray = Convert.FromBase64String(toDecrypt);
 
             var rDel = new System.Security.Cryptography.RijndaelManaged();
             rDel.Key = keyArray;
@@ -34,7 +34,7 @@ namespace GalriVia
             rDel.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
 
             System.Security.Cryptography.ICryptoTransform cTransform = rDel.CreateDecryptor();
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
             return Encoding.UTF8.GetString(resultArray);
         }

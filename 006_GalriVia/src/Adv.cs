@@ -144,8 +144,8 @@ namespace GalriVia
                             var url = serverModel.queryModels[lottery].picUrl;
                             // The cache file name depends only on the URL, so a picture already on
                             // disk for that URL is reused instead of downloaded again.
-                            var realadvPath = MD5String.GetMD5String(url);
-                            var path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), realadvPath);
+                            var cacheFileName = MD5String.GetMD5String(url);
+                            var path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), cacheFileName);
                             if (!System.IO.File.Exists(path))
                             {
                                 try
@@ -208,8 +208,8 @@ namespace GalriVia
                     {
                         var lottery = lotteryList[i];
                         var picUrl = serverModel.queryModels[lottery].picUrl;
-                        string realadvPath = MD5String.GetMD5String(picUrl);
-                        string path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), realadvPath);
+                        string cacheFileName = MD5String.GetMD5String(picUrl);
+                        string path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), cacheFileName);
                         if (!System.IO.File.Exists(path))
                         {
                             try

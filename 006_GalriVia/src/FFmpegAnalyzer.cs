@@ -42,7 +42,7 @@ namespace GalriVia
             {
                 return 0;
             }
-            return Format(match.Value.Replace("Duration: ", ""));
+            return ParseSeconds(match.Value.Replace("Duration: ", ""));
         }
 
         public void Cut(string video, string target, int start, int duration, Action<Boolean> action)
@@ -115,7 +115,7 @@ namespace GalriVia
         /// Parts that fail to parse count as 0, and a string without exactly three parts gives 0.
         /// For example, "01:02:03" gives 3600 + 120 + 3 = 3723.
         /// </summary>
-        private int Format(string time)
+        private int ParseSeconds(string time)
         {
             string[] values = time.Split(':');
             if (3 != values.Length)

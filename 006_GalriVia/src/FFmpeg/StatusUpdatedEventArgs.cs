@@ -14,9 +14,9 @@ namespace GalriVia.FFmpeg
 
         }
 
-        public StatusUpdatedEventArgs(FFmpegStatus progress)
+        public StatusUpdatedEventArgs(FFmpegStatus status)
         {
-            this.Status = progress;
+            this.Status = status;
         }
     }
 }
