@@ -18,26 +18,26 @@ namespace GalriVia
         public static List<int> GenerateRandomArray(int max, int length)
         {
             var result = new List<int>();
-            var newlist = new List<int>();
+            var pool = new List<int>();
 
             for (var i = 0; i < length; i++)
             {
                 // When the pool runs dry it is refilled, so if length exceeds max values repeat
                 // after each full round of 0..max-1.
-                if (newlist.Count == 0)
+                if (pool.Count == 0)
                 {
                     // With max of 0 or less the pool stays empty and the draw below throws.
                     for (var j = 0; j < max; j++)
                     {
-                        newlist.Add(j);
+                        pool.Add(j);
                     }
                 }
 
                 // Next(n) gives 0..n-1, a valid index into the remaining pool.
-                var istep = random.Next(newlist.Count);
+                var index = random.Next(pool.Count);
 
-                result.Add(newlist[istep]);
-                newlist.RemoveAt(istep);
+                result.Add(pool[index]);
+                pool.RemoveAt(index);
             }
 
             return result;
