@@ -25,7 +25,7 @@ namespace MP3Player
 			public MP3Player.State state; //播放状态
 		}
 		public structMCI mciInfo = new structMCI();
-		int ilong;
+		int apiResult;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 		private string Name = "";
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
@@ -102,7 +102,7 @@ namespace MP3Player
 					//作用：把原前面加空格成总长为n。 
 					Name = Name.PadLeft(260, Convert.ToChar(" "));
 					mciInfo.fileName = value;
-					ilong = APIClass.GetShortPathName(mciInfo.fileName, Name, Name.Length);
+					apiResult = APIClass.GetShortPathName(mciInfo.fileName, Name, Name.Length);
                                         //返回成功所复制的缓冲区中的字节数目为成功
 
                         
@@ -110,10 +110,10 @@ namespace MP3Player
 					Name = "open " + Convert.ToChar(34) + Name+ Convert.ToChar(34) + " alias media";
 
 					//先关闭已打开的文件,别名media才能再用
-					ilong = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
-					ilong = APIClass.mciSendString(Name, TemStr, TemStr.Length, 0); //建立设备
+					apiResult = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
+					apiResult = APIClass.mciSendString(Name, TemStr, TemStr.Length, 0); //建立设备
 					//给设备建立时间表:种格式方式为毫秒单位
-					ilong = APIClass.mciSendString("set media time format milliseconds", TemStr, TemStr.Length, 0);
+					apiResult = APIClass.mciSendString("set media time format milliseconds", TemStr, TemStr.Length, 0);
 					mciInfo.state = State.mStop;
 					mciInfo.iVol = GetNowVolume();
 				}
@@ -155,7 +155,7 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
 			mciInfo.state = State.mStop;
 		}
 
@@ -164,7 +164,7 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("pause media", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("pause media", TemStr, TemStr.Length, 0);
 			mciInfo.state = State.mPause;
 		}
 
@@ -173,7 +173,7 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("play media repeat", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("play media repeat", TemStr, TemStr.Length, 0);
 			SetVolumeTo(mciInfo.iVol);
 			mciInfo.state = State.mPlaying;
 		}
@@ -186,14 +186,14 @@ namespace MP3Player
 				TemStr = "";
 				steps = -steps;
 				TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-				ilong = APIClass.mciSendString("step media reverse by " + steps, TemStr, TemStr.Length, 0);
+				apiResult = APIClass.mciSendString("step media reverse by " + steps, TemStr, TemStr.Length, 0);
 				mciInfo.state = State.mPlaying;
 			}
 			else
 			{
 				TemStr = "";
 				TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-				ilong = APIClass.mciSendString("step media by " + steps, TemStr, TemStr.Length, 0);
+				apiResult = APIClass.mciSendString("step media by " + steps, TemStr, TemStr.Length, 0);
 				mciInfo.state = State.mPlaying;
 			}
 		}
@@ -202,7 +202,7 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("status media volume", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("status media volume", TemStr, TemStr.Length, 0);
 			int volume = 0;
 			int.TryParse(TemStr.Trim(), out volume);
 			return volume / 10;
@@ -214,7 +214,7 @@ namespace MP3Player
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
 			//设备音量为0到1000
-			ilong = APIClass.mciSendString("setaudio media volume to "+(volume * 10).ToString(), TemStr, 128, 0);
+			apiResult = APIClass.mciSendString("setaudio media volume to "+(volume * 10).ToString(), TemStr, 128, 0);
 			mciInfo.iVol = volume;
 		}
 
@@ -292,10 +292,10 @@ namespace MP3Player
 		{
 			durLength = "";
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("set media bitpersample 8", durLength, durLength.Length, 0);//位数
-			ilong = APIClass.mciSendString("set media samplespersec 11025", durLength, durLength.Length, 0);//频率
-			ilong = APIClass.mciSendString("set media channels 2", durLength, durLength.Length, 0);//声道
-			ilong = APIClass.mciSendString("set media format tag pcm", durLength, durLength.Length, 0);//格式
+			apiResult = APIClass.mciSendString("set media bitpersample 8", durLength, durLength.Length, 0);//位数
+			apiResult = APIClass.mciSendString("set media samplespersec 11025", durLength, durLength.Length, 0);//频率
+			apiResult = APIClass.mciSendString("set media channels 2", durLength, durLength.Length, 0);//声道
+			apiResult = APIClass.mciSendString("set media format tag pcm", durLength, durLength.Length, 0);//格式
 			return true;
 		}
 
@@ -305,11 +305,11 @@ namespace MP3Player
 			durLength = "";
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
 
-			ilong = APIClass.mciSendString("close My", durLength, durLength.Length, 0);
+			apiResult = APIClass.mciSendString("close My", durLength, durLength.Length, 0);
 			try
 			{
-				ilong = APIClass.mciSendString("open new type waveaudio alias My", durLength, durLength.Length, 0);
-				ilong = APIClass.mciSendString("record My", durLength, durLength.Length, 0);
+				apiResult = APIClass.mciSendString("open new type waveaudio alias My", durLength, durLength.Length, 0);
+				apiResult = APIClass.mciSendString("record My", durLength, durLength.Length, 0);
 			}
 			catch (Exception ex)
 			{
@@ -325,7 +325,7 @@ namespace MP3Player
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
 			try
 			{
-				ilong = APIClass.mciSendString("save My " + Convert.ToChar(34) + (path ?? "").Replace("\"", "") + Convert.ToChar(34), durLength, durLength.Length, 0);
+				apiResult = APIClass.mciSendString("save My " + Convert.ToChar(34) + (path ?? "").Replace("\"", "") + Convert.ToChar(34), durLength, durLength.Length, 0);
 				APIClass.mciSendString("close My", durLength, durLength.Length, 0);
 			}
 			catch (Exception ex)
