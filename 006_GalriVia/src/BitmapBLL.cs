@@ -234,7 +234,7 @@ namespace GalriVia
                 // lifetime. Copying into a new Bitmap lets the stream be closed in finally.
                 using (Bitmap streamBitmap = new Bitmap(stream))
                 {
-                    return new Bitmap((Image)streamBitmap);
+                    return new Bitmap(streamBitmap);
                 }
             }
             catch (ArgumentNullException ex)

@@ -248,7 +248,7 @@ namespace GalriVia
                     num++;
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(stringBuilder.ToString());
-                httpWebRequest.ContentLength = (long)bytes.Length;
+                httpWebRequest.ContentLength = bytes.Length;
                 using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
                     requestStream.Write(bytes, 0, bytes.Length);
@@ -295,7 +295,7 @@ namespace GalriVia
                     num++;
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(stringBuilder.ToString());
-                httpWebRequest.ContentLength = (long)bytes.Length;
+                httpWebRequest.ContentLength = bytes.Length;
                 using (Stream requestStream = httpWebRequest.GetRequestStream())
                 {
                     requestStream.Write(bytes, 0, bytes.Length);
