@@ -284,8 +284,7 @@ namespace GalriVia
         #endregion
         public static string ServerModelToJson(ServerModel serverModel) 
         {
-            var jsonStr = JsonConvert.SerializeObject(serverModel);
-            return jsonStr;
+            return JsonConvert.SerializeObject(serverModel);
         }
 
         /// <summary>
@@ -307,8 +306,7 @@ namespace GalriVia
                 object readReturn = serializer.Deserialize(new JsonTextReader(reader),typeof(ServerModel));
                 // "as" gives null when the JSON is the literal null, which callers treat the same
                 // as a parse failure.
-                ServerModel res = readReturn as ServerModel;
-                return res;
+                return readReturn as ServerModel;
             }
             catch { return null; }
         } 

@@ -43,8 +43,7 @@ namespace GalriVia
 
         public static byte[] ByteToBytes(byte value)
         {
-            byte[] ret = { value };
-            return ret;
+            return new byte[] { value };
         }
 
         public static byte BytesToByte(byte[] bytes)

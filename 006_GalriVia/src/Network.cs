@@ -142,8 +142,7 @@ namespace GalriVia
             // The encoding turns the form text into bytes, so the server sees exactly these bytes;
             // the text is not URL-encoded here.
             byte[] byteArray = dataEncode.GetBytes(paramData);
-            string dataToReceive = PostWebRequest(postUrl, byteArray, timeout);
-            return dataToReceive;
+            return PostWebRequest(postUrl, byteArray, timeout);
         }
 
         /// <summary>
@@ -203,8 +202,7 @@ namespace GalriVia
                         {
                             using (StreamReader sr = new StreamReader(respStream))
                             {
-                                string text = sr.ReadToEnd();
-                                return text;
+                                return sr.ReadToEnd();
                             }
                         }
                     }
