@@ -116,13 +116,13 @@ namespace GalriVia
             return bmp;
         }
         /// <summary>
-        /// Scales by iSize and truncates, so 1023 px at 0.5 gives 511 px. The caller gives up
+        /// Multiplies both sides by scale and truncates, so 1023 px at 0.5 gives 511 px. The caller gives up
         /// originBmp, which is disposed here, so it must not be used afterwards.
         /// </summary>
-        public static Bitmap PicSized(Bitmap originBmp, double iSize)
+        public static Bitmap PicSized(Bitmap originBmp, double scale)
         {
-            int width = (int)((originBmp.Width) * iSize);    //计算新宽度
-            int height = (int)((originBmp.Height) * iSize);  //计算新高度
+            int width = (int)((originBmp.Width) * scale);    //计算新宽度
+            int height = (int)((originBmp.Height) * scale);  //计算新高度
             Bitmap resultBmp = new Bitmap(width, height);
             Graphics g = Graphics.FromImage(resultBmp);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;

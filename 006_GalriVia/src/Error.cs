@@ -19,9 +19,9 @@ namespace GalriVia
 		/// <summary>
 		/// This overload ignores isShowError and always shows the message.
 		/// </summary>
-		public static void ShowError(string exception)
+		public static void ShowError(string message)
 		{
-			MessageBox.Show(Encrypt.TEXT("发生错误[4]：")+exception+Encrypt.TEXT(" ,如需帮助，请加群") + Contact.qqNumber);
+			MessageBox.Show(Encrypt.TEXT("发生错误[4]：")+message+Encrypt.TEXT(" ,如需帮助，请加群") + Contact.qqNumber);
 		}
 		
 	}
