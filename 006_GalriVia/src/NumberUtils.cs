@@ -180,7 +180,7 @@ namespace GalriVia
         /// <summary>
         /// 判断是否是整数
         /// </summary>
-        /// <returns>The IS numberic.</returns>
+        /// <returns>Whether the value is a whole number.</returns>
         /// <param name="value">参数值.</param>
         public static bool IsNumeric(string value)
         {
