@@ -144,8 +144,8 @@ namespace GalriVia
                             var url = serverModel.queryModels[lottery].picUrl;
                             // The cache file name depends only on the URL, so a picture already on
                             // disk for that URL is reused instead of downloaded again.
-                            var realadvPath = MD5String.GetMD5String(url);
-                            var path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), realadvPath);
+                            var cacheFileName = MD5String.GetMD5String(url);
+                            var path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), cacheFileName);
                             if (!System.IO.File.Exists(path))
                             {
                                 try
@@ -208,8 +208,8 @@ namespace GalriVia
                     {
                         var lottery = lotteryList[i];
                         var picUrl = serverModel.queryModels[lottery].picUrl;
-                        string realadvPath = MD5String.GetMD5String(picUrl);
-                        string path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), realadvPath);
+                        string cacheFileName = MD5String.GetMD5String(picUrl);
+                        string path = Path.Combine(Environment.GetEnvironmentVariable(Encrypt.TEXT("TMP")), cacheFileName);
                         if (!System.IO.File.Exists(path))
                         {
                             try
@@ -284,8 +284,7 @@ namespace GalriVia
         #endregion
         public static string ServerModelToJson(ServerModel serverModel) 
         {
-            var jsonStr = JsonConvert.SerializeObject(serverModel);
-            return jsonStr;
+            return JsonConvert.SerializeObject(serverModel);
         }
 
         /// <summary>
@@ -307,8 +306,7 @@ namespace GalriVia
                 object readReturn = serializer.Deserialize(new JsonTextReader(reader),typeof(ServerModel));
                 // "as" gives null when the JSON is the literal null, which callers treat the same
                 // as a parse failure.
-                ServerModel res = readReturn as ServerModel;
-                return res;
+                return readReturn as ServerModel;
             }
             catch { return null; }
         } 

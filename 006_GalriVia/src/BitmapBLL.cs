@@ -103,26 +103,26 @@ namespace GalriVia
             int x = Convert.ToInt32(left);
             int y = Convert.ToInt32(top);
             int iWidth = Convert.ToInt32(width);
-            int iHeught = Convert.ToInt32(height);
+            int iHeight = Convert.ToInt32(height);
 
             // Format16bppRgb555 stores 5 bits for each colour channel; GDI+ can draw into it,
             // unlike Format16bppArgb1555.
-            Bitmap bmp = new Bitmap(iWidth, iHeught, PixelFormat.Format16bppRgb555);
+            Bitmap bmp = new Bitmap(iWidth, iHeight, PixelFormat.Format16bppRgb555);
             using (Graphics gpanel = Graphics.FromImage(bmp))
             {
                 //设置宽高
-                gpanel.CopyFromScreen(x, y, 0, 0, new Size(iWidth, iHeught), CopyPixelOperation.SourceCopy);
+                gpanel.CopyFromScreen(x, y, 0, 0, new Size(iWidth, iHeight), CopyPixelOperation.SourceCopy);
             }
             return bmp;
         }
         /// <summary>
-        /// Scales by iSize and truncates, so 1023 px at 0.5 gives 511 px. The caller gives up
+        /// Multiplies both sides by scale and truncates, so 1023 px at 0.5 gives 511 px. The caller gives up
         /// originBmp, which is disposed here, so it must not be used afterwards.
         /// </summary>
-        public static Bitmap PicSized(Bitmap originBmp, double iSize)
+        public static Bitmap PicSized(Bitmap originBmp, double scale)
         {
-            int width = (int)((originBmp.Width) * iSize);    //计算新宽度
-            int height = (int)((originBmp.Height) * iSize);  //计算新高度
+            int width = (int)((originBmp.Width) * scale);    //计算新宽度
+            int height = (int)((originBmp.Height) * scale);  //计算新高度
             Bitmap resultBmp = new Bitmap(width, height);
             Graphics g = Graphics.FromImage(resultBmp);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
@@ -153,7 +153,7 @@ namespace GalriVia
             g.Dispose();//释放资源
             return resultBitmap;
         }
-        public static Bitmap CaptureWPFWindow()
+        public static Bitmap CaptureVirtualScreen()
         {
             // The virtual screen spans every monitor, and its X and Y can be negative. The copy
             // therefore reads from rect.X, rect.Y and writes to 0,0.
@@ -176,18 +176,18 @@ namespace GalriVia
             User32.GetWindowRect(handle, ref rect);
             int Width = rect.right - rect.left;
             int Height = rect.bottom - rect.top;
-            Bitmap m_Bitmap = new Bitmap(Width, Height, PixelFormat.Format16bppArgb1555);
+            Bitmap bitmap = new Bitmap(Width, Height, PixelFormat.Format16bppArgb1555);
             // A factor of 1 keeps the size. The copy it returns uses the default 32bpp ARGB
             // format.
-            Bitmap origin = m_Bitmap;
-            m_Bitmap = GetSmall(m_Bitmap, 1);
+            Bitmap origin = bitmap;
+            bitmap = GetSmall(bitmap, 1);
             origin.Dispose();
-            Graphics gpanel = Graphics.FromImage(m_Bitmap);
+            Graphics gpanel = Graphics.FromImage(bitmap);
 
             //设置宽高
             gpanel.CopyFromScreen(rect.left, rect.top, 0, 0, new Size(Width, Height), CopyPixelOperation.SourceCopy);
             gpanel.Dispose();
-            return m_Bitmap;
+            return bitmap;
         }
         /// <summary>
         /// 截屏函数
@@ -234,7 +234,7 @@ namespace GalriVia
                 // lifetime. Copying into a new Bitmap lets the stream be closed in finally.
                 using (Bitmap streamBitmap = new Bitmap(stream))
                 {
-                    return new Bitmap((Image)streamBitmap);
+                    return new Bitmap(streamBitmap);
                 }
             }
             catch (ArgumentNullException ex)
@@ -268,25 +268,25 @@ namespace GalriVia
         /// becomes FF FF FF FF. Returns false for a null array or one shorter than 4. Bytes past
         /// index 3 are left untouched.
         /// </summary>
-        public static bool ConvertIntToByteArray(int value, ref byte[] arry)
+        public static bool ConvertIntToByteArray(int value, ref byte[] array)
         {
-            if (arry == null)
+            if (array == null)
             {
                 return false;
             }
 
-            if (arry.Length < 4)
+            if (array.Length < 4)
             {
                 return false;
             }
             //换算的结果，最低位
-            arry[0] = (Byte)(value & 0xFF);
+            array[0] = (Byte)(value & 0xFF);
             //右移，次低位
-            arry[1] = (Byte)((value & 0xFF00) >> 8);
+            array[1] = (Byte)((value & 0xFF00) >> 8);
             //右移，次高位
-            arry[2] = (Byte)((value & 0xFF0000) >> 16);
+            array[2] = (Byte)((value & 0xFF0000) >> 16);
             //右移，最高位
-            arry[3] = (Byte)((value >> 24) & 0xFF);
+            array[3] = (Byte)((value >> 24) & 0xFF);
 
             return true;
         }
@@ -312,15 +312,15 @@ namespace GalriVia
 
         }
 
-        public static object BytesToStruct(byte[] bytes, Type strcutType)
+        public static object BytesToStruct(byte[] bytes, Type structType)
         {
-            int size = Marshal.SizeOf(strcutType);
+            int size = Marshal.SizeOf(structType);
             IntPtr buffer = Marshal.AllocHGlobal(size);
             try
             {
-                // bytes must hold at least SizeOf(strcutType) bytes, or Marshal.Copy throws.
+                // bytes must hold at least SizeOf(structType) bytes, or Marshal.Copy throws.
                 Marshal.Copy(bytes, 0, buffer, size);
-                return Marshal.PtrToStructure(buffer, strcutType);
+                return Marshal.PtrToStructure(buffer, structType);
             }
             finally
             {

@@ -67,12 +67,12 @@ namespace GalriVia
         /// </summary>
         /// <returns>返回长整数.</returns>
         /// <param name="text">Long text.</param>
-        public static long GetLongFromString(string text, long defaultInt = -1)
+        public static long GetLongFromString(string text, long defaultLong = -1)
         {
             long result;
             if (!long.TryParse(text, out result))
             {
-                result = defaultInt;
+                result = defaultLong;
             }
             return result;
         }
@@ -162,7 +162,7 @@ namespace GalriVia
         /// 将10进制的数据转化成16进制的数据 
         /// </summary>
         /// <returns>The decimal to hex.</returns>
-        public static string ConverDecimalToHex(int deci)
+        public static string ConvertDecimalToHex(int deci)
         {
             // Negative input comes back in two's complement; -1 gives ffffffff.
             return Convert.ToString(deci, 16);
@@ -180,9 +180,9 @@ namespace GalriVia
         /// <summary>
         /// 判断是否是整数
         /// </summary>
-        /// <returns>The IS numberic.</returns>
+        /// <returns>Whether the value is a whole number.</returns>
         /// <param name="value">参数值.</param>
-        public static bool IsNumberic(string value)
+        public static bool IsNumeric(string value)
         {
             return Regex.IsMatch(value, @"^[+-]?\d+$");
         }

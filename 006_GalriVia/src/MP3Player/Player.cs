@@ -11,7 +11,7 @@ namespace MP3Player
 		public enum State //播放状态：正在运行，暂 停和停止
 		{
 			mPlaying = 1,
-			mPuase= 2,
+			mPause= 2,
 			mStop = 3
 		}
 		public struct structMCI
@@ -21,11 +21,11 @@ namespace MP3Player
 			public int iPos; //时间:位置
 			public int iVol; //音量
 			public int iBal; //声道:左右
-			public string iName;//文件名
+			public string fileName;//文件名
 			public MP3Player.State state; //播放状态
 		}
 		public structMCI mciInfo = new structMCI();
-		int ilong;
+		int apiResult;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 		private string Name = "";
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
@@ -39,7 +39,7 @@ namespace MP3Player
 			{
 				if (State.mPlaying == mciInfo.state)
 					return 1;
-				else if (State.mPuase == mciInfo.state)
+				else if (State.mPause == mciInfo.state)
 					return 2;
 				else
 					return 3;
@@ -49,33 +49,33 @@ namespace MP3Player
 				if (1 == value)
 					mciInfo.state = State.mPlaying;
 				else if (2 == value)
-					mciInfo.state = State.mPuase;
+					mciInfo.state = State.mPause;
 				else if (3 == value)
 					mciInfo.state = State.mStop;
 			}
 		}
 
-		public string PlayerNowTime(bool Tflag)
+		public string PlayerNowTime(bool elapsed)
 		{
 			int time = CurrentPosition;
 			string tmp = "";
-			if (Tflag == false)
+			if (elapsed == false)
 			{
 				time = Duration - time;
 				tmp = tmp + "-";
 			}
-			int t = time / 60;
-			int m = time % 60;
-			if (t < 10)
+			int minutes = time / 60;
+			int seconds = time % 60;
+			if (minutes < 10)
 				tmp = tmp + "0";
 			
-			tmp = tmp + t;
+			tmp = tmp + minutes;
 			tmp = tmp + ":";
 
-			if (m < 10)
+			if (seconds < 10)
 				tmp = tmp + "0";
 			
-			tmp = tmp + m;
+			tmp = tmp + seconds;
 			return tmp;
 		}
 
@@ -91,7 +91,7 @@ namespace MP3Player
 //设置播放的文件名称，附加播放文件(音乐文件)
 		public string FileName
 		{
-			get { return mciInfo.iName; }
+			get { return mciInfo.fileName; }
 			set
 			{
 				try
@@ -101,8 +101,8 @@ namespace MP3Player
 					TemStr = TemStr.PadLeft(127, Convert.ToChar(" ")); 
 					//作用：把原前面加空格成总长为n。 
 					Name = Name.PadLeft(260, Convert.ToChar(" "));
-					mciInfo.iName = value;
-					ilong = APIClass.GetShortPathName(mciInfo.iName, Name, Name.Length);
+					mciInfo.fileName = value;
+					apiResult = APIClass.GetShortPathName(mciInfo.fileName, Name, Name.Length);
                                         //返回成功所复制的缓冲区中的字节数目为成功
 
                         
@@ -110,12 +110,12 @@ namespace MP3Player
 					Name = "open " + Convert.ToChar(34) + Name+ Convert.ToChar(34) + " alias media";
 
 					//先关闭已打开的文件,别名media才能再用
-					ilong = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
-					ilong = APIClass.mciSendString(Name, TemStr, TemStr.Length, 0); //建立设备
+					apiResult = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
+					apiResult = APIClass.mciSendString(Name, TemStr, TemStr.Length, 0); //建立设备
 					//给设备建立时间表:种格式方式为毫秒单位
-					ilong = APIClass.mciSendString("set media time format milliseconds", TemStr, TemStr.Length, 0);
+					apiResult = APIClass.mciSendString("set media time format milliseconds", TemStr, TemStr.Length, 0);
 					mciInfo.state = State.mStop;
-					mciInfo.iVol = GetNowVolumn();
+					mciInfo.iVol = GetNowVolume();
 				}
 				catch (Exception ex)
 				{
@@ -155,17 +155,17 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("close media", TemStr, TemStr.Length, 0);
 			mciInfo.state = State.mStop;
 		}
 
 		//暂停设备
-		public void Puase()
+		public void Pause()
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("pause media", TemStr, TemStr.Length, 0);
-			mciInfo.state = State.mPuase;
+			apiResult = APIClass.mciSendString("pause media", TemStr, TemStr.Length, 0);
+			mciInfo.state = State.mPause;
 		}
 
 		//循环
@@ -173,7 +173,7 @@ namespace MP3Player
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("play media repeat", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("play media repeat", TemStr, TemStr.Length, 0);
 			SetVolumeTo(mciInfo.iVol);
 			mciInfo.state = State.mPlaying;
 		}
@@ -186,23 +186,23 @@ namespace MP3Player
 				TemStr = "";
 				steps = -steps;
 				TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-				ilong = APIClass.mciSendString("step media reverse by " + steps, TemStr, TemStr.Length, 0);
+				apiResult = APIClass.mciSendString("step media reverse by " + steps, TemStr, TemStr.Length, 0);
 				mciInfo.state = State.mPlaying;
 			}
 			else
 			{
 				TemStr = "";
 				TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-				ilong = APIClass.mciSendString("step media by " + steps, TemStr, TemStr.Length, 0);
+				apiResult = APIClass.mciSendString("step media by " + steps, TemStr, TemStr.Length, 0);
 				mciInfo.state = State.mPlaying;
 			}
 		}
 		//获得当前声音
-		public int GetNowVolumn()
+		public int GetNowVolume()
 		{
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("status media volume", TemStr, TemStr.Length, 0);
+			apiResult = APIClass.mciSendString("status media volume", TemStr, TemStr.Length, 0);
 			int volume = 0;
 			int.TryParse(TemStr.Trim(), out volume);
 			return volume / 10;
@@ -214,7 +214,7 @@ namespace MP3Player
 			TemStr = "";
 			TemStr = TemStr.PadLeft(128, Convert.ToChar(" "));
 			//设备音量为0到1000
-			ilong = APIClass.mciSendString("setaudio media volume to "+(volume * 10).ToString(), TemStr, 128, 0);
+			apiResult = APIClass.mciSendString("setaudio media volume to "+(volume * 10).ToString(), TemStr, 128, 0);
 			mciInfo.iVol = volume;
 		}
 
@@ -288,14 +288,14 @@ namespace MP3Player
 		}
 
 		//录音
-		public bool InitalDevice()
+		public bool InitDevice()
 		{
 			durLength = "";
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
-			ilong = APIClass.mciSendString("set media bitpersample 8", durLength, durLength.Length, 0);//位数
-			ilong = APIClass.mciSendString("set media samplespersec 11025", durLength, durLength.Length, 0);//频率
-			ilong = APIClass.mciSendString("set media channels 2", durLength, durLength.Length, 0);//声道
-			ilong = APIClass.mciSendString("set media format tag pcm", durLength, durLength.Length, 0);//格式
+			apiResult = APIClass.mciSendString("set media bitpersample 8", durLength, durLength.Length, 0);//位数
+			apiResult = APIClass.mciSendString("set media samplespersec 11025", durLength, durLength.Length, 0);//频率
+			apiResult = APIClass.mciSendString("set media channels 2", durLength, durLength.Length, 0);//声道
+			apiResult = APIClass.mciSendString("set media format tag pcm", durLength, durLength.Length, 0);//格式
 			return true;
 		}
 
@@ -305,11 +305,11 @@ namespace MP3Player
 			durLength = "";
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
 
-			ilong = APIClass.mciSendString("close My", durLength, durLength.Length, 0);
+			apiResult = APIClass.mciSendString("close My", durLength, durLength.Length, 0);
 			try
 			{
-				ilong = APIClass.mciSendString("open new type waveaudio alias My", durLength, durLength.Length, 0);
-				ilong = APIClass.mciSendString("record My", durLength, durLength.Length, 0);
+				apiResult = APIClass.mciSendString("open new type waveaudio alias My", durLength, durLength.Length, 0);
+				apiResult = APIClass.mciSendString("record My", durLength, durLength.Length, 0);
 			}
 			catch (Exception ex)
 			{
@@ -325,7 +325,7 @@ namespace MP3Player
 			durLength = durLength.PadLeft(128, Convert.ToChar(" "));
 			try
 			{
-				ilong = APIClass.mciSendString("save My " + Convert.ToChar(34) + (path ?? "").Replace("\"", "") + Convert.ToChar(34), durLength, durLength.Length, 0);
+				apiResult = APIClass.mciSendString("save My " + Convert.ToChar(34) + (path ?? "").Replace("\"", "") + Convert.ToChar(34), durLength, durLength.Length, 0);
 				APIClass.mciSendString("close My", durLength, durLength.Length, 0);
 			}
 			catch (Exception ex)
