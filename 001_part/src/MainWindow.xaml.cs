@@ -743,7 +743,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void VersionButton_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        new AboutWindow().method_0(AppOptions.string_0).method_1(AppOptions.string_1).method_2(AgentSettings.string_0).method_3(AgentSettings.string_1).method_4(AppOptions.string_2).method_5(AppOptions.string_4).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+        new AboutWindow().SetProduct(AppOptions.string_0).SetDescription(AppOptions.string_1).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.string_1).SetCopyright(AppOptions.string_2).SetSite(AppOptions.string_4).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
             .Show();
     }
 
@@ -901,7 +901,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.OrangeOutline, true);
                 break;
             default:
-                new MessageDialog().method_4(GalriVia.Encrypt.TEXT("应用字体样式")).method_5(GalriVia.Encrypt.TEXT("请选择字体样式后重试"))
+                new MessageDialog().SetTitle(GalriVia.Encrypt.TEXT("应用字体样式")).SetMessage(GalriVia.Encrypt.TEXT("请选择字体样式后重试"))
                     .ShowDialog();
                 break;
         }
@@ -1030,7 +1030,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             }
             if (showResult)
             {
-                new MessageDialog().method_4(GalriVia.Encrypt.TEXT("应用字体样式")).method_5(GalriVia.Encrypt.TEXT("应用字体样式成功"))
+                new MessageDialog().SetTitle(GalriVia.Encrypt.TEXT("应用字体样式")).SetMessage(GalriVia.Encrypt.TEXT("应用字体样式成功"))
                     .ShowDialog();
             }
         }
@@ -1045,7 +1045,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         if (!AppOptions.bool_0)
         {
-            new AboutWindow().method_0(AppOptions.string_0).method_1(AppOptions.string_1).method_2(AgentSettings.string_0).method_3(AgentSettings.string_1).method_4(AppOptions.string_2).method_5(AppOptions.string_4).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+            new AboutWindow().SetProduct(AppOptions.string_0).SetDescription(AppOptions.string_1).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.string_1).SetCopyright(AppOptions.string_2).SetSite(AppOptions.string_4).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
                 .Show();
         }
     }
@@ -1078,7 +1078,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             text += GalriVia.Encrypt.TEXT("2.请使用OBS Studio推流直播，在来源中添加“云雀桌面歌词显示”；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("3.在播放器开始播放音乐，即可直播；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("4.歌词样式请直接在音乐播放器上设置，插件会实时响应。");
-            MessageDialog tipDialog = new MessageDialog().method_4(GalriVia.Encrypt.TEXT("提示")).method_5(text);
+            MessageDialog tipDialog = new MessageDialog().SetTitle(GalriVia.Encrypt.TEXT("提示")).SetMessage(text);
             tipDialog.Width = 400.0;
             tipDialog.Height = 195.0;
             tipDialog.Show();
@@ -1118,7 +1118,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             text += GalriVia.Encrypt.TEXT("2.请使用OBS Studio作为推流工具，并在来源中添加“云雀桌面歌词显示”；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("3.在插件控制台上把模式打开，切换为“ON”；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("4.在播放器中开始播放音乐。");
-            MessageDialog tipDialog = new MessageDialog().method_4(GalriVia.Encrypt.TEXT("提示")).method_5(text);
+            MessageDialog tipDialog = new MessageDialog().SetTitle(GalriVia.Encrypt.TEXT("提示")).SetMessage(text);
             tipDialog.Width = 400.0;
             tipDialog.Height = 207.0;
             tipDialog.Show();
@@ -1283,7 +1283,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         this.isUpdateDialogOpen = true;
         MessageDialog dialog = new MessageDialog();
-        dialog.method_4(GalriVia.Encrypt.TEXT("检查更新")).method_5(GalriVia.Encrypt.TEXT("恭喜您, 当前已是最新版本"));
+        dialog.SetTitle(GalriVia.Encrypt.TEXT("检查更新")).SetMessage(GalriVia.Encrypt.TEXT("恭喜您, 当前已是最新版本"));
         dialog.Closing += delegate (object closingSender, CancelEventArgs closingArgs)
         {
             this.isUpdateDialogOpen = false;
@@ -1304,7 +1304,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         this.isUpdateDialogOpen = true;
         MessageDialog dialog = new MessageDialog();
-        dialog.method_4(GalriVia.Encrypt.TEXT("检查更新")).method_5(GalriVia.Encrypt.TEXT("恭喜您, 当前已是最新版本"));
+        dialog.SetTitle(GalriVia.Encrypt.TEXT("检查更新")).SetMessage(GalriVia.Encrypt.TEXT("恭喜您, 当前已是最新版本"));
         dialog.Closing += delegate (object closingSender, CancelEventArgs closingArgs)
         {
             this.isUpdateDialogOpen = false;
@@ -1339,14 +1339,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         public void ShowUpdateDialog()
         {
             this.Owner.isUpdateDialogOpen = true;
-            UpdateDialog dialog = new UpdateDialog().method_4(GalriVia.Encrypt.TEXT("发现新版本")).method_5(this.UpdateNotes + Environment.NewLine + GalriVia.Encrypt.TEXT("版本号:") + this.Version + Environment.NewLine + GalriVia.Encrypt.TEXT("下载地址:") + this.DownloadUrl + Environment.NewLine).method_6(this.DownloadUrl);
+            UpdateDialog dialog = new UpdateDialog().SetTitle(GalriVia.Encrypt.TEXT("发现新版本")).SetMessage(this.UpdateNotes + Environment.NewLine + GalriVia.Encrypt.TEXT("版本号:") + this.Version + Environment.NewLine + GalriVia.Encrypt.TEXT("下载地址:") + this.DownloadUrl + Environment.NewLine).SetDownloadUrl(this.DownloadUrl);
             dialog.Closing += delegate (object closingSender, CancelEventArgs closingArgs)
             {
                 this.Owner.isUpdateDialogOpen = false;
                 this.Owner.UpdateCheckText.IsEnabled = true;
             };
             dialog.ShowDialog();
-            if (dialog.method_3() == UpdateDialog.UpdateDialogResult.const_12)
+            if (dialog.GetResult() == UpdateDialog.UpdateDialogResult.const_12)
             {
                 RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(GalriVia.Encrypt.TEXT("http\\shell\\open\\command\\"));
                 string command = registryKey.GetValue("").ToString();
@@ -1359,7 +1359,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 Process.Start(fileName, arguments);
                 return;
             }
-            if (dialog.method_3() == UpdateDialog.UpdateDialogResult.const_21)
+            if (dialog.GetResult() == UpdateDialog.UpdateDialogResult.const_21)
             {
                 MainWindow.Instance.ScheduleExit();
             }

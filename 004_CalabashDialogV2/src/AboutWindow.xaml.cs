@@ -16,7 +16,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Product name.
         /// </summary>
-        public AboutWindow method_0(string text)
+        public AboutWindow SetProduct(string text)
         {
             this.ProductText.Text = text;
             return this;
@@ -25,7 +25,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Description.
         /// </summary>
-        public AboutWindow method_1(string text)
+        public AboutWindow SetDescription(string text)
         {
             this.DescriptionText.Text = text;
             return this;
@@ -34,7 +34,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Version.
         /// </summary>
-        public AboutWindow method_2(string text)
+        public AboutWindow SetVersion(string text)
         {
             this.VersionRun.Text = text;
             return this;
@@ -43,7 +43,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Version date.
         /// </summary>
-        public AboutWindow method_3(string text)
+        public AboutWindow SetVersionDate(string text)
         {
             this.VersionDateRun.Text = text;
             return this;
@@ -52,7 +52,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Copyright.
         /// </summary>
-        public AboutWindow method_4(string text)
+        public AboutWindow SetCopyright(string text)
         {
             this.CopyrightText.Text = text;
             return this;
@@ -61,7 +61,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Web site.
         /// </summary>
-        public AboutWindow method_5(string text)
+        public AboutWindow SetSite(string text)
         {
             this.SiteRun.Text = text;
             return this;
@@ -70,7 +70,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// QQ group.
         /// </summary>
-        public AboutWindow method_6(string text)
+        public AboutWindow SetQqGroup(string text)
         {
             this.QqGroupRun.Text = text;
             return this;

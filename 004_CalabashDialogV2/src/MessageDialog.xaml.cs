@@ -15,7 +15,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Sets the title.
         /// </summary>
-        public MessageDialog method_4(string title)
+        public MessageDialog SetTitle(string title)
         {
             this.Title = title;
             return this;
@@ -24,7 +24,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Sets the message.
         /// </summary>
-        public MessageDialog method_5(string text)
+        public MessageDialog SetMessage(string text)
         {
             this.MessageText.Text = text;
             return this;

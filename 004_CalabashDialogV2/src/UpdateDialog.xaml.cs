@@ -4,7 +4,7 @@ namespace CalabashDialogV2
 {
     /// <summary>
     /// Tells of a new version and lets the user download it or exit the program. The caller reads
-    /// the choice with method_3 after ShowDialog; closing the window without a choice gives null.
+    /// the choice with GetResult after ShowDialog; closing the window without a choice gives null.
     /// </summary>
     public partial class UpdateDialog : Window
     {
@@ -23,7 +23,7 @@ namespace CalabashDialogV2
             InitializeComponent();
         }
 
-        public UpdateDialogResult? method_3()
+        public UpdateDialogResult? GetResult()
         {
             return this.result;
         }
@@ -31,7 +31,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Sets the title.
         /// </summary>
-        public UpdateDialog method_4(string title)
+        public UpdateDialog SetTitle(string title)
         {
             this.Title = title;
             return this;
@@ -40,7 +40,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Sets the message.
         /// </summary>
-        public UpdateDialog method_5(string text)
+        public UpdateDialog SetMessage(string text)
         {
             this.MessageText.Text = text;
             return this;
@@ -49,7 +49,7 @@ namespace CalabashDialogV2
         /// <summary>
         /// Shows the download address where it can be copied.
         /// </summary>
-        public UpdateDialog method_6(string downloadUrl)
+        public UpdateDialog SetDownloadUrl(string downloadUrl)
         {
             this.UrlTextBox.Text = downloadUrl;
             return this;
