@@ -1346,7 +1346,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.Owner.UpdateCheckText.IsEnabled = true;
             };
             dialog.ShowDialog();
-            if (dialog.GetResult() == UpdateDialog.UpdateDialogResult.const_12)
+            if (dialog.GetResult() == UpdateDialog.UpdateDialogResult.Download)
             {
                 RegistryKey registryKey = Registry.ClassesRoot.OpenSubKey(GalriVia.Encrypt.TEXT("http\\shell\\open\\command\\"));
                 string command = registryKey.GetValue("").ToString();
@@ -1359,7 +1359,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 Process.Start(fileName, arguments);
                 return;
             }
-            if (dialog.GetResult() == UpdateDialog.UpdateDialogResult.const_21)
+            if (dialog.GetResult() == UpdateDialog.UpdateDialogResult.Exit)
             {
                 MainWindow.Instance.ScheduleExit();
             }

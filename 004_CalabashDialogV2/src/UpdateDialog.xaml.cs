@@ -11,9 +11,9 @@ namespace CalabashDialogV2
         public enum UpdateDialogResult
         {
             /// <summary>download</summary>
-            const_12,
+            Download,
             /// <summary>exit</summary>
-            const_21
+            Exit
         }
 
         private UpdateDialogResult? result;
@@ -57,13 +57,13 @@ namespace CalabashDialogV2
 
         private void DownloadButton_Click(object sender, RoutedEventArgs e)
         {
-            this.result = UpdateDialogResult.const_12;
+            this.result = UpdateDialogResult.Download;
             this.Close();
         }
 
         private void ExitButton_Click(object sender, RoutedEventArgs e)
         {
-            this.result = UpdateDialogResult.const_21;
+            this.result = UpdateDialogResult.Exit;
             this.Close();
         }
     }
