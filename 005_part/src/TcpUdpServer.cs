@@ -166,21 +166,21 @@ public class TcpUdpServer
     {
       if (result == null)
         return;
-      TcpListener asyncState = result.AsyncState as TcpListener;
-      if (asyncState == null)
+      TcpListener listener = result.AsyncState as TcpListener;
+      if (listener == null)
         return;
-      ClientConnection connection = new ClientConnection(asyncState.EndAcceptTcpClient(result), (UdpClient) null);
+      ClientConnection connection = new ClientConnection(listener.EndAcceptTcpClient(result), (UdpClient) null);
       // Queued before anything about this client can throw, so one failed client does not end the
       // accepting.
-      asyncState.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
+      listener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
       ClientSession session = new ClientSession(connection);
-      byte[] numArray = new byte[this.bufferSize];
-      ReceiveState state = new ReceiveState(session, numArray);
+      byte[] buffer = new byte[this.bufferSize];
+      ReceiveState state = new ReceiveState(session, buffer);
       if (connection.TcpSocket == null)
         return;
       // The read is started before the session joins the list, so a read callback may run while
       // the session is not yet listed.
-      connection.TcpSocket.GetStream().BeginRead(numArray, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
+      connection.TcpSocket.GetStream().BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
       if (this.Clients == null)
         this.Clients = new List<ClientSession>();
       lock (this.Clients)
@@ -244,20 +244,20 @@ public class TcpUdpServer
     {
       if (result == null)
         return;
-      ReceiveState asyncState = result.AsyncState as ReceiveState;
-      if (asyncState == null)
+      ReceiveState state = result.AsyncState as ReceiveState;
+      if (state == null)
         return;
-      ClientSession session = asyncState.Session;
+      ClientSession session = state.Session;
       if (session == null)
         return;
       ClientConnection connection = session.Connection;
-      byte[] buffer = asyncState.Buffer;
+      byte[] buffer = state.Buffer;
       if (connection == null || connection.Stream == null || !connection.Stream.CanRead)
         return;
-      int num = connection.Stream.EndRead(result);
+      int bytesRead = connection.Stream.EndRead(result);
       // A zero-byte read means the peer closed the connection, so the session is removed and
       // reading stops.
-      if (num == 0)
+      if (bytesRead == 0)
       {
         if (connection != null && this.Clients.Contains(session))
           this.RemoveClient(session);
@@ -265,11 +265,11 @@ public class TcpUdpServer
       }
       // Each read chunk is decoded on its own, so one message may arrive in several events, and
       // several messages may come in one.
-      string text = Encoding.UTF8.GetString(asyncState.Buffer, 0, num).Trim();
+      string text = Encoding.UTF8.GetString(state.Buffer, 0, bytesRead).Trim();
       this.RaiseMessageReceived(session, text);
       if (!connection.Stream.CanRead || !connection.TcpSocket.Connected)
         return;
-      connection.Stream.BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) asyncState);
+      connection.Stream.BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
     }
     catch (Exception ex)
     {
@@ -326,11 +326,11 @@ public class TcpUdpServer
       // Stale sessions are collected first, because removing them while iterating over the list
       // would invalidate the enumerator.
       List<ClientSession> staleSessions = new List<ClientSession>();
-      long second = DateTimeBLL.CurrentSecondStamp();
+      long now = DateTimeBLL.CurrentSecondStamp();
       lock (this.Clients)
       foreach (ClientSession session in this.Clients)
       {
-        if (session != null && second - session.LastActiveStamp >= 5L && !session.IsVerified)
+        if (session != null && now - session.LastActiveStamp >= 5L && !session.IsVerified)
           staleSessions.Add(session);
       }
       foreach (ClientSession session in staleSessions)
@@ -491,7 +491,7 @@ public class TcpUdpServer
   /// </summary>
   private void FindPortsAndListen(object sender, RunWorkerCompletedEventArgs e)
   {
-    bool flag = false;
+    bool listening = false;
     while (this.nextPort < 65536)
     {
       if (!Network.IsPortInUse(this.nextPort))
@@ -504,7 +504,7 @@ public class TcpUdpServer
           if (this.StartListening())
           {
             this.Report("监听成功");
-            flag = true;
+            listening = true;
             break;
           }
           // When listening fails, both sockets and both ports are dropped, and the whole search
@@ -520,14 +520,14 @@ public class TcpUdpServer
           backgroundWorker.DoWork += new DoWorkEventHandler(TcpUdpServer.WaitBeforeRetry);
           backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.RetryAfterWait);
           backgroundWorker.RunWorkerAsync();
-          // This exit leaves flag false, so a "no port" log is written even though a retry is
+          // This exit leaves listening false, so a "no port" log is written even though a retry is
           // pending.
           break;
         }
       }
       ++this.nextPort;
     }
-    if (!flag)
+    if (!listening)
     {
       this.WriteLog(91020003, LogType.Error, "没有可使用的端口");
     }
@@ -536,11 +536,11 @@ public class TcpUdpServer
       this.tcpPortChannel = ChannelFactory.smethod_1(this.tcpPortMemoryName, this.portMemorySize);
       // The port is written as text followed by a terminator character in the system default
       // encoding.
-      byte[] bytes1 = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
-      this.tcpPortChannel.Write(bytes1, 0, bytes1.Length);
+      byte[] tcpPortBytes = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
+      this.tcpPortChannel.Write(tcpPortBytes, 0, tcpPortBytes.Length);
       this.udpPortChannel = ChannelFactory.smethod_1(this.udpPortMemoryName, this.portMemorySize);
-      byte[] bytes2 = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
-      this.udpPortChannel.Write(bytes2, 0, bytes2.Length);
+      byte[] udpPortBytes = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
+      this.udpPortChannel.Write(udpPortBytes, 0, udpPortBytes.Length);
       if (this.listeningStarted == null)
         return;
       this.listeningStarted((object) this, new ListeningStartedEventArgs(this.TcpPort, this.UdpPort));
