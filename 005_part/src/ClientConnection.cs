@@ -36,18 +36,18 @@ public class ClientConnection
       if (this.TcpSocket != null)
       {
         this.TcpSocket.Close();
-        this.TcpSocket = (TcpClient) null;
+        this.TcpSocket = null;
       }
       if (this.UdpSocket != null)
       {
         this.UdpSocket.Close();
-        this.UdpSocket = (UdpClient) null;
+        this.UdpSocket = null;
       }
       if (this.Stream == null)
         return;
       this.Stream.Close();
       this.Stream.Dispose();
-      this.Stream = (NetworkStream) null;
+      this.Stream = null;
     }
     catch (Exception ex)
     {

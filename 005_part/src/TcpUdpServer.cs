@@ -64,7 +64,7 @@ public class TcpUdpServer
     if (this.tcpListener != null)
     {
       this.tcpListener.Stop();
-      this.tcpListener = (TcpListener) null;
+      this.tcpListener = null;
     }
     // The port search and the stale-client monitor both run on background workers, so the
     // constructor returns before any port is bound.
@@ -89,7 +89,7 @@ public class TcpUdpServer
     if (this.tcpListener != null)
     {
       this.tcpListener.Stop();
-      this.tcpListener = (TcpListener) null;
+      this.tcpListener = null;
     }
     this.listenAddress = address;
     this.TcpPort = tcpPort;
@@ -147,7 +147,7 @@ public class TcpUdpServer
         this.Clients.Clear();
         this.tcpListener.Stop();
         this.udpBroadcaster.Close();
-        this.udpBroadcaster = (UdpClient) null;
+        this.udpBroadcaster = null;
       }
     }
     catch (Exception ex)
@@ -169,7 +169,7 @@ public class TcpUdpServer
       TcpListener listener = result.AsyncState as TcpListener;
       if (listener == null)
         return;
-      ClientConnection connection = new ClientConnection(listener.EndAcceptTcpClient(result), (UdpClient) null);
+      ClientConnection connection = new ClientConnection(listener.EndAcceptTcpClient(result), null);
       // Queued before anything about this client can throw, so one failed client does not end the
       // accepting.
       listener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
@@ -510,10 +510,10 @@ public class TcpUdpServer
           // When listening fails, both sockets and both ports are dropped, and the whole search
           // restarts after another second from where nextPort now is.
           this.tcpListener.Stop();
-          this.tcpListener = (TcpListener) null;
+          this.tcpListener = null;
           if (this.udpBroadcaster != null)
             this.udpBroadcaster.Close();
-          this.udpBroadcaster = (UdpClient) null;
+          this.udpBroadcaster = null;
           this.TcpPort = -1;
           this.UdpPort = -1;
           BackgroundWorker backgroundWorker = new BackgroundWorker();
