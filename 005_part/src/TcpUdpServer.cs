@@ -110,7 +110,7 @@ public class TcpUdpServer
       if (this.tcpListener == null)
         this.tcpListener = new TcpListener(this.listenAddress, this.TcpPort);
       this.tcpListener.Start();
-      this.Report(string.Format("开始监听客户连接: {0}:{1}", (object) this.listenAddress, (object) this.TcpPort));
+      this.Report(string.Format("开始监听客户连接: {0}:{1}", this.listenAddress, this.TcpPort));
       if (this.udpBroadcaster == null)
       {
         this.udpBroadcaster = new UdpClient();
@@ -119,7 +119,7 @@ public class TcpUdpServer
       // Connecting the UDP client fixes the broadcast target, so later sends need no endpoint.
       this.udpBroadcaster.Connect(new IPEndPoint(this.BroadcastAddress, this.UdpPort));
       // Only one accept is pending at a time; each accept callback queues the next.
-      this.tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
+      this.tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), this.tcpListener);
       return true;
     }
     catch (Exception ex)
@@ -172,7 +172,7 @@ public class TcpUdpServer
       ClientConnection connection = new ClientConnection(listener.EndAcceptTcpClient(result), null);
       // Queued before anything about this client can throw, so one failed client does not end the
       // accepting.
-      listener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
+      listener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), this.tcpListener);
       ClientSession session = new ClientSession(connection);
       byte[] buffer = new byte[this.bufferSize];
       ReceiveState state = new ReceiveState(session, buffer);
@@ -180,15 +180,15 @@ public class TcpUdpServer
         return;
       // The read is started before the session joins the list, so a read callback may run while
       // the session is not yet listed.
-      connection.TcpSocket.GetStream().BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
+      connection.TcpSocket.GetStream().BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), state);
       if (this.Clients == null)
         this.Clients = new List<ClientSession>();
       lock (this.Clients)
         this.Clients.Add(session);
       if (this.clientJoined != null)
-        this.clientJoined((object) this, new ClientJoinedEventArgs(connection));
-      this.Report(string.Format("用户[{0}]进入", (object) connection.TcpSocket.Client.RemoteEndPoint));
-      this.Report(string.Format("当前连接用户数：{0}", (object) this.Clients.Count));
+        this.clientJoined(this, new ClientJoinedEventArgs(connection));
+      this.Report(string.Format("用户[{0}]进入", connection.TcpSocket.Client.RemoteEndPoint));
+      this.Report(string.Format("当前连接用户数：{0}", this.Clients.Count));
     }
     catch (Exception ex)
     {
@@ -214,7 +214,7 @@ public class TcpUdpServer
         return;
       byte[] bytes = Encoding.UTF8.GetBytes(text);
       this.udpBroadcaster.Send(bytes, bytes.Length);
-      this.Report(string.Format("向所有用户广播: {0}", (object) text));
+      this.Report(string.Format("向所有用户广播: {0}", text));
     }
     else if (connection != null && connection.Stream != null)
     {
@@ -223,12 +223,12 @@ public class TcpUdpServer
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         connection.Stream.Write(bytes, 0, bytes.Length);
         connection.Stream.Flush();
-        this.Report(string.Format("向[{0}]发送：{1}", (object) connection.TcpSocket.Client.RemoteEndPoint, (object) text));
+        this.Report(string.Format("向[{0}]发送：{1}", connection.TcpSocket.Client.RemoteEndPoint, text));
       }
       catch
       {
         // Send failures are only reported; the client is not removed here.
-        this.Report(string.Format("向[{0}]发送信息失败", (object) connection.TcpSocket.Client.RemoteEndPoint));
+        this.Report(string.Format("向[{0}]发送信息失败", connection.TcpSocket.Client.RemoteEndPoint));
       }
     }
     else
@@ -269,7 +269,7 @@ public class TcpUdpServer
       this.RaiseMessageReceived(session, text);
       if (!connection.Stream.CanRead || !connection.TcpSocket.Connected)
         return;
-      connection.Stream.BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
+      connection.Stream.BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), state);
     }
     catch (Exception ex)
     {
@@ -285,20 +285,20 @@ public class TcpUdpServer
     if (session == null)
       return;
     ClientConnection connection = session.Connection;
-    this.Report(string.Format("用户[{0}]已经下线", (object) connection.TcpSocket.Client.RemoteEndPoint));
+    this.Report(string.Format("用户[{0}]已经下线", connection.TcpSocket.Client.RemoteEndPoint));
     lock (this.Clients)
       this.Clients.Remove(session);
     if (this.clientLeft != null)
-      this.clientLeft((object) this, new ClientLeftEventArgs(connection));
+      this.clientLeft(this, new ClientLeftEventArgs(connection));
     session.Close();
-    this.Report(string.Format("当前连接用户数：{0}", (object) this.Clients.Count));
+    this.Report(string.Format("当前连接用户数：{0}", this.Clients.Count));
   }
 
   private void RaiseMessageReceived(ClientSession session, string text)
   {
     if (session == null || session.Connection == null || this.messageReceived == null)
       return;
-    this.messageReceived((object) this, new MessageReceivedEventArgs(text, MessageReceivedEventArgs.MessageKind.Text, session));
+    this.messageReceived(this, new MessageReceivedEventArgs(text, MessageReceivedEventArgs.MessageKind.Text, session));
   }
 
   /// <summary>
@@ -356,7 +356,7 @@ public class TcpUdpServer
     do
     {
       seen = current;
-      EventHandler<T> combined = (EventHandler<T>) Delegate.Combine((Delegate) seen, (Delegate) handler);
+      EventHandler<T> combined = (EventHandler<T>) Delegate.Combine(seen, handler);
       current = Interlocked.CompareExchange<EventHandler<T>>(ref field, combined, seen);
     }
     while ((object) current != (object) seen);
@@ -372,7 +372,7 @@ public class TcpUdpServer
     do
     {
       seen = current;
-      EventHandler<T> remaining = (EventHandler<T>) Delegate.Remove((Delegate) seen, (Delegate) handler);
+      EventHandler<T> remaining = (EventHandler<T>) Delegate.Remove(seen, handler);
       current = Interlocked.CompareExchange<EventHandler<T>>(ref field, remaining, seen);
     }
     while ((object) current != (object) seen);
@@ -446,21 +446,21 @@ public class TcpUdpServer
   {
     if (this.logWritten == null)
       return;
-    this.logWritten((object) this, args);
+    this.logWritten(this, args);
   }
 
   private void WriteLog(int code, LogType logType, string text)
   {
     if (this.logWritten == null)
       return;
-    this.logWritten((object) this, new LogEventArgs(code, logType, text));
+    this.logWritten(this, new LogEventArgs(code, logType, text));
   }
 
   private void Report(string text)
   {
     if (this.reportPublished == null)
       return;
-    this.reportPublished((object) this, new ReportEventArgs(text));
+    this.reportPublished(this, new ReportEventArgs(text));
   }
 
   public event EventHandler<ErrorEventArgs> Event_Error
@@ -473,14 +473,14 @@ public class TcpUdpServer
   {
     if (this.errorRaised == null)
       return;
-    this.errorRaised((object) this, args);
+    this.errorRaised(this, args);
   }
 
   protected void RaiseErrorText(string text)
   {
     if (this.errorRaised == null)
       return;
-    this.errorRaised((object) this, new ErrorEventArgs(0, text));
+    this.errorRaised(this, new ErrorEventArgs(0, text));
   }
 
   private static void WaitBeforeSearch(object sender, DoWorkEventArgs e) => Thread.Sleep(1000);
@@ -543,7 +543,7 @@ public class TcpUdpServer
       this.udpPortChannel.Write(udpPortBytes, 0, udpPortBytes.Length);
       if (this.listeningStarted == null)
         return;
-      this.listeningStarted((object) this, new ListeningStartedEventArgs(this.TcpPort, this.UdpPort));
+      this.listeningStarted(this, new ListeningStartedEventArgs(this.TcpPort, this.UdpPort));
     }
   }
 
