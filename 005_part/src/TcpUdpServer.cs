@@ -198,8 +198,7 @@ public class TcpUdpServer
 
   public void SendMessage(ClientConnection connection, IPCMessage message, bool broadcast = false)
   {
-    string json = message.ToJson();
-    this.SendText(connection, json, broadcast);
+    this.SendText(connection, message.ToJson(), broadcast);
   }
 
   /// <summary>
