@@ -64,7 +64,7 @@ public class TcpUdpServer
     if (this.tcpListener != null)
     {
       this.tcpListener.Stop();
-      this.tcpListener = (TcpListener) null;
+      this.tcpListener = null;
     }
     // The port search and the stale-client monitor both run on background workers, so the
     // constructor returns before any port is bound.
@@ -89,7 +89,7 @@ public class TcpUdpServer
     if (this.tcpListener != null)
     {
       this.tcpListener.Stop();
-      this.tcpListener = (TcpListener) null;
+      this.tcpListener = null;
     }
     this.listenAddress = address;
     this.TcpPort = tcpPort;
@@ -110,7 +110,7 @@ public class TcpUdpServer
       if (this.tcpListener == null)
         this.tcpListener = new TcpListener(this.listenAddress, this.TcpPort);
       this.tcpListener.Start();
-      this.Report(string.Format("开始监听客户连接: {0}:{1}", (object) this.listenAddress, (object) this.TcpPort));
+      this.Report(string.Format("开始监听客户连接: {0}:{1}", this.listenAddress, this.TcpPort));
       if (this.udpBroadcaster == null)
       {
         this.udpBroadcaster = new UdpClient();
@@ -119,7 +119,7 @@ public class TcpUdpServer
       // Connecting the UDP client fixes the broadcast target, so later sends need no endpoint.
       this.udpBroadcaster.Connect(new IPEndPoint(this.BroadcastAddress, this.UdpPort));
       // Only one accept is pending at a time; each accept callback queues the next.
-      this.tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
+      this.tcpListener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), this.tcpListener);
       return true;
     }
     catch (Exception ex)
@@ -147,7 +147,7 @@ public class TcpUdpServer
         this.Clients.Clear();
         this.tcpListener.Stop();
         this.udpBroadcaster.Close();
-        this.udpBroadcaster = (UdpClient) null;
+        this.udpBroadcaster = null;
       }
     }
     catch (Exception ex)
@@ -166,29 +166,29 @@ public class TcpUdpServer
     {
       if (result == null)
         return;
-      TcpListener asyncState = result.AsyncState as TcpListener;
-      if (asyncState == null)
+      TcpListener listener = result.AsyncState as TcpListener;
+      if (listener == null)
         return;
-      ClientConnection connection = new ClientConnection(asyncState.EndAcceptTcpClient(result), (UdpClient) null);
+      ClientConnection connection = new ClientConnection(listener.EndAcceptTcpClient(result), null);
       // Queued before anything about this client can throw, so one failed client does not end the
       // accepting.
-      asyncState.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), (object) this.tcpListener);
+      listener.BeginAcceptTcpClient(new AsyncCallback(this.OnAcceptTcpClient), this.tcpListener);
       ClientSession session = new ClientSession(connection);
-      byte[] numArray = new byte[this.bufferSize];
-      ReceiveState state = new ReceiveState(session, numArray);
+      byte[] buffer = new byte[this.bufferSize];
+      ReceiveState state = new ReceiveState(session, buffer);
       if (connection.TcpSocket == null)
         return;
       // The read is started before the session joins the list, so a read callback may run while
       // the session is not yet listed.
-      connection.TcpSocket.GetStream().BeginRead(numArray, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) state);
+      connection.TcpSocket.GetStream().BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), state);
       if (this.Clients == null)
         this.Clients = new List<ClientSession>();
       lock (this.Clients)
         this.Clients.Add(session);
       if (this.clientJoined != null)
-        this.clientJoined((object) this, new ClientJoinedEventArgs(connection));
-      this.Report(string.Format("用户[{0}]进入", (object) connection.TcpSocket.Client.RemoteEndPoint));
-      this.Report(string.Format("当前连接用户数：{0}", (object) this.Clients.Count));
+        this.clientJoined(this, new ClientJoinedEventArgs(connection));
+      this.Report(string.Format("用户[{0}]进入", connection.TcpSocket.Client.RemoteEndPoint));
+      this.Report(string.Format("当前连接用户数：{0}", this.Clients.Count));
     }
     catch (Exception ex)
     {
@@ -198,8 +198,7 @@ public class TcpUdpServer
 
   public void SendMessage(ClientConnection connection, IPCMessage message, bool broadcast = false)
   {
-    string json = message.ToJson();
-    this.SendText(connection, json, broadcast);
+    this.SendText(connection, message.ToJson(), broadcast);
   }
 
   /// <summary>
@@ -214,7 +213,7 @@ public class TcpUdpServer
         return;
       byte[] bytes = Encoding.UTF8.GetBytes(text);
       this.udpBroadcaster.Send(bytes, bytes.Length);
-      this.Report(string.Format("向所有用户广播: {0}", (object) text));
+      this.Report(string.Format("向所有用户广播: {0}", text));
     }
     else if (connection != null && connection.Stream != null)
     {
@@ -223,12 +222,12 @@ public class TcpUdpServer
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         connection.Stream.Write(bytes, 0, bytes.Length);
         connection.Stream.Flush();
-        this.Report(string.Format("向[{0}]发送：{1}", (object) connection.TcpSocket.Client.RemoteEndPoint, (object) text));
+        this.Report(string.Format("向[{0}]发送：{1}", connection.TcpSocket.Client.RemoteEndPoint, text));
       }
       catch
       {
         // Send failures are only reported; the client is not removed here.
-        this.Report(string.Format("向[{0}]发送信息失败", (object) connection.TcpSocket.Client.RemoteEndPoint));
+        this.Report(string.Format("向[{0}]发送信息失败", connection.TcpSocket.Client.RemoteEndPoint));
       }
     }
     else
@@ -244,20 +243,20 @@ public class TcpUdpServer
     {
       if (result == null)
         return;
-      ReceiveState asyncState = result.AsyncState as ReceiveState;
-      if (asyncState == null)
+      ReceiveState state = result.AsyncState as ReceiveState;
+      if (state == null)
         return;
-      ClientSession session = asyncState.Session;
+      ClientSession session = state.Session;
       if (session == null)
         return;
       ClientConnection connection = session.Connection;
-      byte[] buffer = asyncState.Buffer;
+      byte[] buffer = state.Buffer;
       if (connection == null || connection.Stream == null || !connection.Stream.CanRead)
         return;
-      int num = connection.Stream.EndRead(result);
+      int bytesRead = connection.Stream.EndRead(result);
       // A zero-byte read means the peer closed the connection, so the session is removed and
       // reading stops.
-      if (num == 0)
+      if (bytesRead == 0)
       {
         if (connection != null && this.Clients.Contains(session))
           this.RemoveClient(session);
@@ -265,11 +264,11 @@ public class TcpUdpServer
       }
       // Each read chunk is decoded on its own, so one message may arrive in several events, and
       // several messages may come in one.
-      string text = Encoding.UTF8.GetString(asyncState.Buffer, 0, num).Trim();
+      string text = Encoding.UTF8.GetString(state.Buffer, 0, bytesRead).Trim();
       this.RaiseMessageReceived(session, text);
       if (!connection.Stream.CanRead || !connection.TcpSocket.Connected)
         return;
-      connection.Stream.BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), (object) asyncState);
+      connection.Stream.BeginRead(buffer, 0, this.bufferSize, new AsyncCallback(this.OnRead), state);
     }
     catch (Exception ex)
     {
@@ -285,20 +284,20 @@ public class TcpUdpServer
     if (session == null)
       return;
     ClientConnection connection = session.Connection;
-    this.Report(string.Format("用户[{0}]已经下线", (object) connection.TcpSocket.Client.RemoteEndPoint));
+    this.Report(string.Format("用户[{0}]已经下线", connection.TcpSocket.Client.RemoteEndPoint));
     lock (this.Clients)
       this.Clients.Remove(session);
     if (this.clientLeft != null)
-      this.clientLeft((object) this, new ClientLeftEventArgs(connection));
+      this.clientLeft(this, new ClientLeftEventArgs(connection));
     session.Close();
-    this.Report(string.Format("当前连接用户数：{0}", (object) this.Clients.Count));
+    this.Report(string.Format("当前连接用户数：{0}", this.Clients.Count));
   }
 
   private void RaiseMessageReceived(ClientSession session, string text)
   {
     if (session == null || session.Connection == null || this.messageReceived == null)
       return;
-    this.messageReceived((object) this, new MessageReceivedEventArgs(text, MessageReceivedEventArgs.MessageKind.Text, session));
+    this.messageReceived(this, new MessageReceivedEventArgs(text, MessageReceivedEventArgs.MessageKind.Text, session));
   }
 
   /// <summary>
@@ -326,11 +325,11 @@ public class TcpUdpServer
       // Stale sessions are collected first, because removing them while iterating over the list
       // would invalidate the enumerator.
       List<ClientSession> staleSessions = new List<ClientSession>();
-      long second = DateTimeBLL.CurrentSecondStamp();
+      long now = DateTimeBLL.CurrentSecondStamp();
       lock (this.Clients)
       foreach (ClientSession session in this.Clients)
       {
-        if (session != null && second - session.LastActiveStamp >= 5L && !session.IsVerified)
+        if (session != null && now - session.LastActiveStamp >= 5L && !session.IsVerified)
           staleSessions.Add(session);
       }
       foreach (ClientSession session in staleSessions)
@@ -356,7 +355,7 @@ public class TcpUdpServer
     do
     {
       seen = current;
-      EventHandler<T> combined = (EventHandler<T>) Delegate.Combine((Delegate) seen, (Delegate) handler);
+      EventHandler<T> combined = (EventHandler<T>) Delegate.Combine(seen, handler);
       current = Interlocked.CompareExchange<EventHandler<T>>(ref field, combined, seen);
     }
     while ((object) current != (object) seen);
@@ -372,7 +371,7 @@ public class TcpUdpServer
     do
     {
       seen = current;
-      EventHandler<T> remaining = (EventHandler<T>) Delegate.Remove((Delegate) seen, (Delegate) handler);
+      EventHandler<T> remaining = (EventHandler<T>) Delegate.Remove(seen, handler);
       current = Interlocked.CompareExchange<EventHandler<T>>(ref field, remaining, seen);
     }
     while ((object) current != (object) seen);
@@ -446,21 +445,21 @@ public class TcpUdpServer
   {
     if (this.logWritten == null)
       return;
-    this.logWritten((object) this, args);
+    this.logWritten(this, args);
   }
 
   private void WriteLog(int code, LogType logType, string text)
   {
     if (this.logWritten == null)
       return;
-    this.logWritten((object) this, new LogEventArgs(code, logType, text));
+    this.logWritten(this, new LogEventArgs(code, logType, text));
   }
 
   private void Report(string text)
   {
     if (this.reportPublished == null)
       return;
-    this.reportPublished((object) this, new ReportEventArgs(text));
+    this.reportPublished(this, new ReportEventArgs(text));
   }
 
   public event EventHandler<ErrorEventArgs> Event_Error
@@ -473,14 +472,14 @@ public class TcpUdpServer
   {
     if (this.errorRaised == null)
       return;
-    this.errorRaised((object) this, args);
+    this.errorRaised(this, args);
   }
 
   protected void RaiseErrorText(string text)
   {
     if (this.errorRaised == null)
       return;
-    this.errorRaised((object) this, new ErrorEventArgs(0, text));
+    this.errorRaised(this, new ErrorEventArgs(0, text));
   }
 
   private static void WaitBeforeSearch(object sender, DoWorkEventArgs e) => Thread.Sleep(1000);
@@ -491,7 +490,7 @@ public class TcpUdpServer
   /// </summary>
   private void FindPortsAndListen(object sender, RunWorkerCompletedEventArgs e)
   {
-    bool flag = false;
+    bool listening = false;
     while (this.nextPort < 65536)
     {
       if (!Network.IsPortInUse(this.nextPort))
@@ -504,30 +503,30 @@ public class TcpUdpServer
           if (this.StartListening())
           {
             this.Report("监听成功");
-            flag = true;
+            listening = true;
             break;
           }
           // When listening fails, both sockets and both ports are dropped, and the whole search
           // restarts after another second from where nextPort now is.
           this.tcpListener.Stop();
-          this.tcpListener = (TcpListener) null;
+          this.tcpListener = null;
           if (this.udpBroadcaster != null)
             this.udpBroadcaster.Close();
-          this.udpBroadcaster = (UdpClient) null;
+          this.udpBroadcaster = null;
           this.TcpPort = -1;
           this.UdpPort = -1;
           BackgroundWorker backgroundWorker = new BackgroundWorker();
           backgroundWorker.DoWork += new DoWorkEventHandler(TcpUdpServer.WaitBeforeRetry);
           backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.RetryAfterWait);
           backgroundWorker.RunWorkerAsync();
-          // This exit leaves flag false, so a "no port" log is written even though a retry is
+          // This exit leaves listening false, so a "no port" log is written even though a retry is
           // pending.
           break;
         }
       }
       ++this.nextPort;
     }
-    if (!flag)
+    if (!listening)
     {
       this.WriteLog(91020003, LogType.Error, "没有可使用的端口");
     }
@@ -536,14 +535,14 @@ public class TcpUdpServer
       this.tcpPortChannel = ChannelFactory.smethod_1(this.tcpPortMemoryName, this.portMemorySize);
       // The port is written as text followed by a terminator character in the system default
       // encoding.
-      byte[] bytes1 = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
-      this.tcpPortChannel.Write(bytes1, 0, bytes1.Length);
+      byte[] tcpPortBytes = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
+      this.tcpPortChannel.Write(tcpPortBytes, 0, tcpPortBytes.Length);
       this.udpPortChannel = ChannelFactory.smethod_1(this.udpPortMemoryName, this.portMemorySize);
-      byte[] bytes2 = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
-      this.udpPortChannel.Write(bytes2, 0, bytes2.Length);
+      byte[] udpPortBytes = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
+      this.udpPortChannel.Write(udpPortBytes, 0, udpPortBytes.Length);
       if (this.listeningStarted == null)
         return;
-      this.listeningStarted((object) this, new ListeningStartedEventArgs(this.TcpPort, this.UdpPort));
+      this.listeningStarted(this, new ListeningStartedEventArgs(this.TcpPort, this.UdpPort));
     }
   }
 
