@@ -14,9 +14,9 @@ namespace CalabashFont
     public class WpfFont
     {
 
-        public static string ToSaveJsonString(WpfFontStyle wpfFontStyle_0)
+        public static string ToSaveJsonString(WpfFontStyle wpfFontStyle)
         {
-            return JsonConvert.SerializeObject(wpfFontStyle_0);
+            return JsonConvert.SerializeObject(wpfFontStyle);
         }
 
         public static WpfFontStyle LoadJsonString(string json)
@@ -45,7 +45,7 @@ namespace CalabashFont
             }
         }
 
-        public static void setContentControlFont(ContentControl contentControl_0, WpfFontStyle font)
+        public static void setContentControlFont(ContentControl contentControl, WpfFontStyle font)
         {
             // A null style leaves the control unchanged.
             if (font != null)
@@ -54,45 +54,45 @@ namespace CalabashFont
                 // its current family.
                 if (font.Family == null)
                 {
-                    contentControl_0.FontFamily = new FontFamily("Microsoft YaHei");
+                    contentControl.FontFamily = new FontFamily("Microsoft YaHei");
                 }
                 else
                 {
-                    contentControl_0.FontFamily = font.Family;
+                    contentControl.FontFamily = font.Family;
                 }
                 // Zero or negative sizes keep the control's current size, since WPF rejects a
                 // non-positive FontSize.
                 if (font.fontSize > 0.0)
                 {
-                    contentControl_0.FontSize = font.fontSize;
+                    contentControl.FontSize = font.fontSize;
                 }
-                contentControl_0.FontStyle = font.Style;
-                contentControl_0.FontWeight = font.Weight;
+                contentControl.FontStyle = font.Style;
+                contentControl.FontWeight = font.Weight;
             }
         }
 
-        public static void setTextBlockFont(TextBlock textBlock_0, CalabashFont.WpfFont.WpfFontStyle font)
+        public static void setTextBlockFont(TextBlock textBlock, CalabashFont.WpfFont.WpfFontStyle font)
         {
-            if ((font != null) && (textBlock_0 != null))
+            if ((font != null) && (textBlock != null))
             {
                 // Unlike the label version, a missing family keeps the block's current family
                 // rather than forcing a default.
                 if (font.Family != null)
                 {
-                    textBlock_0.FontFamily = font.Family;
+                    textBlock.FontFamily = font.Family;
                 }
                 if (font.fontSize > 0.0)
                 {
-                    textBlock_0.FontSize = font.fontSize;
+                    textBlock.FontSize = font.fontSize;
                 }
                 FontStyle ps = font.Style;
-                textBlock_0.FontStyle = font.Style;
+                textBlock.FontStyle = font.Style;
                 FontWeight pw = font.Weight;
-                textBlock_0.FontWeight = font.Weight;
+                textBlock.FontWeight = font.Weight;
                 // A null collection keeps existing decorations; an empty one clears them.
                 if (font.TDC != null)
                 {
-                    textBlock_0.TextDecorations = font.TDC;
+                    textBlock.TextDecorations = font.TDC;
                 }
             }
         }
