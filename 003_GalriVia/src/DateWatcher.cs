@@ -52,16 +52,14 @@ public class DateWatcher : IDateWatch
     {
         // Uses the time shifted back by LookbackSeconds. With 300, a new day is reported five
         // minutes after midnight.
-        DateTime reference = this.GetReferenceTime();
-        if (date.Day != reference.Day)
+        if (date.Day != this.GetReferenceTime().Day)
         {
             DateChangedHandler handler = this.DayChanged;
             if (handler != null)
             {
-                DateWatcher sender = this;
                 DateEventArgs args = new DateEventArgs();
                 args.Date = this.GetReferenceTime();
-                handler(sender, args);
+                handler(this, args);
             }
             return true;
         }
@@ -76,10 +74,9 @@ public class DateWatcher : IDateWatch
             DateChangedHandler handler = this.WeekChanged;
             if (handler != null)
             {
-                DateWatcher sender = this;
                 DateEventArgs args = new DateEventArgs();
                 args.Date = DateTime.Now;
-                handler(sender, args);
+                handler(this, args);
             }
             return true;
         }
@@ -93,10 +90,9 @@ public class DateWatcher : IDateWatch
             DateChangedHandler handler = this.MonthChanged;
             if (handler != null)
             {
-                DateWatcher sender = this;
                 DateEventArgs args = new DateEventArgs();
                 args.Date = DateTime.Now;
-                handler(sender, args);
+                handler(this, args);
             }
             return true;
         }
@@ -110,10 +106,9 @@ public class DateWatcher : IDateWatch
             DateChangedHandler handler = this.YearChanged;
             if (handler != null)
             {
-                DateWatcher sender = this;
                 DateEventArgs args = new DateEventArgs();
                 args.Date = DateTime.Now;
-                handler(sender, args);
+                handler(this, args);
             }
             return true;
         }

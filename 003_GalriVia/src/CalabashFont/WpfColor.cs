@@ -69,8 +69,7 @@ namespace CalabashFont
 				JsonSerializer serializer = new JsonSerializer();
                 StringReader sr = new StringReader(json);
 				Object o = serializer.Deserialize(new JsonTextReader(sr), typeof(WpfColor));
-				WpfColor person = o as WpfColor;
-				return person;
+				return o as WpfColor;
 			}
 			catch
 			{

@@ -36,8 +36,7 @@ namespace CalabashFont
                 StringReader reader = new StringReader(json);
                 object obj2 = serializer.Deserialize(new JsonTextReader(reader), typeof(WpfFontStyle));
                 // A JSON literal null deserializes to null, so this path can still return null.
-                WpfFontStyle style = obj2 as WpfFontStyle;
-                return style;
+                return obj2 as WpfFontStyle;
             }
             catch
             {
@@ -85,9 +84,7 @@ namespace CalabashFont
                 {
                     textBlock.FontSize = font.fontSize;
                 }
-                FontStyle ps = font.Style;
                 textBlock.FontStyle = font.Style;
-                FontWeight pw = font.Weight;
                 textBlock.FontWeight = font.Weight;
                 // A null collection keeps existing decorations; an empty one clears them.
                 if (font.TDC != null)
@@ -156,8 +153,6 @@ namespace CalabashFont
                 result.Family = new FontFamily(_win32Font.Family.Name);
                 result.FontColor = System.Windows.Media.Color.FromArgb(_win32Font.FontColor.A, _win32Font.FontColor.R, _win32Font.FontColor.G, _win32Font.FontColor.B);
                 result.fontSize = (double)_win32Font.Size;
-                _ = _win32Font.Style;
-                _ = _win32Font.Style;
                 if ((_win32Font.Style & System.Drawing.FontStyle.Italic) != 0)
                 {
                     result.Style = FontStyles.Italic;
