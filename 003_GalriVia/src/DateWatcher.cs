@@ -119,7 +119,7 @@ public class DateWatcher : IDateWatch
     /// With LookbackSeconds = 60 at 00:00:30, this returns 23:59:30 of the previous day.
     /// </summary>
     private DateTime GetReferenceTime() => 
-        DateTime.Now.AddSeconds((double) (-1 * this.LookbackSeconds));
+        DateTime.Now.AddSeconds(-1 * this.LookbackSeconds);
 
     public virtual int PollInterval
     {

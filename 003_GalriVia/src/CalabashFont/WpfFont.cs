@@ -152,7 +152,7 @@ namespace CalabashFont
                 // Throws if Family is null, because only the style object itself is null-checked.
                 result.Family = new FontFamily(_win32Font.Family.Name);
                 result.FontColor = System.Windows.Media.Color.FromArgb(_win32Font.FontColor.A, _win32Font.FontColor.R, _win32Font.FontColor.G, _win32Font.FontColor.B);
-                result.fontSize = (double)_win32Font.Size;
+                result.fontSize = _win32Font.Size;
                 if ((_win32Font.Style & System.Drawing.FontStyle.Italic) != 0)
                 {
                     result.Style = FontStyles.Italic;
