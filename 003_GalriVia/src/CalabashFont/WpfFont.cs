@@ -34,9 +34,9 @@ namespace CalabashFont
             {
                 JsonSerializer serializer = new JsonSerializer();
                 StringReader reader = new StringReader(json);
-                object obj2 = serializer.Deserialize(new JsonTextReader(reader), typeof(WpfFontStyle));
+                object parsed = serializer.Deserialize(new JsonTextReader(reader), typeof(WpfFontStyle));
                 // A JSON literal null deserializes to null, so this path can still return null.
-                return obj2 as WpfFontStyle;
+                return parsed as WpfFontStyle;
             }
             catch
             {
