@@ -14,9 +14,9 @@ namespace CalabashFont
     public class WpfFont
     {
 
-        public static string ToSaveJsonString(WpfFontStyle wpfFontStyle_0)
+        public static string ToSaveJsonString(WpfFontStyle wpfFontStyle)
         {
-            return JsonConvert.SerializeObject(wpfFontStyle_0);
+            return JsonConvert.SerializeObject(wpfFontStyle);
         }
 
         public static WpfFontStyle LoadJsonString(string json)
@@ -34,10 +34,9 @@ namespace CalabashFont
             {
                 JsonSerializer serializer = new JsonSerializer();
                 StringReader reader = new StringReader(json);
-                object obj2 = serializer.Deserialize(new JsonTextReader(reader), typeof(WpfFontStyle));
+                object parsed = serializer.Deserialize(new JsonTextReader(reader), typeof(WpfFontStyle));
                 // A JSON literal null deserializes to null, so this path can still return null.
-                WpfFontStyle style = obj2 as WpfFontStyle;
-                return style;
+                return parsed as WpfFontStyle;
             }
             catch
             {
@@ -45,7 +44,7 @@ namespace CalabashFont
             }
         }
 
-        public static void setContentControlFont(ContentControl contentControl_0, WpfFontStyle font)
+        public static void setContentControlFont(ContentControl contentControl, WpfFontStyle font)
         {
             // A null style leaves the control unchanged.
             if (font != null)
@@ -54,45 +53,43 @@ namespace CalabashFont
                 // its current family.
                 if (font.Family == null)
                 {
-                    contentControl_0.FontFamily = new FontFamily("Microsoft YaHei");
+                    contentControl.FontFamily = new FontFamily("Microsoft YaHei");
                 }
                 else
                 {
-                    contentControl_0.FontFamily = font.Family;
+                    contentControl.FontFamily = font.Family;
                 }
                 // Zero or negative sizes keep the control's current size, since WPF rejects a
                 // non-positive FontSize.
                 if (font.fontSize > 0.0)
                 {
-                    contentControl_0.FontSize = font.fontSize;
+                    contentControl.FontSize = font.fontSize;
                 }
-                contentControl_0.FontStyle = font.Style;
-                contentControl_0.FontWeight = font.Weight;
+                contentControl.FontStyle = font.Style;
+                contentControl.FontWeight = font.Weight;
             }
         }
 
-        public static void setTextBlockFont(TextBlock textBlock_0, CalabashFont.WpfFont.WpfFontStyle font)
+        public static void setTextBlockFont(TextBlock textBlock, CalabashFont.WpfFont.WpfFontStyle font)
         {
-            if ((font != null) && (textBlock_0 != null))
+            if ((font != null) && (textBlock != null))
             {
                 // Unlike the label version, a missing family keeps the block's current family
                 // rather than forcing a default.
                 if (font.Family != null)
                 {
-                    textBlock_0.FontFamily = font.Family;
+                    textBlock.FontFamily = font.Family;
                 }
                 if (font.fontSize > 0.0)
                 {
-                    textBlock_0.FontSize = font.fontSize;
+                    textBlock.FontSize = font.fontSize;
                 }
-                FontStyle ps = font.Style;
-                textBlock_0.FontStyle = font.Style;
-                FontWeight pw = font.Weight;
-                textBlock_0.FontWeight = font.Weight;
+                textBlock.FontStyle = font.Style;
+                textBlock.FontWeight = font.Weight;
                 // A null collection keeps existing decorations; an empty one clears them.
                 if (font.TDC != null)
                 {
-                    textBlock_0.TextDecorations = font.TDC;
+                    textBlock.TextDecorations = font.TDC;
                 }
             }
         }
@@ -155,9 +152,7 @@ namespace CalabashFont
                 // Throws if Family is null, because only the style object itself is null-checked.
                 result.Family = new FontFamily(_win32Font.Family.Name);
                 result.FontColor = System.Windows.Media.Color.FromArgb(_win32Font.FontColor.A, _win32Font.FontColor.R, _win32Font.FontColor.G, _win32Font.FontColor.B);
-                result.fontSize = (double)_win32Font.Size;
-                _ = _win32Font.Style;
-                _ = _win32Font.Style;
+                result.fontSize = _win32Font.Size;
                 if ((_win32Font.Style & System.Drawing.FontStyle.Italic) != 0)
                 {
                     result.Style = FontStyles.Italic;
