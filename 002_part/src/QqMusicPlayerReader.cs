@@ -4,7 +4,7 @@
 /// </summary>
 public class QqMusicPlayerReader : PlayerBase
 {
-	public override bool Seek(int position)
+	public override bool Seek(int processId)
 	{
 		return true;
 	}
@@ -14,7 +14,7 @@ public class QqMusicPlayerReader : PlayerBase
 		return true;
 	}
 
-	public override string GetTrackInfo(ref string title, ref double position, ref double duration)
+	public override string GetTrackInfo(ref string translation, ref double duration, ref double position)
 	{
 		return "";
 	}
