@@ -303,8 +303,8 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             }
             if (this.ActiveReader != null)
             {
-                this.ActiveReader.Seek(processId);
-                this.ActiveReader.IsTitleMatch(songName);
+                this.ActiveReader.AttachToProcess(processId);
+                this.ActiveReader.SetTitle(songName);
                 double total = -1.0;
                 double position = -1.0;
                 string translation = "";

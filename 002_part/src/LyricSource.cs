@@ -29,7 +29,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
     private ProcessMemoryScanner memoryScanner;
     private FileVersionInfo playerVersion;
 
-    public override bool Seek(int pid)
+    public override bool AttachToProcess(int pid)
     {
         // A new process id invalidates both cached addresses and makes the lyric directory be read
         // again from the config.
@@ -106,7 +106,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
         return text;
     }
 
-    public override bool IsTitleMatch(string songTitle)
+    public override bool SetTitle(string songTitle)
     {
         // Titles are compared with spaces ignored, and the stored title changes only when they
         // differ. The method always returns true.
@@ -208,7 +208,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
         }
         catch (ArgumentException)
         {
-            // The player has exited since Seek, so the id names no process.
+            // The player has exited since AttachToProcess, so the id names no process.
             return -1.0;
         }
         if (processId == 0)
@@ -266,7 +266,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             }
 
             // The position address is the base of the player module plus an offset, so it is only
-            // valid while that module stays loaded in the same process. Seek clears it when the
+            // valid while that module stays loaded in the same process. AttachToProcess clears it when the
             // process id changes.
             positionAddress = (IntPtr)positionAddress + positionOffset;
         }

@@ -4,12 +4,12 @@
 /// </summary>
 public class NetEasePlayerReader : PlayerBase
 {
-	public override bool Seek(int processId)
+	public override bool AttachToProcess(int processId)
 	{
 		return true;
 	}
 
-	public override bool IsTitleMatch(string title)
+	public override bool SetTitle(string title)
 	{
 		return true;
 	}

@@ -7,9 +7,9 @@ public abstract class PlayerBase
 	{
 	}
 
-	public abstract bool Seek(int processId);
+	public abstract bool AttachToProcess(int processId);
 
-	public abstract bool IsTitleMatch(string title);
+	public abstract bool SetTitle(string title);
 
 	public abstract string GetTrackInfo(ref string translation, ref double duration, ref double position);
 }

@@ -60,8 +60,8 @@ namespace BGM.Tests
                     "\uFEFF[ar:歌手]\r\n[total:185000]\r\n[language:" + language + "]\r\n"
                     + "[1000,2500]<0,500,0>第一<500,2000,0>行\r\n[3500,2000]<0,2000,0>第二行\r\n");
 
-                Assert.True(source.Seek(Environment.ProcessId));
-                source.IsTitleMatch(" 歌手 - 歌名 ");
+                Assert.True(source.AttachToProcess(Environment.ProcessId));
+                source.SetTitle(" 歌手 - 歌名 ");
                 string translation = "x";
                 double duration = -1, position = -1;
                 Assert.Equal("", source.GetTrackInfo(ref translation, ref duration, ref position));
@@ -77,7 +77,7 @@ namespace BGM.Tests
                 // The player has exited: its id names no process any more.
                 Process exited = Process.Start("true");
                 exited.WaitForExit();
-                source.Seek(exited.Id);
+                source.AttachToProcess(exited.Id);
                 position = 0;
                 Assert.Equal("", source.GetTrackInfo(ref translation, ref duration, ref position));
                 Assert.Equal(-1.0, position);
