@@ -47,23 +47,23 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
     public override string GetTrackInfo(ref string translation, ref double duration, ref double position)
     {
         string text = string.Empty;
-        string text2 = "";
-        if (!TryLoadLyric(ref text2))
+        string errorMessage = "";
+        if (!TryLoadLyric(ref errorMessage))
         {
-            return text2;
+            return errorMessage;
         }
 
         // ReadDouble is taken as seconds and scaled to milliseconds, so that it matches the
         // startTime and endTime units of the lyric lines. An unknown position (-1) stays -1.
-        double num5 = GetPlaybackPosition();
-        if (num5 != -1.0)
+        double playerPosition = GetPlaybackPosition();
+        if (playerPosition != -1.0)
         {
-            num5 *= 1000.0;
+            playerPosition *= 1000.0;
         }
         string result = "";
         duration = 0.0;
-        position = num5;
-        if (num5 != -1.0)
+        position = playerPosition;
+        if (playerPosition != -1.0)
         {
             if (lyricFile != null && lyricFile.Lines != null)
             {
@@ -71,15 +71,15 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
                 // The loop stops at the first line whose endTime is at or after the position. If
                 // the position is past every line, the last line and its translation stay
                 // selected.
-                for (int num7 = 0; num7 < lyricFile.Lines.Count; num7++)
+                for (int i = 0; i < lyricFile.Lines.Count; i++)
                 {
-                    LyricSource.LyricFile.LyricLine item = lyricFile.Lines[num7];
+                    LyricSource.LyricFile.LyricLine item = lyricFile.Lines[i];
                     LyricSource.LyricFile.TranslationLine translationLine = null;
                     // Translations are paired with lines by list index only, and the translation
                     // list may be shorter than the line list.
-                    if (lyricFile.Translations.Count > num7)
+                    if (lyricFile.Translations.Count > i)
                     {
-                        translationLine = lyricFile.Translations[num7];
+                        translationLine = lyricFile.Translations[i];
                     }
 
                     result = item.text;
@@ -89,7 +89,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
                         translation = translationLine.text;
                     }
 
-                    if (num5 <= (double)item.endTime)
+                    if (playerPosition <= (double)item.endTime)
                     {
                         break;
                     }
@@ -138,7 +138,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             return true;
         }
 
-        string text = title.Replace(" ", "");
+        string bareTitle = title.Replace(" ", "");
         if (string.IsNullOrEmpty(title))
         {
             ClearLyric();
@@ -155,13 +155,13 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             DirectoryInfo directoryInfo = new DirectoryInfo(lyricDirectory);
             FileInfo fileInfo = null;
             FileInfo[] files = directoryInfo.GetFiles();
-            foreach (FileInfo fileInfo2 in files)
+            foreach (FileInfo candidate in files)
             {
                 // Both sides have spaces removed, and the first file in enumeration order whose
                 // name starts with the title wins. Several matches are not told apart.
-                if (fileInfo2.Name.Replace(" ", "").StartsWith(text))
+                if (candidate.Name.Replace(" ", "").StartsWith(bareTitle))
                 {
-                    fileInfo = fileInfo2;
+                    fileInfo = candidate;
                     break;
                 }
             }
@@ -173,11 +173,11 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             }
 
             var decoder = new LyricFileDecoder();
-            string text2 = "";
+            string content = "";
             try
             {
-                text2 = decoder.Decode(fileInfo.FullName);
-                if (string.IsNullOrEmpty(text2))
+                content = decoder.Decode(fileInfo.FullName);
+                if (string.IsNullOrEmpty(content))
                 {
                     // An empty decode returns false but leaves any previous lyricFile in place.
                     return false;
@@ -191,7 +191,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
                 return false;
             }
 
-            lyricFile = new LyricSource.LyricFile(title, text2);
+            lyricFile = new LyricSource.LyricFile(title, content);
             return true;
         }
 
@@ -253,11 +253,11 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             {
                 try
                 {
-                    string text = string.Format(Encrypt.TEXT("http://offsets.example/bgm/query.php?a={0}&b={1}"), "2", playerVersion.FileVersion);
-                    string text2 = Network.HttpGetConnectToServer(text, 15000);
+                    string url = string.Format(Encrypt.TEXT("http://offsets.example/bgm/query.php?a={0}&b={1}"), "2", playerVersion.FileVersion);
+                    string reply = Network.HttpGetConnectToServer(url, 15000);
                     // The server reply is read as base-16 text, so "1A" gives 26. On any failure
                     // the exception is logged and the previous offset is kept.
-                    positionOffset = Convert.ToInt32(text2.Trim(), 16);
+                    positionOffset = Convert.ToInt32(reply.Trim(), 16);
                 }
                 catch (Exception ex)
                 {
@@ -283,22 +283,22 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
     public void ReadLyricPathFromConfig()
     {
         string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-        string text = Path.Combine(folderPath, Encrypt.TEXT("KuGou8"), Encrypt.TEXT("KuGou.ini"));
-        if (!File.Exists(text))
+        string iniPath = Path.Combine(folderPath, Encrypt.TEXT("KuGou8"), Encrypt.TEXT("KuGou.ini"));
+        if (!File.Exists(iniPath))
         {
             return;
         }
 
         // The config file is read as gb2312. Only the first line containing the key is used. An
         // empty value leaves the previous directory unchanged.
-        foreach (var line in File.ReadLines(text, Encoding.GetEncoding("gb2312")))
+        foreach (var line in File.ReadLines(iniPath, Encoding.GetEncoding("gb2312")))
         {
             if (line.IndexOf(Encrypt.TEXT("LyricPath=")) >= 0)
             {
-                string text2 = line.Substring(line.IndexOf(Encrypt.TEXT("LyricPath=")) + Encrypt.TEXT("LyricPath=").Length);
-                if (!string.IsNullOrEmpty(text2))
+                string path = line.Substring(line.IndexOf(Encrypt.TEXT("LyricPath=")) + Encrypt.TEXT("LyricPath=").Length);
+                if (!string.IsNullOrEmpty(path))
                 {
-                    lyricDirectory = text2;
+                    lyricDirectory = path;
                 }
                 break;
             }
@@ -347,80 +347,80 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             songKey = key;
             string text = content;
             // Lines are split on CRLF and empty entries are dropped.
-            string[] array = text.Split(new string[1] { Encrypt.TEXT("\r\n") }, StringSplitOptions.RemoveEmptyEntries);
-            bool flag = false;
-            int num = 0;
+            string[] rawLines = text.Split(new string[1] { Encrypt.TEXT("\r\n") }, StringSplitOptions.RemoveEmptyEntries);
+            bool languageSeen = false;
+            int lineIndex = 0;
             Lines.Clear();
             Translations.Clear();
-            string[] array2 = array;
-            foreach (string text2 in array2)
+            string[] lines = rawLines;
+            foreach (string line in lines)
             {
                 // The language tag holds base64 JSON. The prefix and the last character (the
                 // closing bracket) are stripped before decoding.
-                if (text2.StartsWith(Encrypt.TEXT("[language:")) && text2.Length > Encrypt.TEXT("[language:").Length)
+                if (line.StartsWith(Encrypt.TEXT("[language:")) && line.Length > Encrypt.TEXT("[language:").Length)
                 {
-                    string text3 = text2.Substring(Encrypt.TEXT("[language:").Length);
-                    text3 = text3.Substring(0, text3.Length - 1);
-                    text3 = Encrypt.FromBase64(text3);
-                    JObject jObject = (JObject)JsonConvert.DeserializeObject(text3);
+                    string json = line.Substring(Encrypt.TEXT("[language:").Length);
+                    json = json.Substring(0, json.Length - 1);
+                    json = Encrypt.FromBase64(json);
+                    JObject jObject = (JObject)JsonConvert.DeserializeObject(json);
                     Translations.Clear();
                     if (jObject[Encrypt.TEXT("content")].Count() > 0)
                     {
-                        int num2 = 0;
-                        // The first content entry whose type is "1" is used. If none matches, num2
+                        int contentIndex = 0;
+                        // The first content entry whose type is "1" is used. If none matches, contentIndex
                         // stays 0 and the first entry is taken.
                         for (int j = 0; j < jObject[Encrypt.TEXT("content")].Count(); j++)
                         {
                             if (jObject[Encrypt.TEXT("content")][j][Encrypt.TEXT("type")].ToString() == "1")
                             {
-                                num2 = j;
+                                contentIndex = j;
                                 break;
                             }
                         }
 
-                        JArray jArray = (JArray)jObject[Encrypt.TEXT("content")][num2][Encrypt.TEXT("lyricContent")];
-                        int num3 = 0;
+                        JArray jArray = (JArray)jObject[Encrypt.TEXT("content")][contentIndex][Encrypt.TEXT("lyricContent")];
+                        int translationIndex = 0;
                         foreach (JToken item in jArray)
                         {
                             LyricSource.LyricFile.TranslationLine translationLine = new LyricSource.LyricFile.TranslationLine();
-                            translationLine.index = num3;
+                            translationLine.index = translationIndex;
                             // Each lyricContent item is an array, and only its first element is
                             // kept as the translation text.
                             translationLine.text = item[0].ToString();
-                            num3++;
+                            translationIndex++;
                             Translations.Add(translationLine);
                         }
                     }
 
-                    flag = true;
+                    languageSeen = true;
                 }
                 else
                 {
-                    if (text2.StartsWith(Encrypt.TEXT("[total:")))
+                    if (line.StartsWith(Encrypt.TEXT("[total:")))
                     {
                         Regex regex = new Regex(Encrypt.TEXT("\\[total:(\\d+)\\]"));
-                        if (regex.IsMatch(text2))
+                        if (regex.IsMatch(line))
                         {
-                            int num4 = int.Parse(regex.Match(text2).Groups[1].ToString().Trim());
-                            totalDuration = num4;
+                            int total = int.Parse(regex.Match(line).Groups[1].ToString().Trim());
+                            totalDuration = total;
                         }
                     }
 
                     // Timed lines are parsed only after the language tag has been seen. If a file
                     // has no such tag, it yields no lines, although [total:] is still read.
-                    if (!flag)
+                    if (!languageSeen)
                     {
                         continue;
                     }
 
                     LyricSource.LyricFile.LyricLine lyricLine = new LyricSource.LyricFile.LyricLine();
-                    lyricLine.index = num;
+                    lyricLine.index = lineIndex;
                     lyricLine.startTime = 0;
                     lyricLine.text = "";
-                    string input = text2;
+                    string input = line;
                     // A line starts with [start,length] in milliseconds. For [1000,2500],
                     // startTime is 1000 and endTime is 3500.
-                    Match match = Regex.Match(text2, Encrypt.TEXT("^\\[(\\d+),(\\d+)\\]"));
+                    Match match = Regex.Match(line, Encrypt.TEXT("^\\[(\\d+),(\\d+)\\]"));
                     input = Regex.Replace(input, Encrypt.TEXT("\\[\\d+,\\d+\\]"), "");
                     // Inline <...> tags inside the text, such as per-word timing marks, are
                     // removed so that only plain text remains.
@@ -437,7 +437,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
                     lyricLine.endTime = lyricLine.startTime + int.Parse(match.Groups[2].ToString());
                     lyricLine.text = input;
                     Lines.Add(lyricLine);
-                    num++;
+                    lineIndex++;
                 }
             }
 
