@@ -37,7 +37,7 @@ using System.Text.RegularExpressions;
             {
                 this.lines = new List<string>();
             }
-            string content = this.GetService().GetLyricTranslation(url);
+            string content = this.GetService().GetLyricText(url);
             string path = url;
             // The checks test whether the URL contains the extension, and they run in order. A
             // ".xlrc" URL also contains ".lrc" and ".xtrc" contains ".trc", so those URLs take the

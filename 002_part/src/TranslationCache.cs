@@ -27,26 +27,26 @@ using System.Linq;
         /// Downloads and appends without checking for an existing key. A duplicate key adds a
         /// second entry, and lookups return the first one.
         /// </summary>
-        public void AddTranslation(string key)
+        public void Download(string key)
         {
             TranslationEntry entry = new TranslationEntry();
             entry.Key = key;
             WebDownloader downloader = new WebDownloader();
             string str = downloader.DownloadText(key);
-            entry.Translation = str;
+            entry.Text = str;
             TranslationCache.GetEntries().Add(entry);
         }
 
         /// <summary>
         /// The key must already be cached, because a missing key makes FirstOrDefault return null
-        /// and reading Translation from it throws.
+        /// and reading Text from it throws.
         /// </summary>
-        public string GetTranslation(string key)
+        public string GetText(string key)
         {
             TranslationCache.TranslationLookup lookup = new TranslationCache.TranslationLookup();
             lookup.Text = key;
             TranslationCache.GetEntries().FirstOrDefault<TranslationEntry>(new Func<TranslationEntry, bool>(lookup.MatchesText));
-            return TranslationCache.GetEntries().FirstOrDefault<TranslationEntry>(new Func<TranslationEntry, bool>(lookup.MatchesTextAlternate)).Translation;
+            return TranslationCache.GetEntries().FirstOrDefault<TranslationEntry>(new Func<TranslationEntry, bool>(lookup.MatchesTextAlternate)).Text;
         }
 
         /// <summary>

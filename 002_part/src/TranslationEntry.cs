@@ -1,12 +1,12 @@
     
     /// <summary>
-    /// Pairs a lyric URL (Key) with the downloaded file text (Translation).
+    /// Pairs a lyric URL (Key) with the downloaded file text (Text).
     /// </summary>
     public class TranslationEntry
     {
         private string key;
 
-        private string translation;
+        private string text;
         public string Key
         {
             get
@@ -18,15 +18,15 @@
                 this.key = value;
             }
         }
-        public string Translation
+        public string Text
         {
             get
             {
-                return this.translation;
+                return this.text;
             }
             set
             {
-                this.translation = value;
+                this.text = value;
             }
         }
     }

@@ -14,16 +14,16 @@
             this.SetCache(new TranslationCache());
         }
 
-        public string GetLyricTranslation(string key)
+        public string GetLyricText(string key)
         {
             if (this.GetCache().HasEntry(key))
             {
-                return this.GetCache().GetTranslation(key);
+                return this.GetCache().GetText(key);
             }
             // A failed download still stores its partial or empty text, so that URL is not fetched
             // again.
-            this.GetCache().AddTranslation(key);
-            return this.GetCache().GetTranslation(key);
+            this.GetCache().Download(key);
+            return this.GetCache().GetText(key);
         }
 
         private TranslationCache GetCache()
