@@ -46,7 +46,6 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
 
     public override string GetTrackInfo(ref string translation, ref double duration, ref double position)
     {
-        string text = string.Empty;
         string errorMessage = "";
         if (!TryLoadLyric(ref errorMessage))
         {
@@ -102,8 +101,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             }
         }
 
-        text = result;
-        return text;
+        return result;
     }
 
     public override bool SetTitle(string songTitle)
@@ -345,14 +343,12 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
         public LyricFile(string key, string content)
         {
             songKey = key;
-            string text = content;
             // Lines are split on CRLF and empty entries are dropped.
-            string[] rawLines = text.Split(new string[1] { Encrypt.TEXT("\r\n") }, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = content.Split(new string[1] { Encrypt.TEXT("\r\n") }, StringSplitOptions.RemoveEmptyEntries);
             bool languageSeen = false;
             int lineIndex = 0;
             Lines.Clear();
             Translations.Clear();
-            string[] lines = rawLines;
             foreach (string line in lines)
             {
                 // The language tag holds base64 JSON. The prefix and the last character (the
@@ -401,8 +397,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
                         Regex regex = new Regex(Encrypt.TEXT("\\[total:(\\d+)\\]"));
                         if (regex.IsMatch(line))
                         {
-                            int total = int.Parse(regex.Match(line).Groups[1].ToString().Trim());
-                            totalDuration = total;
+                            totalDuration = int.Parse(regex.Match(line).Groups[1].ToString().Trim());
                         }
                     }
 

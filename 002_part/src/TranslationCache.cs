@@ -32,8 +32,7 @@ using System.Linq;
             TranslationEntry entry = new TranslationEntry();
             entry.Key = key;
             WebDownloader downloader = new WebDownloader();
-            string str = downloader.DownloadText(key);
-            entry.Text = str;
+            entry.Text = downloader.DownloadText(key);
             TranslationCache.GetEntries().Add(entry);
         }
 
