@@ -76,7 +76,7 @@ public class LyricLineFinder
                 string seconds = rest.Substring(0, 2);
                 string fraction = rest.Substring(2);
 
-                wholeSeconds = (double)int.Parse(minutes) * 60.0 + (double)int.Parse(seconds);
+                wholeSeconds = int.Parse(minutes) * 60.0 + int.Parse(seconds);
                 // A time with no fraction, such as "01:23", leaves the fraction empty.
                 time = wholeSeconds + (fraction == "" ? 0.0 : Convert.ToDouble(fraction, CultureInfo.InvariantCulture));
                 // An exact double comparison, so playerTime must carry the same digits as the

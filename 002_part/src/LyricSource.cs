@@ -88,7 +88,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
                         translation = translationLine.text;
                     }
 
-                    if (playerPosition <= (double)item.endTime)
+                    if (playerPosition <= item.endTime)
                     {
                         break;
                     }
@@ -266,7 +266,7 @@ public class LyricSource : PlayerBase  //KGGEC MEMORY
             // The position address is the base of the player module plus an offset, so it is only
             // valid while that module stays loaded in the same process. AttachToProcess clears it when the
             // process id changes.
-            positionAddress = (IntPtr)positionAddress + positionOffset;
+            positionAddress = positionAddress + positionOffset;
         }
 
         if (scannerAddress == IntPtr.Zero)
