@@ -40,8 +40,7 @@ public class LyricLineFinder
             Match match = regex.Match(lines[i]);
             if (match.Success)
             {
-                int count = i;
-                lines.RemoveRange(0, count);
+                lines.RemoveRange(0, i);
                 break;
             }
         }

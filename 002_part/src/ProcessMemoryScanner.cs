@@ -101,8 +101,7 @@ public class ProcessMemoryScanner
 				IntPtr found = FindPattern(buffer, pattern);
 				if (found != new IntPtr(-1))
 				{
-					IntPtr baseAddress = Regions[index].BaseAddress;
-					return new IntPtr(baseAddress.ToInt32() + found.ToInt32());
+					return new IntPtr(Regions[index].BaseAddress.ToInt32() + found.ToInt32());
 				}
 			}
 			index++;

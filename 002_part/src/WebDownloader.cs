@@ -20,8 +20,7 @@ using System.Text;
                 webRequest.Timeout = 1000;
                 using (WebResponse response = webRequest.GetResponse())
                 {
-                    Stream responseStream = response.GetResponseStream();
-                    using (StreamReader reader = new StreamReader(responseStream, Encoding.GetEncoding("UTF-8")))
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("UTF-8")))
                     {
                         while (reader.Peek() >= 0)
                         {
