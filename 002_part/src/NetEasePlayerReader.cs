@@ -4,17 +4,17 @@
 /// </summary>
 public class NetEasePlayerReader : PlayerBase
 {
-	public override bool Seek(int position)
+	public override bool AttachToProcess(int processId)
 	{
 		return true;
 	}
 
-	public override bool IsTitleMatch(string title)
+	public override bool SetTitle(string title)
 	{
 		return true;
 	}
 
-	public override string GetTrackInfo(ref string title, ref double position, ref double duration)
+	public override string GetTrackInfo(ref string translation, ref double duration, ref double position)
 	{
 		return "";
 	}
