@@ -130,7 +130,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             }
             this.VersionButton.Content = string.Format(GalriVia.Encrypt.TEXT("版本号:{0}"), AgentSettings.string_0);
             this.StartUsageCheck();
-            if (MainWindow.CurrentSetting.bool_2)
+            if (MainWindow.CurrentSetting.captureEnabled)
             {
                 this.ToggleCapture();
             }
@@ -216,7 +216,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.captureChannel = null;
             }
             this.captureChannel = this.OpenCaptureChannel();
-            SceneRegistry.smethod_0(ref MainWindow.CurrentSetting.list_0, this.SceneGuid, sourceName, pluginKind);
+            SceneRegistry.smethod_0(ref MainWindow.CurrentSetting.scenes, this.SceneGuid, sourceName, pluginKind);
         }
     }
 
@@ -324,7 +324,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     public string FormatProgress(double total, double position)
     {
-        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress_0 != BGM.Setting.PlayProgress.const_0)
+        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress != BGM.Setting.PlayProgress.const_0)
         {
             total /= 1000.0;
             position /= 1000.0;
@@ -556,7 +556,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LoadTranslateMode()
     {
-        switch (MainWindow.CurrentSetting.translateMode_0)
+        switch (MainWindow.CurrentSetting.translateMode)
         {
             case BGM.Setting.TranslateMode.const_0:
                 this.LyricOnlyRadio.IsChecked = true;
@@ -575,7 +575,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LoadPlayProgress()
     {
-        switch (MainWindow.CurrentSetting.playProgress_0)
+        switch (MainWindow.CurrentSetting.playProgress)
         {
             case BGM.Setting.PlayProgress.const_0:
                 this.ShowProgressRadio.IsChecked = new bool?(true);
@@ -591,34 +591,34 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LyricOnlyRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_0;
-        MainWindow.CurrentSetting.method_3();
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.const_0;
+        MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void SpaceJoinRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_1;
-        MainWindow.CurrentSetting.method_3();
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.const_1;
+        MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void LineBreakJoinRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_2;
-        MainWindow.CurrentSetting.method_3();
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.const_2;
+        MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void SongFontButton_Click(object sender, RoutedEventArgs e)
     {
-        string before = MainWindow.CurrentSetting.fontSetting_0.ToJson();
-        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("title"), MainWindow.CurrentSetting.fontSetting_0, MainWindow.CurrentSetting.iniFile_0, false);
+        string before = MainWindow.CurrentSetting.titleFont.ToJson();
+        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("title"), MainWindow.CurrentSetting.titleFont, MainWindow.CurrentSetting.iniFile, false);
         dialog.Title = GalriVia.Encrypt.TEXT("字体设置-歌名");
         dialog.TitleTextBlock.Text = dialog.Title;
         dialog.ShowDialog();
         if (this.songFontChannel != null)
         {
-            ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+            ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
         }
-        string after = MainWindow.CurrentSetting.fontSetting_0.ToJson();
+        string after = MainWindow.CurrentSetting.titleFont.ToJson();
         if (before != after)
         {
             this.FontStyleComboBox.SelectedIndex = 0;
@@ -627,16 +627,16 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LyricFontButton_Click(object sender, RoutedEventArgs e)
     {
-        string before = MainWindow.CurrentSetting.fontSetting_1.ToJson();
-        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("lyric"), MainWindow.CurrentSetting.fontSetting_1, MainWindow.CurrentSetting.iniFile_0, false);
+        string before = MainWindow.CurrentSetting.lyricFont.ToJson();
+        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("lyric"), MainWindow.CurrentSetting.lyricFont, MainWindow.CurrentSetting.iniFile, false);
         dialog.Title = GalriVia.Encrypt.TEXT("字体设置-歌词");
         dialog.TitleTextBlock.Text = dialog.Title;
         dialog.ShowDialog();
         if (this.lyricFontChannel != null)
         {
-            ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+            ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
         }
-        string after = MainWindow.CurrentSetting.fontSetting_1.ToJson();
+        string after = MainWindow.CurrentSetting.lyricFont.ToJson();
         if (before != after)
         {
             this.FontStyleComboBox.SelectedIndex = 0;
@@ -791,14 +791,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.playProgress_0 = BGM.Setting.PlayProgress.const_1;
-        MainWindow.CurrentSetting.method_5();
+        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.const_1;
+        MainWindow.CurrentSetting.SavePlayProgress();
     }
 
     private void ShowProgressRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.playProgress_0 = BGM.Setting.PlayProgress.const_0;
-        MainWindow.CurrentSetting.method_5();
+        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.const_0;
+        MainWindow.CurrentSetting.SavePlayProgress();
     }
 
     private void MinimizeToTray()
@@ -813,7 +813,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         try
         {
             this.trayIcon = new System.Windows.Forms.NotifyIcon();
-            this.trayIcon.Text = BGM.Setting.smethod_0();
+            this.trayIcon.Text = BGM.Setting.TrayText();
             using (Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(GalriVia.Encrypt.TEXT("BGM.logo.ico")))
             {
                 this.trayIcon.Icon = new System.Drawing.Icon(iconStream);
@@ -881,24 +881,24 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         switch (this.FontStyleComboBox.SelectedIndex)
         {
             case 1:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.PinkRed, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.PinkRed, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.PinkRed, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.PinkRed, true);
                 break;
             case 2:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.WhiteBlack, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.WhiteBlack, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.WhiteBlack, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.WhiteBlack, true);
                 break;
             case 3:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.GreenOutline, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.GreenOutline, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.GreenOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.GreenOutline, true);
                 break;
             case 4:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.BlueOutline, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.BlueOutline, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.BlueOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.BlueOutline, true);
                 break;
             case 5:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.OrangeOutline, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.OrangeOutline, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.OrangeOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.OrangeOutline, true);
                 break;
             default:
                 new MessageDialog().method_4(GalriVia.Encrypt.TEXT("应用字体样式")).method_5(GalriVia.Encrypt.TEXT("请选择字体样式后重试"))
@@ -1019,14 +1019,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         if (applied)
         {
-            fontSetting.Save(MainWindow.CurrentSetting.iniFile_0);
-            if (fontSetting == MainWindow.CurrentSetting.fontSetting_0 && this.songFontChannel != null)
+            fontSetting.Save(MainWindow.CurrentSetting.iniFile);
+            if (fontSetting == MainWindow.CurrentSetting.titleFont && this.songFontChannel != null)
             {
-                ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+                ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
             }
-            if (fontSetting == MainWindow.CurrentSetting.fontSetting_1 && this.lyricFontChannel != null)
+            if (fontSetting == MainWindow.CurrentSetting.lyricFont && this.lyricFontChannel != null)
             {
-                ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+                ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
             }
             if (showResult)
             {
@@ -1070,10 +1070,10 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void PluginToggleButton_Click(object sender, RoutedEventArgs e)
     {
-        if (MainWindow.CurrentSetting.bool_1)
+        if (MainWindow.CurrentSetting.captureTipPending)
         {
-            MainWindow.CurrentSetting.bool_1 = false;
-            MainWindow.CurrentSetting.method_13();
+            MainWindow.CurrentSetting.captureTipPending = false;
+            MainWindow.CurrentSetting.SaveCaptureTip();
             string text = GalriVia.Encrypt.TEXT("1.请打开音乐播放器（支持网易、酷狗），并开启播放器的桌面歌词；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("2.请使用OBS Studio推流直播，在来源中添加“云雀桌面歌词显示”；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("3.在播放器开始播放音乐，即可直播；") + Environment.NewLine;
@@ -1083,21 +1083,21 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             tipDialog.Height = 195.0;
             tipDialog.Show();
         }
-        MainWindow.CurrentSetting.bool_2 = !MainWindow.CurrentSetting.bool_2;
-        MainWindow.CurrentSetting.method_14();
+        MainWindow.CurrentSetting.captureEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        MainWindow.CurrentSetting.SaveCapture();
         this.UpdatePluginState();
         this.ToggleCapture();
     }
 
     private void UpdatePluginState()
     {
-        string styleKey = MainWindow.CurrentSetting.bool_2 ? "ButtonStyle_on" : "ButtonStyle_off";
+        string styleKey = MainWindow.CurrentSetting.captureEnabled ? "ButtonStyle_on" : "ButtonStyle_off";
         this.PluginToggleButton.Style = this.FindResource(styleKey) as Style;
-        this.StyleOptionsPanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.TranslateModePanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.PlayProgressPanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.FontStyleComboBox.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.ApplyFontStyleButton.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+        this.StyleOptionsPanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.TranslateModePanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.PlayProgressPanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.FontStyleComboBox.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.ApplyFontStyleButton.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
     }
 
     private void ToggleCapture()
@@ -1108,10 +1108,10 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void ShowFeatureTip()
     {
-        if (MainWindow.CurrentSetting.bool_0)
+        if (MainWindow.CurrentSetting.featureTipPending)
         {
-            MainWindow.CurrentSetting.bool_0 = false;
-            MainWindow.CurrentSetting.method_12();
+            MainWindow.CurrentSetting.featureTipPending = false;
+            MainWindow.CurrentSetting.SaveFeatureTip();
             string text = GalriVia.Encrypt.TEXT("新增“桌面歌词模式”，可将网易、酷狗两款音乐播放器的桌面歌词直接显示到直播画面，美观又方便。") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("使用方法如下：") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("1.打开音乐播放器，并开启播放器的桌面歌词；") + Environment.NewLine;
@@ -1139,7 +1139,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     private void SendSongPlaceholder(object sender, DoWorkEventArgs e)
     {
         string text = GalriVia.Encrypt.TEXT("这里将显示歌名");
-        if (MainWindow.CurrentSetting.bool_2)
+        if (MainWindow.CurrentSetting.captureEnabled)
         {
             text = "";
         }
@@ -1148,13 +1148,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void SendSongFont(object sender, DoWorkEventArgs e)
     {
-        ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+        ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
     }
 
     private void SendLyricPlaceholder(object sender, DoWorkEventArgs e)
     {
         string text = GalriVia.Encrypt.TEXT("这里将显示歌词");
-        if (MainWindow.CurrentSetting.bool_2)
+        if (MainWindow.CurrentSetting.captureEnabled)
         {
             text = "";
         }
@@ -1163,7 +1163,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void SendLyricFont(object sender, DoWorkEventArgs e)
     {
-        ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+        ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
     }
 
     private void CheckUpdateSilently(object sender, DoWorkEventArgs e)
@@ -1191,18 +1191,18 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     {
                         songText = string.Format(GalriVia.Encrypt.TEXT("{0}({1}/{2})"), songText, this.Detector.GetAlbum(), this.Detector.GetArtist());
                     }
-                    if (MainWindow.CurrentSetting.bool_2)
+                    if (MainWindow.CurrentSetting.captureEnabled)
                     {
                         songText = "";
                     }
                     ChannelFactory.smethod_3(this.songTextChannel, songText, true);
                 }
                 string lyricOutput = "";
-                if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_0)
+                if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.const_0)
                 {
                     lyricOutput = lyricText;
                 }
-                else if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_1)
+                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.const_1)
                 {
                     if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
                     {
@@ -1217,7 +1217,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                         lyricOutput = lyricText + " " + translatedText;
                     }
                 }
-                else if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_2)
+                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.const_2)
                 {
                     if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
                     {
@@ -1238,7 +1238,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     {
                         lyricOutput = GalriVia.Encrypt.TEXT("请打开支持的播放器, 这里将显示歌词");
                     }
-                    if (MainWindow.CurrentSetting.bool_2)
+                    if (MainWindow.CurrentSetting.captureEnabled)
                     {
                         lyricOutput = "";
                     }
@@ -1259,7 +1259,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         try
         {
-            if (MainWindow.CurrentSetting.bool_2)
+            if (MainWindow.CurrentSetting.captureEnabled)
             {
                 this.ToggleCapture();
             }

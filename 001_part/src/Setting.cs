@@ -29,59 +29,59 @@ namespace BGM
         public static readonly string IniPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Encrypt.TEXT("GalriVia"), Encrypt.TEXT("bgm.ini"));
         private static readonly string section = Encrypt.TEXT("console");
 
-        public IniFile iniFile_0;
-        public TranslateMode translateMode_0;
-        public PlayProgress playProgress_0;
-        public bool bool_0; // 新功能提示未显示
-        public bool bool_1; // 桌面歌词模式提示未显示
-        public bool bool_2; // 桌面歌词模式开启
-        public FontSetting fontSetting_0;
-        public FontSetting fontSetting_1;
-        public List<SceneRegistry> list_0 = new List<SceneRegistry>();
+        public IniFile iniFile;
+        public TranslateMode translateMode;
+        public PlayProgress playProgress;
+        public bool featureTipPending; // 新功能提示未显示
+        public bool captureTipPending; // 桌面歌词模式提示未显示
+        public bool captureEnabled; // 桌面歌词模式开启
+        public FontSetting titleFont;
+        public FontSetting lyricFont;
+        public List<SceneRegistry> scenes = new List<SceneRegistry>();
 
         public Setting()
         {
-            this.iniFile_0 = new IniFile(IniPath);
-            this.translateMode_0 = (TranslateMode)this.iniFile_0.ReadInteger(section, Encrypt.TEXT("translateMode"), (int)TranslateMode.const_2, "UTF-8");
-            this.playProgress_0 = (PlayProgress)this.iniFile_0.ReadInteger(section, Encrypt.TEXT("playProgress"), (int)PlayProgress.const_0, "UTF-8");
-            this.bool_0 = this.iniFile_0.ReadBool(section, Encrypt.TEXT("featureTip"), true, "UTF-8");
-            this.bool_1 = this.iniFile_0.ReadBool(section, Encrypt.TEXT("captureTip"), true, "UTF-8");
-            this.bool_2 = this.iniFile_0.ReadBool(section, Encrypt.TEXT("capture"), false, "UTF-8");
-            this.fontSetting_0 = new FontSetting(Encrypt.TEXT("title"), null);
-            this.fontSetting_0.Load(this.iniFile_0);
-            this.fontSetting_1 = new FontSetting(Encrypt.TEXT("lyric"), null);
-            this.fontSetting_1.Load(this.iniFile_0);
+            this.iniFile = new IniFile(IniPath);
+            this.translateMode = (TranslateMode)this.iniFile.ReadInteger(section, Encrypt.TEXT("translateMode"), (int)TranslateMode.const_2, "UTF-8");
+            this.playProgress = (PlayProgress)this.iniFile.ReadInteger(section, Encrypt.TEXT("playProgress"), (int)PlayProgress.const_0, "UTF-8");
+            this.featureTipPending = this.iniFile.ReadBool(section, Encrypt.TEXT("featureTip"), true, "UTF-8");
+            this.captureTipPending = this.iniFile.ReadBool(section, Encrypt.TEXT("captureTip"), true, "UTF-8");
+            this.captureEnabled = this.iniFile.ReadBool(section, Encrypt.TEXT("capture"), false, "UTF-8");
+            this.titleFont = new FontSetting(Encrypt.TEXT("title"), null);
+            this.titleFont.Load(this.iniFile);
+            this.lyricFont = new FontSetting(Encrypt.TEXT("lyric"), null);
+            this.lyricFont.Load(this.iniFile);
         }
 
-        public void method_3()
+        public void SaveTranslateMode()
         {
-            this.iniFile_0.WriteInteger(section, Encrypt.TEXT("translateMode"), (int)this.translateMode_0, "UTF-8");
+            this.iniFile.WriteInteger(section, Encrypt.TEXT("translateMode"), (int)this.translateMode, "UTF-8");
         }
 
-        public void method_5()
+        public void SavePlayProgress()
         {
-            this.iniFile_0.WriteInteger(section, Encrypt.TEXT("playProgress"), (int)this.playProgress_0, "UTF-8");
+            this.iniFile.WriteInteger(section, Encrypt.TEXT("playProgress"), (int)this.playProgress, "UTF-8");
         }
 
-        public void method_12()
+        public void SaveFeatureTip()
         {
-            this.iniFile_0.WriteBool(section, Encrypt.TEXT("featureTip"), this.bool_0, "UTF-8");
+            this.iniFile.WriteBool(section, Encrypt.TEXT("featureTip"), this.featureTipPending, "UTF-8");
         }
 
-        public void method_13()
+        public void SaveCaptureTip()
         {
-            this.iniFile_0.WriteBool(section, Encrypt.TEXT("captureTip"), this.bool_1, "UTF-8");
+            this.iniFile.WriteBool(section, Encrypt.TEXT("captureTip"), this.captureTipPending, "UTF-8");
         }
 
-        public void method_14()
+        public void SaveCapture()
         {
-            this.iniFile_0.WriteBool(section, Encrypt.TEXT("capture"), this.bool_2, "UTF-8");
+            this.iniFile.WriteBool(section, Encrypt.TEXT("capture"), this.captureEnabled, "UTF-8");
         }
 
         /// <summary>
         /// 托盘图标的提示文字
         /// </summary>
-        public static string smethod_0()
+        public static string TrayText()
         {
             return AppOptions.string_0;
         }
