@@ -324,7 +324,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     public string FormatProgress(double total, double position)
     {
-        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress != BGM.Setting.PlayProgress.const_0)
+        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress != BGM.Setting.PlayProgress.Hide)
         {
             total /= 1000.0;
             position /= 1000.0;
@@ -558,13 +558,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         switch (MainWindow.CurrentSetting.translateMode)
         {
-            case BGM.Setting.TranslateMode.const_0:
+            case BGM.Setting.TranslateMode.LyricOnly:
                 this.LyricOnlyRadio.IsChecked = true;
                 break;
-            case BGM.Setting.TranslateMode.const_1:
+            case BGM.Setting.TranslateMode.SpaceJoin:
                 this.SpaceJoinRadio.IsChecked = true;
                 break;
-            case BGM.Setting.TranslateMode.const_2:
+            case BGM.Setting.TranslateMode.LineBreakJoin:
                 this.LineBreakJoinRadio.IsChecked = true;
                 break;
             default:
@@ -577,10 +577,10 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         switch (MainWindow.CurrentSetting.playProgress)
         {
-            case BGM.Setting.PlayProgress.const_0:
+            case BGM.Setting.PlayProgress.Hide:
                 this.ShowProgressRadio.IsChecked = new bool?(true);
                 break;
-            case BGM.Setting.PlayProgress.const_1:
+            case BGM.Setting.PlayProgress.Show:
                 this.HideProgressRadio.IsChecked = new bool?(true);
                 break;
             default:
@@ -591,19 +591,19 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LyricOnlyRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.const_0;
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.LyricOnly;
         MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void SpaceJoinRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.const_1;
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.SpaceJoin;
         MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void LineBreakJoinRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.const_2;
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.LineBreakJoin;
         MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
@@ -791,13 +791,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.const_1;
+        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.Show;
         MainWindow.CurrentSetting.SavePlayProgress();
     }
 
     private void ShowProgressRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.const_0;
+        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.Hide;
         MainWindow.CurrentSetting.SavePlayProgress();
     }
 
@@ -1198,11 +1198,11 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     ChannelFactory.smethod_3(this.songTextChannel, songText, true);
                 }
                 string lyricOutput = "";
-                if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.const_0)
+                if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.LyricOnly)
                 {
                     lyricOutput = lyricText;
                 }
-                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.const_1)
+                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.SpaceJoin)
                 {
                     if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
                     {
@@ -1217,7 +1217,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                         lyricOutput = lyricText + " " + translatedText;
                     }
                 }
-                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.const_2)
+                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.LineBreakJoin)
                 {
                     if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
                     {

@@ -15,15 +15,15 @@ namespace BGM
     {
         public enum TranslateMode
         {
-            const_0, // 仅显示歌词
-            const_1, // 翻译同行显示
-            const_2  // 翻译换行显示
+            LyricOnly,     // 仅显示歌词
+            SpaceJoin,     // 翻译同行显示
+            LineBreakJoin  // 翻译换行显示
         }
 
         public enum PlayProgress
         {
-            const_0, // 隐藏播放进度
-            const_1  // 显示播放进度
+            Hide, // 隐藏播放进度
+            Show  // 显示播放进度
         }
 
         public static readonly string IniPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Encrypt.TEXT("GalriVia"), Encrypt.TEXT("bgm.ini"));
@@ -42,8 +42,8 @@ namespace BGM
         public Setting()
         {
             this.iniFile = new IniFile(IniPath);
-            this.translateMode = (TranslateMode)this.iniFile.ReadInteger(section, Encrypt.TEXT("translateMode"), (int)TranslateMode.const_2, "UTF-8");
-            this.playProgress = (PlayProgress)this.iniFile.ReadInteger(section, Encrypt.TEXT("playProgress"), (int)PlayProgress.const_0, "UTF-8");
+            this.translateMode = (TranslateMode)this.iniFile.ReadInteger(section, Encrypt.TEXT("translateMode"), (int)TranslateMode.LineBreakJoin, "UTF-8");
+            this.playProgress = (PlayProgress)this.iniFile.ReadInteger(section, Encrypt.TEXT("playProgress"), (int)PlayProgress.Hide, "UTF-8");
             this.featureTipPending = this.iniFile.ReadBool(section, Encrypt.TEXT("featureTip"), true, "UTF-8");
             this.captureTipPending = this.iniFile.ReadBool(section, Encrypt.TEXT("captureTip"), true, "UTF-8");
             this.captureEnabled = this.iniFile.ReadBool(section, Encrypt.TEXT("capture"), false, "UTF-8");
