@@ -11,14 +11,14 @@ namespace CalabashShareMemory
     {
         public enum ChannelKind
         {
-            const_11 = 11, // 字体
-            const_12 = 12, // 文本
+            Font = 11, // 字体
+            Text = 12, // 文本
         }
 
         /// <summary>
         /// 同一场景的文本块与字体块同名（"T"/"L"+guid），按种类区分：种类编号附加在名称后
         /// </summary>
-        public static ShareMemory smethod_0(ChannelKind kind, string name, int size)
+        public static ShareMemory Open(ChannelKind kind, string name, int size)
         {
             ShareMemory block = new ShareMemory();
             block.Init(name, size, ((int)kind).ToString());
@@ -28,19 +28,19 @@ namespace CalabashShareMemory
         /// <summary>
         /// 按原名打开；打开失败的块写入时什么也不做
         /// </summary>
-        public static ShareMemory smethod_1(string name, int size)
+        public static ShareMemory Open(string name, int size)
         {
             ShareMemory block = new ShareMemory();
             block.Init(name, size);
             return block;
         }
 
-        public static void smethod_2(ShareMemory block, int state, bool terminate)
+        public static void WriteState(ShareMemory block, int state, bool terminate)
         {
-            ChannelFactory.smethod_3(block, state.ToString(), terminate);
+            ChannelFactory.WriteText(block, state.ToString(), terminate);
         }
 
-        public static void smethod_3(ShareMemory block, string text, bool terminate)
+        public static void WriteText(ShareMemory block, string text, bool terminate)
         {
             if (block == null)
                 return;
@@ -48,9 +48,9 @@ namespace CalabashShareMemory
             block.Write(bytes, 0, bytes.Length);
         }
 
-        public static void smethod_4(ShareMemory block, FontPayload payload, bool terminate)
+        public static void WriteFont(ShareMemory block, FontPayload payload, bool terminate)
         {
-            ChannelFactory.smethod_3(block, JsonConvert.SerializeObject(payload), terminate);
+            ChannelFactory.WriteText(block, JsonConvert.SerializeObject(payload), terminate);
         }
     }
 }

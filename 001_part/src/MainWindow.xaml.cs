@@ -179,7 +179,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.songTextChannel.Close();
                 this.songTextChannel = null;
             }
-            this.songTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
+            this.songTextChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Text, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker songTextWorker = new BackgroundWorker();
             songTextWorker.DoWork += new DoWorkEventHandler(this.SendSongPlaceholder);
             songTextWorker.RunWorkerAsync();
@@ -188,7 +188,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.songFontChannel.Close();
                 this.songFontChannel = null;
             }
-            this.songFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
+            this.songFontChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Font, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker songFontWorker = new BackgroundWorker();
             songFontWorker.DoWork += new DoWorkEventHandler(this.SendSongFont);
             songFontWorker.RunWorkerAsync();
@@ -197,7 +197,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.lyricTextChannel.Close();
                 this.lyricTextChannel = null;
             }
-            this.lyricTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
+            this.lyricTextChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Text, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker lyricTextWorker = new BackgroundWorker();
             lyricTextWorker.DoWork += new DoWorkEventHandler(this.SendLyricPlaceholder);
             lyricTextWorker.RunWorkerAsync();
@@ -206,7 +206,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.lyricFontChannel.Close();
                 this.lyricFontChannel = null;
             }
-            this.lyricFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
+            this.lyricFontChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Font, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker lyricFontWorker = new BackgroundWorker();
             lyricFontWorker.DoWork += new DoWorkEventHandler(this.SendLyricFont);
             lyricFontWorker.RunWorkerAsync();
@@ -616,7 +616,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         dialog.ShowDialog();
         if (this.songFontChannel != null)
         {
-            ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
+            ChannelFactory.WriteFont(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
         }
         string after = MainWindow.CurrentSetting.titleFont.ToJson();
         if (before != after)
@@ -634,7 +634,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         dialog.ShowDialog();
         if (this.lyricFontChannel != null)
         {
-            ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
+            ChannelFactory.WriteFont(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
         }
         string after = MainWindow.CurrentSetting.lyricFont.ToJson();
         if (before != after)
@@ -1022,11 +1022,11 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             fontSetting.Save(MainWindow.CurrentSetting.iniFile);
             if (fontSetting == MainWindow.CurrentSetting.titleFont && this.songFontChannel != null)
             {
-                ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
+                ChannelFactory.WriteFont(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
             }
             if (fontSetting == MainWindow.CurrentSetting.lyricFont && this.lyricFontChannel != null)
             {
-                ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
+                ChannelFactory.WriteFont(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
             }
             if (showResult)
             {
@@ -1103,7 +1103,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     private void ToggleCapture()
     {
         this.captureState = ++this.captureState % 2;
-        ChannelFactory.smethod_2(this.captureChannel, this.captureState, true);
+        ChannelFactory.WriteState(this.captureChannel, this.captureState, true);
     }
 
     private void ShowFeatureTip()
@@ -1143,12 +1143,12 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             text = "";
         }
-        ChannelFactory.smethod_3(this.songTextChannel, text, true);
+        ChannelFactory.WriteText(this.songTextChannel, text, true);
     }
 
     private void SendSongFont(object sender, DoWorkEventArgs e)
     {
-        ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
+        ChannelFactory.WriteFont(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
     }
 
     private void SendLyricPlaceholder(object sender, DoWorkEventArgs e)
@@ -1158,12 +1158,12 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             text = "";
         }
-        ChannelFactory.smethod_3(this.lyricTextChannel, text, true);
+        ChannelFactory.WriteText(this.lyricTextChannel, text, true);
     }
 
     private void SendLyricFont(object sender, DoWorkEventArgs e)
     {
-        ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
+        ChannelFactory.WriteFont(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
     }
 
     private void CheckUpdateSilently(object sender, DoWorkEventArgs e)
@@ -1195,7 +1195,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     {
                         songText = "";
                     }
-                    ChannelFactory.smethod_3(this.songTextChannel, songText, true);
+                    ChannelFactory.WriteText(this.songTextChannel, songText, true);
                 }
                 string lyricOutput = "";
                 if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.LyricOnly)
@@ -1242,7 +1242,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     {
                         lyricOutput = "";
                     }
-                    ChannelFactory.smethod_3(this.lyricTextChannel, lyricOutput, true);
+                    ChannelFactory.WriteText(this.lyricTextChannel, lyricOutput, true);
                 }
                 Thread.Sleep(500);
             }

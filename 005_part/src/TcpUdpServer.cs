@@ -533,12 +533,12 @@ public class TcpUdpServer
     }
     else
     {
-      this.tcpPortChannel = ChannelFactory.smethod_1(this.tcpPortMemoryName, this.portMemorySize);
+      this.tcpPortChannel = ChannelFactory.Open(this.tcpPortMemoryName, this.portMemorySize);
       // The port is written as text followed by a terminator character in the system default
       // encoding.
       byte[] bytes1 = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
       this.tcpPortChannel.Write(bytes1, 0, bytes1.Length);
-      this.udpPortChannel = ChannelFactory.smethod_1(this.udpPortMemoryName, this.portMemorySize);
+      this.udpPortChannel = ChannelFactory.Open(this.udpPortMemoryName, this.portMemorySize);
       byte[] bytes2 = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
       this.udpPortChannel.Write(bytes2, 0, bytes2.Length);
       if (this.listeningStarted == null)

@@ -32,19 +32,19 @@ namespace BGM.Tests
         public void ChannelFactoryWritesSongLyricAndCaptureStateIntoTheScenesBlocks()
         {
             string guid = Guid.NewGuid().ToString("N");
-            ShareMemory song = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, "T" + guid, 2048);
-            ShareMemory lyric = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, "L" + guid, 2048);
+            ShareMemory song = ChannelFactory.Open(ChannelFactory.ChannelKind.Text, "T" + guid, 2048);
+            ShareMemory lyric = ChannelFactory.Open(ChannelFactory.ChannelKind.Text, "L" + guid, 2048);
             // the song's font block shares the name "T" + guid: the kind keeps the two apart
-            ShareMemory songFont = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, "T" + guid, 2048);
+            ShareMemory songFont = ChannelFactory.Open(ChannelFactory.ChannelKind.Font, "T" + guid, 2048);
             ShareMemory capture = new ShareMemory();
             Assert.Equal(0, capture.Init("CalabashBGMLyricCapture", 2048, guid));
 
-            ChannelFactory.smethod_3(song, "歌名(01:02/03:04)", true);
-            ChannelFactory.smethod_3(lyric, "歌词 lyric", true);
-            ChannelFactory.smethod_2(capture, 1, true);
-            ChannelFactory.smethod_2(songFont, 7, true);
+            ChannelFactory.WriteText(song, "歌名(01:02/03:04)", true);
+            ChannelFactory.WriteText(lyric, "歌词 lyric", true);
+            ChannelFactory.WriteState(capture, 1, true);
+            ChannelFactory.WriteState(songFont, 7, true);
             // without a scene the capture block is null, and writing to it is skipped
-            ChannelFactory.smethod_2(null, 0, true);
+            ChannelFactory.WriteState(null, 0, true);
 
             Assert.Equal("歌名(01:02/03:04)", ReadText("T" + guid, "12"));
             Assert.Equal("歌词 lyric", ReadText("L" + guid, "12"));
