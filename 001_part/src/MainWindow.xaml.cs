@@ -216,7 +216,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.captureChannel = null;
             }
             this.captureChannel = this.OpenCaptureChannel();
-            SceneRegistry.smethod_0(ref MainWindow.CurrentSetting.scenes, this.SceneGuid, sourceName, pluginKind);
+            SceneRegistry.AddOrUpdate(ref MainWindow.CurrentSetting.scenes, this.SceneGuid, sourceName, pluginKind);
         }
     }
 

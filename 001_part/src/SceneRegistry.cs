@@ -26,7 +26,7 @@ namespace CalabashPlatformsModel
         /// <summary>
         /// 场景已在列表中则更新其来源名和类型，否则添加
         /// </summary>
-        public static void smethod_0(ref List<SceneRegistry> list, string sceneGuid, string sourceName, PluginKinds.PluginKind kind)
+        public static void AddOrUpdate(ref List<SceneRegistry> list, string sceneGuid, string sourceName, PluginKinds.PluginKind kind)
         {
             if (list == null)
             {
