@@ -7,14 +7,14 @@ using GalriVia;
 public class AgentSettings
 {
     public static string string_0 = ""; // 版本号
-    public static string string_1 = ""; // 版本日期
+    public static string VersionDate = ""; // 版本日期
     public static int int_0 = 0;        // 版本号数值
 
     /// <summary>
     /// 不检查更新
     /// </summary>
-    public static bool bool_0 = false;
+    public static bool SkipUpdateCheck = false;
 
-    public static string string_2 = new IniFile(BGM.Setting.IniPath).ReadString(Encrypt.TEXT("update"), Encrypt.TEXT("url"), "", "UTF-8");
-    public static string string_3 = new IniFile(BGM.Setting.IniPath).ReadString(Encrypt.TEXT("update"), Encrypt.TEXT("whiteLabelUrl"), "", "UTF-8");
+    public static string UpdateUrl = new IniFile(BGM.Setting.IniPath).ReadString(Encrypt.TEXT("update"), Encrypt.TEXT("url"), "", "UTF-8");
+    public static string WhiteLabelUpdateUrl = new IniFile(BGM.Setting.IniPath).ReadString(Encrypt.TEXT("update"), Encrypt.TEXT("whiteLabelUrl"), "", "UTF-8");
 }

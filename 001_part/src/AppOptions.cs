@@ -10,9 +10,9 @@ public class AppOptions
     /// </summary>
     public static bool bool_0 = false;
 
-    public static string string_0 = Encrypt.TEXT("云雀歌曲显示插件"); // 产品名
-    public static string string_1 = Encrypt.TEXT("歌曲显示插件");     // 描述
-    public static string string_2 = "";                               // 版权
-    public static string string_4 = Encrypt.TEXT("http://www.songshow.example"); // 网站
-    public static string string_5 = "";                               // 交流群
+    public static string ProductName = Encrypt.TEXT("云雀歌曲显示插件"); // 产品名
+    public static string Description = Encrypt.TEXT("歌曲显示插件"); // 描述
+    public static string Copyright = ""; // 版权
+    public static string Website = Encrypt.TEXT("http://www.songshow.example"); // 网站
+    public static string QqGroup = ""; // 交流群
 }

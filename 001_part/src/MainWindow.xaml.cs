@@ -82,7 +82,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             MainWindow.CurrentSetting = new BGM.Setting();
             if (AppOptions.bool_0)
             {
-                AgentSettings.string_2 = AgentSettings.string_3;
+                AgentSettings.UpdateUrl = AgentSettings.WhiteLabelUpdateUrl;
                 this.QqGroupButton.Visibility = Visibility.Hidden;
                 this.UpdateCheckText.Visibility = Visibility.Hidden;
                 this.NewVersionText.Visibility = Visibility.Hidden;
@@ -657,7 +657,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             return;
         }
-        if (AgentSettings.bool_0)
+        if (AgentSettings.SkipUpdateCheck)
         {
             if (showResult)
             {
@@ -666,7 +666,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             return;
         }
         MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(MainWindow.HideNewVersionText));
-        string url = string.Format(GalriVia.Encrypt.TEXT("{0}?code={1}"), AgentSettings.string_2, AgentSettings.int_0);
+        string url = string.Format(GalriVia.Encrypt.TEXT("{0}?code={1}"), AgentSettings.UpdateUrl, AgentSettings.int_0);
         string response = GalriVia.Contact.HttpGetConnectToServer(url, Encoding.UTF8, "");
         string[] parts = response.Split(new char[]
         {
@@ -743,7 +743,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void VersionButton_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        new AboutWindow().method_0(AppOptions.string_0).method_1(AppOptions.string_1).method_2(AgentSettings.string_0).method_3(AgentSettings.string_1).method_4(AppOptions.string_2).method_5(AppOptions.string_4).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+        new AboutWindow().method_0(AppOptions.ProductName).method_1(AppOptions.Description).method_2(AgentSettings.string_0).method_3(AgentSettings.VersionDate).method_4(AppOptions.Copyright).method_5(AppOptions.Website).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
             .Show();
     }
 
@@ -1045,7 +1045,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         if (!AppOptions.bool_0)
         {
-            new AboutWindow().method_0(AppOptions.string_0).method_1(AppOptions.string_1).method_2(AgentSettings.string_0).method_3(AgentSettings.string_1).method_4(AppOptions.string_2).method_5(AppOptions.string_4).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+            new AboutWindow().method_0(AppOptions.ProductName).method_1(AppOptions.Description).method_2(AgentSettings.string_0).method_3(AgentSettings.VersionDate).method_4(AppOptions.Copyright).method_5(AppOptions.Website).method_6(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
                 .Show();
         }
     }

@@ -83,7 +83,7 @@ namespace BGM
         /// </summary>
         public static string TrayText()
         {
-            return AppOptions.string_0;
+            return AppOptions.ProductName;
         }
     }
 }
