@@ -373,7 +373,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     double position = 0.0;
                     string lyric = this.ActiveReader.GetTrackInfo(ref translation, ref total, ref position);
                     message = string.Format(GalriVia.Encrypt.TEXT("检测到{0}: {1}"), playerName, songName);
-                    bool? isChecked = this.ShowProgressRadio.IsChecked;
+                    bool? isChecked = this.HideProgressRadio.IsChecked;
                     if (isChecked.GetValueOrDefault() == false && isChecked != null)
                     {
                         message = string.Format(GalriVia.Encrypt.TEXT("{0}{1}"), message, this.FormatProgress(total, position));
@@ -578,13 +578,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         switch (MainWindow.CurrentSetting.playProgress)
         {
             case BGM.Setting.PlayProgress.Hide:
-                this.ShowProgressRadio.IsChecked = new bool?(true);
-                break;
-            case BGM.Setting.PlayProgress.Show:
                 this.HideProgressRadio.IsChecked = new bool?(true);
                 break;
-            default:
+            case BGM.Setting.PlayProgress.Show:
                 this.ShowProgressRadio.IsChecked = new bool?(true);
+                break;
+            default:
+                this.HideProgressRadio.IsChecked = new bool?(true);
                 break;
         }
     }
@@ -789,13 +789,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
     }
 
-    private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
+    private void ShowProgressRadio_Click(object sender, RoutedEventArgs e)
     {
         MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.Show;
         MainWindow.CurrentSetting.SavePlayProgress();
     }
 
-    private void ShowProgressRadio_Click(object sender, RoutedEventArgs e)
+    private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
     {
         MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.Hide;
         MainWindow.CurrentSetting.SavePlayProgress();
