@@ -37,22 +37,22 @@ public class BgmApplication : Application
 
     protected override void OnStartup(StartupEventArgs e)
     {
-        bool flag = false;
+        bool createdNew = false;
         try
         {
-            mutex = new System.Threading.Mutex(true, "Calabash.BGM", out flag);
-            if (flag)
+            mutex = new System.Threading.Mutex(true, "Calabash.BGM", out createdNew);
+            if (createdNew)
             {
                 Random random = new Random();
 
                 // 检查是否重复启动
-                int num = FindWindow(null, Caption);
-                if (num > 0 && SysCtrl.IsProcessRunning("BGM"))
+                int runningWindow = FindWindow(null, Caption);
+                if (runningWindow > 0 && SysCtrl.IsProcessRunning("BGM"))
                 {
                     string text = "";
                     // The random number names the shared block and travels in lParam, so the
                     // running copy can open "BGM" plus that number.
-                    int num2 = random.Next(2147483647);
+                    int blockNumber = random.Next(2147483647);
                     // Only arguments 1 to 3 are forwarded and argument 0 is ignored. With fewer
                     // than four arguments nothing is sent, but this copy still exits.
                     if (e.Args.Count() >= 4)
@@ -61,12 +61,12 @@ public class BgmApplication : Application
                         ShareMemory channel = new ShareMemory();
                         // The block is 1024 bytes, so the joined arguments and their terminator
                         // must fit in it.
-                        channel.Init($"BGM{num2}", 1024L, "");
+                        channel.Init($"BGM{blockNumber}", 1024L, "");
                         // Encoding.Default is the system ANSI code page, so the reader must decode
                         // with the same page.
                         byte[] bytes = System.Text.Encoding.Default.GetBytes(text + Encrypt.TEXT("\0"));
                         channel.Write(bytes, 0, bytes.Length);
-                        SendMessage(num, 1040, 0, num2);
+                        SendMessage(runningWindow, 1040, 0, blockNumber);
                     }
                     Current.Shutdown();
                     // Environment.Exit ends the process at once, since Run has not started and
@@ -94,7 +94,7 @@ public class BgmApplication : Application
             // The mutex is released only when this copy created and owns it, because ReleaseMutex
             // throws otherwise. It is released and closed once startup finishes, so it guards only
             // the startup step and a later start can create it again and hand off.
-            if (mutex != null && flag)
+            if (mutex != null && createdNew)
             {
                 mutex.ReleaseMutex();
                 mutex.Close();
