@@ -287,11 +287,10 @@ public partial class FontSettingsDialog : Window
 
     private void onSaveAndClose(object sender, RoutedEventArgs e)
     {
-        int tempExtendWidth = -1;
-        // Despite its name, this variable holds the font size from textBox_size. Empty or
-        // non-numeric text parses to 0, which keeps the existing size.
-        int.TryParse(this.textBox_size.Text.Trim(), out tempExtendWidth);
-        if (tempExtendWidth > 0) this.fontSetting.wpfFont.fontSize = (double)tempExtendWidth;
+        int tempFontSize = -1;
+        // Empty or non-numeric text in textBox_size parses to 0, which keeps the existing size.
+        int.TryParse(this.textBox_size.Text.Trim(), out tempFontSize);
+        if (tempFontSize > 0) this.fontSetting.wpfFont.fontSize = (double)tempFontSize;
         this.fontSetting.textOpacity = (int)this.TextOpacitySlider.Value;
         this.fontSetting.vertical = this.VerticalCheckBox.IsChecked.Value;
         this.fontSetting.underline = this.UnderlineCheckBox.IsChecked.Value;
