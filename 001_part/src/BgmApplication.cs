@@ -52,7 +52,7 @@ public class BgmApplication : Application
                     string text = "";
                     // The random number names the shared block and travels in lParam, so the
                     // running copy can open "BGM" plus that number.
-                    int blockNumber = random.Next(2147483647);
+                    int blockNumber = random.Next(int.MaxValue);
                     // Only arguments 1 to 3 are forwarded and argument 0 is ignored. With fewer
                     // than four arguments nothing is sent, but this copy still exits.
                     if (e.Args.Count() >= 4)

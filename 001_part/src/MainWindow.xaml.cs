@@ -223,7 +223,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     private ShareMemory OpenCaptureChannel()
     {
         ShareMemory channel = new ShareMemory();
-        if (channel.Init(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), 2048L, this.SceneGuid) >= 0)
+        if (channel.Init(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), MainWindow.BufferSize, this.SceneGuid) >= 0)
         {
             return channel;
         }
@@ -453,14 +453,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             messageChannel.Close();
             string text = Encoding.Default.GetString(buffer);
             text = text.Substring(0, text.IndexOf('\0'));
-            GalriVia.Log.Write("3：收到传递消息消息" + text, (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("3：收到传递消息消息" + text, GalriVia.Log.LogType.Unknown);
             string[] parts = text.Split(new char[] { ',' });
             if (parts.Count<string>() != 3)
             {
                 return IntPtr.Zero;
             }
             string sceneGuid = parts[0];
-            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid.ToString(), (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid.ToString(), GalriVia.Log.LogType.Unknown);
             string sourceName = parts[1];
             string kindText = parts[2];
             int kindValue = -1;
@@ -470,9 +470,9 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 return IntPtr.Zero;
             }
             SceneRegistry.PluginKinds.PluginKind pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
-            GalriVia.Log.Write("收到的obsPluginType为:" + pluginKind, (GalriVia.Log.LogType)5);
-            GalriVia.Log.Write("this.sceneGuid:" + this.SceneGuid, (GalriVia.Log.LogType)5);
-            GalriVia.Log.Write("sceneGuid:" + sceneGuid, (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("收到的obsPluginType为:" + pluginKind, GalriVia.Log.LogType.Unknown);
+            GalriVia.Log.Write("this.sceneGuid:" + this.SceneGuid, GalriVia.Log.LogType.Unknown);
+            GalriVia.Log.Write("sceneGuid:" + sceneGuid, GalriVia.Log.LogType.Unknown);
             if (this.SceneGuid == sceneGuid)
             {
                 if (pluginKind == SceneRegistry.PluginKinds.PluginKind.const_11)
@@ -490,7 +490,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             else
             {
                 this.SceneGuid = sceneGuid;
-                GalriVia.Log.Write("sceneGuid不同时，对象的地址" + this.ToString(), (GalriVia.Log.LogType)5);
+                GalriVia.Log.Write("sceneGuid不同时，对象的地址" + this.ToString(), GalriVia.Log.LogType.Unknown);
                 MainWindow.CurrentSetting = new BGM.Setting();
                 this.LoadOptions();
                 if (this.songTextChannel != null)
