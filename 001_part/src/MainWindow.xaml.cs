@@ -578,13 +578,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         switch (MainWindow.CurrentSetting.playProgress)
         {
             case BGM.Setting.PlayProgress.Hide:
-                this.HideProgressRadio.IsChecked = new bool?(true);
+                this.HideProgressRadio.IsChecked = true;
                 break;
             case BGM.Setting.PlayProgress.Show:
-                this.ShowProgressRadio.IsChecked = new bool?(true);
+                this.ShowProgressRadio.IsChecked = true;
                 break;
             default:
-                this.HideProgressRadio.IsChecked = new bool?(true);
+                this.HideProgressRadio.IsChecked = true;
                 break;
         }
     }
@@ -851,20 +851,20 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             menu.Topmost = true;
             if (aboveCursor)
             {
-                menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
-                menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
+                menu.Left = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
+                menu.Top = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
             }
             else
             {
-                menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels((double)mousePosition.X);
-                menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels((double)mousePosition.Y);
+                menu.Left = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X);
+                menu.Top = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y);
                 if (GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X + GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width)) >= GalriVia.BitmapBLL.ConvertPixelsToDIPixels(SystemParameters.PrimaryScreenWidth))
                 {
-                    menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
+                    menu.Left = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
                 }
                 if (GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y + GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height)) >= GalriVia.BitmapBLL.ConvertPixelsToDIPixels(SystemParameters.PrimaryScreenHeight))
                 {
-                    menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
+                    menu.Top = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
                 }
             }
             menu.Show();

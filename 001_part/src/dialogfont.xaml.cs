@@ -161,7 +161,7 @@ public partial class FontSettingsDialog : Window
                 Int32.TryParse(this.textBox_size.Text, out size);
                 if (size > 0)
                 {
-                    this.fontSetting.wpfFont.fontSize = (double)size;
+                    this.fontSetting.wpfFont.fontSize = size;
                 }
                 WpfFont.Win32FontStyle win32font = WpfFont.Convert2Win32Font(this.fontSetting.wpfFont);
 
@@ -290,7 +290,7 @@ public partial class FontSettingsDialog : Window
         int tempFontSize = -1;
         // Empty or non-numeric text in textBox_size parses to 0, which keeps the existing size.
         int.TryParse(this.textBox_size.Text.Trim(), out tempFontSize);
-        if (tempFontSize > 0) this.fontSetting.wpfFont.fontSize = (double)tempFontSize;
+        if (tempFontSize > 0) this.fontSetting.wpfFont.fontSize = tempFontSize;
         this.fontSetting.textOpacity = (int)this.TextOpacitySlider.Value;
         this.fontSetting.vertical = this.VerticalCheckBox.IsChecked.Value;
         this.fontSetting.underline = this.UnderlineCheckBox.IsChecked.Value;
