@@ -57,7 +57,7 @@ public class BgmApplication : Application
                     // than four arguments nothing is sent, but this copy still exits.
                     if (e.Args.Count() >= 4)
                     {
-                        text = $"{e.Args[1].ToString()},{e.Args[2].ToString()},{e.Args[3].ToString()}";
+                        text = $"{e.Args[1]},{e.Args[2]},{e.Args[3]}";
                         ShareMemory channel = new ShareMemory();
                         // The block is 1024 bytes, so the joined arguments and their terminator
                         // must fit in it.

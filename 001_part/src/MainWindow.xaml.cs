@@ -91,24 +91,24 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.SkinLinkText.Visibility = Visibility.Hidden;
                 this.VersionButton.Cursor = Cursors.Arrow;
             }
-            if (args.Count<string>() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0].ToString()))
+            if (args.Count<string>() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0]))
             {
-                this.parentProcessId = int.Parse(args[0].ToString());
+                this.parentProcessId = int.Parse(args[0]);
                 this.StartParentWatch();
             }
-            if (args.Count<string>() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1].ToString()))
+            if (args.Count<string>() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1]))
             {
-                this.SceneGuid = args[1].ToString();
+                this.SceneGuid = args[1];
             }
             string sourceName = "";
-            if (args.Count<string>() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2].ToString()))
+            if (args.Count<string>() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2]))
             {
-                sourceName = args[2].ToString();
+                sourceName = args[2];
             }
             SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.const_11;
-            if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3].ToString()))
+            if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3]))
             {
-                int kindValue = int.Parse(args[3].ToString());
+                int kindValue = int.Parse(args[3]);
                 pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
             }
             this.OpenChannels(sourceName, pluginKind);
@@ -116,9 +116,9 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             {
                 this.launchMode = 2;
             }
-            if (args.Count<string>() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5].ToString()))
+            if (args.Count<string>() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5]))
             {
-                int windowMode = int.Parse(args[5].ToString());
+                int windowMode = int.Parse(args[5]);
                 if (windowMode == 1)
                 {
                     this.WindowState = WindowState.Normal;
@@ -460,7 +460,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 return IntPtr.Zero;
             }
             string sceneGuid = parts[0];
-            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid.ToString(), GalriVia.Log.LogType.Unknown);
+            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid, GalriVia.Log.LogType.Unknown);
             string sourceName = parts[1];
             string kindText = parts[2];
             int kindValue = -1;
