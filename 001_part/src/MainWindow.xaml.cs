@@ -108,8 +108,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.const_11;
             if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3]))
             {
-                int kindValue = int.Parse(args[3]);
-                pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
+                pluginKind = (SceneRegistry.PluginKinds.PluginKind)int.Parse(args[3]);
             }
             this.OpenChannels(sourceName, pluginKind);
             if (args.Length > 4 && args[4] != null && !string.IsNullOrEmpty(args[4]) && args[4].Equals("2"))
@@ -137,8 +136,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(12001, GalriVia.Encrypt.TEXT("初始化出错"), ex);
-            errorWindow.Show();
+            new ErrorWindow(12001, GalriVia.Encrypt.TEXT("初始化出错"), ex).Show();
         }
     }
 
@@ -410,15 +408,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     }
                     else
                     {
-                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
-                        errorWindow.Show();
+                        new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null).Show();
                     }
                     return;
                 }
                 catch
                 {
-                    ErrorWindow repairErrorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
-                    repairErrorWindow.Show();
+                    new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null).Show();
                     return;
                 }
             }
@@ -756,8 +752,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null).Show();
         }
     }
 
@@ -770,8 +765,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null).Show();
         }
     }
 
@@ -784,8 +778,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null).Show();
         }
     }
 
@@ -824,8 +817,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(1108, GalriVia.Encrypt.TEXT("托盘按钮显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
-            errorWindow.Show();
+            new ErrorWindow(1108, GalriVia.Encrypt.TEXT("托盘按钮显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null).Show();
         }
     }
 
@@ -871,8 +863,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(1107, GalriVia.Encrypt.TEXT("托盘列表显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
-            errorWindow.Show();
+            new ErrorWindow(1107, GalriVia.Encrypt.TEXT("托盘列表显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null).Show();
         }
     }
 
@@ -1036,8 +1027,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         else
         {
-            ErrorWindow errorWindow = new ErrorWindow(12012, GalriVia.Encrypt.TEXT("应用字体样式失败"), null);
-            errorWindow.Show();
+            new ErrorWindow(12012, GalriVia.Encrypt.TEXT("应用字体样式失败"), null).Show();
         }
     }
 
@@ -1054,13 +1044,11 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         try
         {
-            string qqLink = GalriVia.Contact.qqLink;
-            GalriVia.Contact.OpenSiteByDefaultBrowser(qqLink);
+            GalriVia.Contact.OpenSiteByDefaultBrowser(GalriVia.Contact.qqLink);
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("自动打开QQ群失败，请手动添加群") + GalriVia.Contact.qqLink, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("自动打开QQ群失败，请手动添加群") + GalriVia.Contact.qqLink, null).Show();
         }
     }
 
@@ -1091,8 +1079,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void UpdatePluginState()
     {
-        string styleKey = MainWindow.CurrentSetting.captureEnabled ? "ButtonStyle_on" : "ButtonStyle_off";
-        this.PluginToggleButton.Style = this.FindResource(styleKey) as Style;
+        this.PluginToggleButton.Style = this.FindResource(MainWindow.CurrentSetting.captureEnabled ? "ButtonStyle_on" : "ButtonStyle_off") as Style;
         this.StyleOptionsPanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
         this.TranslateModePanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
         this.PlayProgressPanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
@@ -1268,8 +1255,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(1106, GalriVia.Encrypt.TEXT("退出系统功能失效") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
-            errorWindow.Show();
+            new ErrorWindow(1106, GalriVia.Encrypt.TEXT("退出系统功能失效") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null).Show();
             GalriVia.SysCtrl.Taskkill();
         }
     }
