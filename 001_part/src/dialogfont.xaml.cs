@@ -128,7 +128,7 @@ public partial class FontSettingsDialog : Window
         }
     }
 
-    private void onConfirm(object sender, RoutedEventArgs e) {
+    private void onCancel(object sender, RoutedEventArgs e) {
         if (this.tempFontColor != null)
         {
             this.fontSetting.fontColor = this.tempFontColor;
