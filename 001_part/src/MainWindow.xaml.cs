@@ -82,7 +82,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             MainWindow.CurrentSetting = new BGM.Setting();
             if (AppOptions.bool_0)
             {
-                AgentSettings.string_2 = AgentSettings.string_3;
+                AgentSettings.UpdateUrl = AgentSettings.WhiteLabelUpdateUrl;
                 this.QqGroupButton.Visibility = Visibility.Hidden;
                 this.UpdateCheckText.Visibility = Visibility.Hidden;
                 this.NewVersionText.Visibility = Visibility.Hidden;
@@ -91,34 +91,33 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.SkinLinkText.Visibility = Visibility.Hidden;
                 this.VersionButton.Cursor = Cursors.Arrow;
             }
-            if (args.Count<string>() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0].ToString()))
+            if (args.Count<string>() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0]))
             {
-                this.parentProcessId = int.Parse(args[0].ToString());
+                this.parentProcessId = int.Parse(args[0]);
                 this.StartParentWatch();
             }
-            if (args.Count<string>() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1].ToString()))
+            if (args.Count<string>() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1]))
             {
-                this.SceneGuid = args[1].ToString();
+                this.SceneGuid = args[1];
             }
             string sourceName = "";
-            if (args.Count<string>() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2].ToString()))
+            if (args.Count<string>() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2]))
             {
-                sourceName = args[2].ToString();
+                sourceName = args[2];
             }
             SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.const_11;
-            if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3].ToString()))
+            if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3]))
             {
-                int kindValue = int.Parse(args[3].ToString());
-                pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
+                pluginKind = (SceneRegistry.PluginKinds.PluginKind)int.Parse(args[3]);
             }
             this.OpenChannels(sourceName, pluginKind);
             if (args.Length > 4 && args[4] != null && !string.IsNullOrEmpty(args[4]) && args[4].Equals("2"))
             {
                 this.launchMode = 2;
             }
-            if (args.Count<string>() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5].ToString()))
+            if (args.Count<string>() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5]))
             {
-                int windowMode = int.Parse(args[5].ToString());
+                int windowMode = int.Parse(args[5]);
                 if (windowMode == 1)
                 {
                     this.WindowState = WindowState.Normal;
@@ -130,15 +129,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             }
             this.VersionButton.Content = string.Format(GalriVia.Encrypt.TEXT("版本号:{0}"), AgentSettings.string_0);
             this.StartUsageCheck();
-            if (MainWindow.CurrentSetting.bool_2)
+            if (MainWindow.CurrentSetting.captureEnabled)
             {
                 this.ToggleCapture();
             }
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(12001, GalriVia.Encrypt.TEXT("初始化出错"), ex);
-            errorWindow.Show();
+            new ErrorWindow(12001, GalriVia.Encrypt.TEXT("初始化出错"), ex).Show();
         }
     }
 
@@ -179,7 +177,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.songTextChannel.Close();
                 this.songTextChannel = null;
             }
-            this.songTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
+            this.songTextChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Text, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker songTextWorker = new BackgroundWorker();
             songTextWorker.DoWork += new DoWorkEventHandler(this.SendSongPlaceholder);
             songTextWorker.RunWorkerAsync();
@@ -188,7 +186,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.songFontChannel.Close();
                 this.songFontChannel = null;
             }
-            this.songFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
+            this.songFontChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Font, GalriVia.Encrypt.TEXT("T") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker songFontWorker = new BackgroundWorker();
             songFontWorker.DoWork += new DoWorkEventHandler(this.SendSongFont);
             songFontWorker.RunWorkerAsync();
@@ -197,7 +195,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.lyricTextChannel.Close();
                 this.lyricTextChannel = null;
             }
-            this.lyricTextChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_12, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
+            this.lyricTextChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Text, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker lyricTextWorker = new BackgroundWorker();
             lyricTextWorker.DoWork += new DoWorkEventHandler(this.SendLyricPlaceholder);
             lyricTextWorker.RunWorkerAsync();
@@ -206,7 +204,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.lyricFontChannel.Close();
                 this.lyricFontChannel = null;
             }
-            this.lyricFontChannel = ChannelFactory.smethod_0(ChannelFactory.ChannelKind.const_11, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
+            this.lyricFontChannel = ChannelFactory.Open(ChannelFactory.ChannelKind.Font, GalriVia.Encrypt.TEXT("L") + this.SceneGuid, MainWindow.BufferSize);
             BackgroundWorker lyricFontWorker = new BackgroundWorker();
             lyricFontWorker.DoWork += new DoWorkEventHandler(this.SendLyricFont);
             lyricFontWorker.RunWorkerAsync();
@@ -216,14 +214,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.captureChannel = null;
             }
             this.captureChannel = this.OpenCaptureChannel();
-            SceneRegistry.smethod_0(ref MainWindow.CurrentSetting.list_0, this.SceneGuid, sourceName, pluginKind);
+            SceneRegistry.AddOrUpdate(ref MainWindow.CurrentSetting.scenes, this.SceneGuid, sourceName, pluginKind);
         }
     }
 
     private ShareMemory OpenCaptureChannel()
     {
         ShareMemory channel = new ShareMemory();
-        if (channel.Init(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), 2048L, this.SceneGuid) >= 0)
+        if (channel.Init(GalriVia.Encrypt.TEXT("CalabashBGMLyricCapture"), MainWindow.BufferSize, this.SceneGuid) >= 0)
         {
             return channel;
         }
@@ -324,7 +322,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     public string FormatProgress(double total, double position)
     {
-        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress_0 != BGM.Setting.PlayProgress.const_0)
+        if (total > 0.0 && position >= 0.0 && MainWindow.CurrentSetting.playProgress != BGM.Setting.PlayProgress.Hide)
         {
             total /= 1000.0;
             position /= 1000.0;
@@ -373,7 +371,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     double position = 0.0;
                     string lyric = this.ActiveReader.GetTrackInfo(ref translation, ref total, ref position);
                     message = string.Format(GalriVia.Encrypt.TEXT("检测到{0}: {1}"), playerName, songName);
-                    bool? isChecked = this.ShowProgressRadio.IsChecked;
+                    bool? isChecked = this.HideProgressRadio.IsChecked;
                     if (isChecked.GetValueOrDefault() == false && isChecked != null)
                     {
                         message = string.Format(GalriVia.Encrypt.TEXT("{0}{1}"), message, this.FormatProgress(total, position));
@@ -410,15 +408,13 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     }
                     else
                     {
-                        ErrorWindow errorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
-                        errorWindow.Show();
+                        new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null).Show();
                     }
                     return;
                 }
                 catch
                 {
-                    ErrorWindow repairErrorWindow = new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null);
-                    repairErrorWindow.Show();
+                    new ErrorWindow(1908, GalriVia.Encrypt.TEXT("FIPS自动修复失败"), null).Show();
                     return;
                 }
             }
@@ -453,14 +449,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             messageChannel.Close();
             string text = Encoding.Default.GetString(buffer);
             text = text.Substring(0, text.IndexOf('\0'));
-            GalriVia.Log.Write("3：收到传递消息消息" + text, (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("3：收到传递消息消息" + text, GalriVia.Log.LogType.Unknown);
             string[] parts = text.Split(new char[] { ',' });
             if (parts.Count<string>() != 3)
             {
                 return IntPtr.Zero;
             }
             string sceneGuid = parts[0];
-            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid.ToString(), (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("收到的sceneGuid为:" + sceneGuid, GalriVia.Log.LogType.Unknown);
             string sourceName = parts[1];
             string kindText = parts[2];
             int kindValue = -1;
@@ -470,9 +466,9 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 return IntPtr.Zero;
             }
             SceneRegistry.PluginKinds.PluginKind pluginKind = (SceneRegistry.PluginKinds.PluginKind)kindValue;
-            GalriVia.Log.Write("收到的obsPluginType为:" + pluginKind, (GalriVia.Log.LogType)5);
-            GalriVia.Log.Write("this.sceneGuid:" + this.SceneGuid, (GalriVia.Log.LogType)5);
-            GalriVia.Log.Write("sceneGuid:" + sceneGuid, (GalriVia.Log.LogType)5);
+            GalriVia.Log.Write("收到的obsPluginType为:" + pluginKind, GalriVia.Log.LogType.Unknown);
+            GalriVia.Log.Write("this.sceneGuid:" + this.SceneGuid, GalriVia.Log.LogType.Unknown);
+            GalriVia.Log.Write("sceneGuid:" + sceneGuid, GalriVia.Log.LogType.Unknown);
             if (this.SceneGuid == sceneGuid)
             {
                 if (pluginKind == SceneRegistry.PluginKinds.PluginKind.const_11)
@@ -490,7 +486,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             else
             {
                 this.SceneGuid = sceneGuid;
-                GalriVia.Log.Write("sceneGuid不同时，对象的地址" + this.ToString(), (GalriVia.Log.LogType)5);
+                GalriVia.Log.Write("sceneGuid不同时，对象的地址" + this.ToString(), GalriVia.Log.LogType.Unknown);
                 MainWindow.CurrentSetting = new BGM.Setting();
                 this.LoadOptions();
                 if (this.songTextChannel != null)
@@ -556,15 +552,15 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LoadTranslateMode()
     {
-        switch (MainWindow.CurrentSetting.translateMode_0)
+        switch (MainWindow.CurrentSetting.translateMode)
         {
-            case BGM.Setting.TranslateMode.const_0:
+            case BGM.Setting.TranslateMode.LyricOnly:
                 this.LyricOnlyRadio.IsChecked = true;
                 break;
-            case BGM.Setting.TranslateMode.const_1:
+            case BGM.Setting.TranslateMode.SpaceJoin:
                 this.SpaceJoinRadio.IsChecked = true;
                 break;
-            case BGM.Setting.TranslateMode.const_2:
+            case BGM.Setting.TranslateMode.LineBreakJoin:
                 this.LineBreakJoinRadio.IsChecked = true;
                 break;
             default:
@@ -575,50 +571,50 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LoadPlayProgress()
     {
-        switch (MainWindow.CurrentSetting.playProgress_0)
+        switch (MainWindow.CurrentSetting.playProgress)
         {
-            case BGM.Setting.PlayProgress.const_0:
-                this.ShowProgressRadio.IsChecked = new bool?(true);
+            case BGM.Setting.PlayProgress.Hide:
+                this.HideProgressRadio.IsChecked = true;
                 break;
-            case BGM.Setting.PlayProgress.const_1:
-                this.HideProgressRadio.IsChecked = new bool?(true);
+            case BGM.Setting.PlayProgress.Show:
+                this.ShowProgressRadio.IsChecked = true;
                 break;
             default:
-                this.ShowProgressRadio.IsChecked = new bool?(true);
+                this.HideProgressRadio.IsChecked = true;
                 break;
         }
     }
 
     private void LyricOnlyRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_0;
-        MainWindow.CurrentSetting.method_3();
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.LyricOnly;
+        MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void SpaceJoinRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_1;
-        MainWindow.CurrentSetting.method_3();
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.SpaceJoin;
+        MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void LineBreakJoinRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.translateMode_0 = BGM.Setting.TranslateMode.const_2;
-        MainWindow.CurrentSetting.method_3();
+        MainWindow.CurrentSetting.translateMode = BGM.Setting.TranslateMode.LineBreakJoin;
+        MainWindow.CurrentSetting.SaveTranslateMode();
     }
 
     private void SongFontButton_Click(object sender, RoutedEventArgs e)
     {
-        string before = MainWindow.CurrentSetting.fontSetting_0.ToJson();
-        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("title"), MainWindow.CurrentSetting.fontSetting_0, MainWindow.CurrentSetting.iniFile_0, false);
+        string before = MainWindow.CurrentSetting.titleFont.ToJson();
+        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("title"), MainWindow.CurrentSetting.titleFont, MainWindow.CurrentSetting.iniFile, false);
         dialog.Title = GalriVia.Encrypt.TEXT("字体设置-歌名");
         dialog.TitleTextBlock.Text = dialog.Title;
         dialog.ShowDialog();
         if (this.songFontChannel != null)
         {
-            ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+            ChannelFactory.WriteFont(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
         }
-        string after = MainWindow.CurrentSetting.fontSetting_0.ToJson();
+        string after = MainWindow.CurrentSetting.titleFont.ToJson();
         if (before != after)
         {
             this.FontStyleComboBox.SelectedIndex = 0;
@@ -627,16 +623,16 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void LyricFontButton_Click(object sender, RoutedEventArgs e)
     {
-        string before = MainWindow.CurrentSetting.fontSetting_1.ToJson();
-        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("lyric"), MainWindow.CurrentSetting.fontSetting_1, MainWindow.CurrentSetting.iniFile_0, false);
+        string before = MainWindow.CurrentSetting.lyricFont.ToJson();
+        FontSettingsDialog dialog = new FontSettingsDialog(GalriVia.Encrypt.TEXT("lyric"), MainWindow.CurrentSetting.lyricFont, MainWindow.CurrentSetting.iniFile, false);
         dialog.Title = GalriVia.Encrypt.TEXT("字体设置-歌词");
         dialog.TitleTextBlock.Text = dialog.Title;
         dialog.ShowDialog();
         if (this.lyricFontChannel != null)
         {
-            ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+            ChannelFactory.WriteFont(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
         }
-        string after = MainWindow.CurrentSetting.fontSetting_1.ToJson();
+        string after = MainWindow.CurrentSetting.lyricFont.ToJson();
         if (before != after)
         {
             this.FontStyleComboBox.SelectedIndex = 0;
@@ -657,7 +653,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         {
             return;
         }
-        if (AgentSettings.bool_0)
+        if (AgentSettings.SkipUpdateCheck)
         {
             if (showResult)
             {
@@ -666,7 +662,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             return;
         }
         MainWindow.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(MainWindow.HideNewVersionText));
-        string url = string.Format(GalriVia.Encrypt.TEXT("{0}?code={1}"), AgentSettings.string_2, AgentSettings.int_0);
+        string url = string.Format(GalriVia.Encrypt.TEXT("{0}?code={1}"), AgentSettings.UpdateUrl, AgentSettings.int_0);
         string response = GalriVia.Contact.HttpGetConnectToServer(url, Encoding.UTF8, "");
         string[] parts = response.Split(new char[]
         {
@@ -743,7 +739,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void VersionButton_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        new AboutWindow().SetProduct(AppOptions.string_0).SetDescription(AppOptions.string_1).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.string_1).SetCopyright(AppOptions.string_2).SetSite(AppOptions.string_4).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+        new AboutWindow().SetProduct(AppOptions.ProductName).SetDescription(AppOptions.Description).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.VersionDate).SetCopyright(AppOptions.Copyright).SetSite(AppOptions.Website).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
             .Show();
     }
 
@@ -756,8 +752,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null).Show();
         }
     }
 
@@ -770,8 +765,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null).Show();
         }
     }
 
@@ -784,21 +778,20 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("打开默认浏览器失败, 请手动打开链接") + link, null).Show();
         }
-    }
-
-    private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
-    {
-        MainWindow.CurrentSetting.playProgress_0 = BGM.Setting.PlayProgress.const_1;
-        MainWindow.CurrentSetting.method_5();
     }
 
     private void ShowProgressRadio_Click(object sender, RoutedEventArgs e)
     {
-        MainWindow.CurrentSetting.playProgress_0 = BGM.Setting.PlayProgress.const_0;
-        MainWindow.CurrentSetting.method_5();
+        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.Show;
+        MainWindow.CurrentSetting.SavePlayProgress();
+    }
+
+    private void HideProgressRadio_Click(object sender, RoutedEventArgs e)
+    {
+        MainWindow.CurrentSetting.playProgress = BGM.Setting.PlayProgress.Hide;
+        MainWindow.CurrentSetting.SavePlayProgress();
     }
 
     private void MinimizeToTray()
@@ -813,7 +806,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         try
         {
             this.trayIcon = new System.Windows.Forms.NotifyIcon();
-            this.trayIcon.Text = BGM.Setting.smethod_0();
+            this.trayIcon.Text = BGM.Setting.TrayText();
             using (Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(GalriVia.Encrypt.TEXT("BGM.logo.ico")))
             {
                 this.trayIcon.Icon = new System.Drawing.Icon(iconStream);
@@ -824,8 +817,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(1108, GalriVia.Encrypt.TEXT("托盘按钮显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
-            errorWindow.Show();
+            new ErrorWindow(1108, GalriVia.Encrypt.TEXT("托盘按钮显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null).Show();
         }
     }
 
@@ -851,28 +843,27 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             menu.Topmost = true;
             if (aboveCursor)
             {
-                menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
-                menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
+                menu.Left = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
+                menu.Top = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
             }
             else
             {
-                menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels((double)mousePosition.X);
-                menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels((double)mousePosition.Y);
+                menu.Left = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X);
+                menu.Top = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y);
                 if (GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X + GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width)) >= GalriVia.BitmapBLL.ConvertPixelsToDIPixels(SystemParameters.PrimaryScreenWidth))
                 {
-                    menu.Left = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
+                    menu.Left = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.X - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Width));
                 }
                 if (GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y + GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height)) >= GalriVia.BitmapBLL.ConvertPixelsToDIPixels(SystemParameters.PrimaryScreenHeight))
                 {
-                    menu.Top = (double)GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
+                    menu.Top = GalriVia.BitmapBLL.ConvertPixelsToDIPixels(mousePosition.Y - GalriVia.BitmapBLL.ConvertDIPixelsToPixels(menu.Height));
                 }
             }
             menu.Show();
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(1107, GalriVia.Encrypt.TEXT("托盘列表显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
-            errorWindow.Show();
+            new ErrorWindow(1107, GalriVia.Encrypt.TEXT("托盘列表显示错误") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null).Show();
         }
     }
 
@@ -881,24 +872,24 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         switch (this.FontStyleComboBox.SelectedIndex)
         {
             case 1:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.PinkRed, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.PinkRed, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.PinkRed, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.PinkRed, true);
                 break;
             case 2:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.WhiteBlack, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.WhiteBlack, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.WhiteBlack, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.WhiteBlack, true);
                 break;
             case 3:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.GreenOutline, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.GreenOutline, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.GreenOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.GreenOutline, true);
                 break;
             case 4:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.BlueOutline, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.BlueOutline, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.BlueOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.BlueOutline, true);
                 break;
             case 5:
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_0, MainWindow.FontPresetStyle.OrangeOutline, false);
-                this.ApplyFontPreset(MainWindow.CurrentSetting.fontSetting_1, MainWindow.FontPresetStyle.OrangeOutline, true);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.titleFont, MainWindow.FontPresetStyle.OrangeOutline, false);
+                this.ApplyFontPreset(MainWindow.CurrentSetting.lyricFont, MainWindow.FontPresetStyle.OrangeOutline, true);
                 break;
             default:
                 new MessageDialog().SetTitle(GalriVia.Encrypt.TEXT("应用字体样式")).SetMessage(GalriVia.Encrypt.TEXT("请选择字体样式后重试"))
@@ -1019,14 +1010,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         if (applied)
         {
-            fontSetting.Save(MainWindow.CurrentSetting.iniFile_0);
-            if (fontSetting == MainWindow.CurrentSetting.fontSetting_0 && this.songFontChannel != null)
+            fontSetting.Save(MainWindow.CurrentSetting.iniFile);
+            if (fontSetting == MainWindow.CurrentSetting.titleFont && this.songFontChannel != null)
             {
-                ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+                ChannelFactory.WriteFont(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
             }
-            if (fontSetting == MainWindow.CurrentSetting.fontSetting_1 && this.lyricFontChannel != null)
+            if (fontSetting == MainWindow.CurrentSetting.lyricFont && this.lyricFontChannel != null)
             {
-                ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+                ChannelFactory.WriteFont(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
             }
             if (showResult)
             {
@@ -1036,8 +1027,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         else
         {
-            ErrorWindow errorWindow = new ErrorWindow(12012, GalriVia.Encrypt.TEXT("应用字体样式失败"), null);
-            errorWindow.Show();
+            new ErrorWindow(12012, GalriVia.Encrypt.TEXT("应用字体样式失败"), null).Show();
         }
     }
 
@@ -1045,7 +1035,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         if (!AppOptions.bool_0)
         {
-            new AboutWindow().SetProduct(AppOptions.string_0).SetDescription(AppOptions.string_1).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.string_1).SetCopyright(AppOptions.string_2).SetSite(AppOptions.string_4).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.string_5 : GalriVia.Contact.qqNumber)
+            new AboutWindow().SetProduct(AppOptions.ProductName).SetDescription(AppOptions.Description).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.VersionDate).SetCopyright(AppOptions.Copyright).SetSite(AppOptions.Website).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
                 .Show();
         }
     }
@@ -1054,13 +1044,11 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         try
         {
-            string qqLink = GalriVia.Contact.qqLink;
-            GalriVia.Contact.OpenSiteByDefaultBrowser(qqLink);
+            GalriVia.Contact.OpenSiteByDefaultBrowser(GalriVia.Contact.qqLink);
         }
         catch
         {
-            ErrorWindow errorWindow = new ErrorWindow(1104, GalriVia.Encrypt.TEXT("自动打开QQ群失败，请手动添加群") + GalriVia.Contact.qqLink, null);
-            errorWindow.Show();
+            new ErrorWindow(1104, GalriVia.Encrypt.TEXT("自动打开QQ群失败，请手动添加群") + GalriVia.Contact.qqLink, null).Show();
         }
     }
 
@@ -1070,10 +1058,10 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void PluginToggleButton_Click(object sender, RoutedEventArgs e)
     {
-        if (MainWindow.CurrentSetting.bool_1)
+        if (MainWindow.CurrentSetting.captureTipPending)
         {
-            MainWindow.CurrentSetting.bool_1 = false;
-            MainWindow.CurrentSetting.method_13();
+            MainWindow.CurrentSetting.captureTipPending = false;
+            MainWindow.CurrentSetting.SaveCaptureTip();
             string text = GalriVia.Encrypt.TEXT("1.请打开音乐播放器（支持网易、酷狗），并开启播放器的桌面歌词；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("2.请使用OBS Studio推流直播，在来源中添加“云雀桌面歌词显示”；") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("3.在播放器开始播放音乐，即可直播；") + Environment.NewLine;
@@ -1083,35 +1071,34 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             tipDialog.Height = 195.0;
             tipDialog.Show();
         }
-        MainWindow.CurrentSetting.bool_2 = !MainWindow.CurrentSetting.bool_2;
-        MainWindow.CurrentSetting.method_14();
+        MainWindow.CurrentSetting.captureEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        MainWindow.CurrentSetting.SaveCapture();
         this.UpdatePluginState();
         this.ToggleCapture();
     }
 
     private void UpdatePluginState()
     {
-        string styleKey = MainWindow.CurrentSetting.bool_2 ? "ButtonStyle_on" : "ButtonStyle_off";
-        this.PluginToggleButton.Style = this.FindResource(styleKey) as Style;
-        this.StyleOptionsPanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.TranslateModePanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.PlayProgressPanel.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.FontStyleComboBox.IsEnabled = !MainWindow.CurrentSetting.bool_2;
-        this.ApplyFontStyleButton.IsEnabled = !MainWindow.CurrentSetting.bool_2;
+        this.PluginToggleButton.Style = this.FindResource(MainWindow.CurrentSetting.captureEnabled ? "ButtonStyle_on" : "ButtonStyle_off") as Style;
+        this.StyleOptionsPanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.TranslateModePanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.PlayProgressPanel.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.FontStyleComboBox.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
+        this.ApplyFontStyleButton.IsEnabled = !MainWindow.CurrentSetting.captureEnabled;
     }
 
     private void ToggleCapture()
     {
         this.captureState = ++this.captureState % 2;
-        ChannelFactory.smethod_2(this.captureChannel, this.captureState, true);
+        ChannelFactory.WriteState(this.captureChannel, this.captureState, true);
     }
 
     private void ShowFeatureTip()
     {
-        if (MainWindow.CurrentSetting.bool_0)
+        if (MainWindow.CurrentSetting.featureTipPending)
         {
-            MainWindow.CurrentSetting.bool_0 = false;
-            MainWindow.CurrentSetting.method_12();
+            MainWindow.CurrentSetting.featureTipPending = false;
+            MainWindow.CurrentSetting.SaveFeatureTip();
             string text = GalriVia.Encrypt.TEXT("新增“桌面歌词模式”，可将网易、酷狗两款音乐播放器的桌面歌词直接显示到直播画面，美观又方便。") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("使用方法如下：") + Environment.NewLine;
             text += GalriVia.Encrypt.TEXT("1.打开音乐播放器，并开启播放器的桌面歌词；") + Environment.NewLine;
@@ -1139,31 +1126,31 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     private void SendSongPlaceholder(object sender, DoWorkEventArgs e)
     {
         string text = GalriVia.Encrypt.TEXT("这里将显示歌名");
-        if (MainWindow.CurrentSetting.bool_2)
+        if (MainWindow.CurrentSetting.captureEnabled)
         {
             text = "";
         }
-        ChannelFactory.smethod_3(this.songTextChannel, text, true);
+        ChannelFactory.WriteText(this.songTextChannel, text, true);
     }
 
     private void SendSongFont(object sender, DoWorkEventArgs e)
     {
-        ChannelFactory.smethod_4(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_0), true);
+        ChannelFactory.WriteFont(this.songFontChannel, new FontPayload(MainWindow.CurrentSetting.titleFont), true);
     }
 
     private void SendLyricPlaceholder(object sender, DoWorkEventArgs e)
     {
         string text = GalriVia.Encrypt.TEXT("这里将显示歌词");
-        if (MainWindow.CurrentSetting.bool_2)
+        if (MainWindow.CurrentSetting.captureEnabled)
         {
             text = "";
         }
-        ChannelFactory.smethod_3(this.lyricTextChannel, text, true);
+        ChannelFactory.WriteText(this.lyricTextChannel, text, true);
     }
 
     private void SendLyricFont(object sender, DoWorkEventArgs e)
     {
-        ChannelFactory.smethod_4(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.fontSetting_1), true);
+        ChannelFactory.WriteFont(this.lyricFontChannel, new FontPayload(MainWindow.CurrentSetting.lyricFont), true);
     }
 
     private void CheckUpdateSilently(object sender, DoWorkEventArgs e)
@@ -1191,18 +1178,18 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     {
                         songText = string.Format(GalriVia.Encrypt.TEXT("{0}({1}/{2})"), songText, this.Detector.GetAlbum(), this.Detector.GetArtist());
                     }
-                    if (MainWindow.CurrentSetting.bool_2)
+                    if (MainWindow.CurrentSetting.captureEnabled)
                     {
                         songText = "";
                     }
-                    ChannelFactory.smethod_3(this.songTextChannel, songText, true);
+                    ChannelFactory.WriteText(this.songTextChannel, songText, true);
                 }
                 string lyricOutput = "";
-                if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_0)
+                if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.LyricOnly)
                 {
                     lyricOutput = lyricText;
                 }
-                else if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_1)
+                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.SpaceJoin)
                 {
                     if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
                     {
@@ -1217,7 +1204,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                         lyricOutput = lyricText + " " + translatedText;
                     }
                 }
-                else if (MainWindow.CurrentSetting.translateMode_0 == BGM.Setting.TranslateMode.const_2)
+                else if (MainWindow.CurrentSetting.translateMode == BGM.Setting.TranslateMode.LineBreakJoin)
                 {
                     if (string.IsNullOrEmpty(lyricText) && !string.IsNullOrEmpty(translatedText))
                     {
@@ -1238,11 +1225,11 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     {
                         lyricOutput = GalriVia.Encrypt.TEXT("请打开支持的播放器, 这里将显示歌词");
                     }
-                    if (MainWindow.CurrentSetting.bool_2)
+                    if (MainWindow.CurrentSetting.captureEnabled)
                     {
                         lyricOutput = "";
                     }
-                    ChannelFactory.smethod_3(this.lyricTextChannel, lyricOutput, true);
+                    ChannelFactory.WriteText(this.lyricTextChannel, lyricOutput, true);
                 }
                 Thread.Sleep(500);
             }
@@ -1259,7 +1246,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         try
         {
-            if (MainWindow.CurrentSetting.bool_2)
+            if (MainWindow.CurrentSetting.captureEnabled)
             {
                 this.ToggleCapture();
             }
@@ -1268,8 +1255,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
         }
         catch (Exception ex)
         {
-            ErrorWindow errorWindow = new ErrorWindow(1106, GalriVia.Encrypt.TEXT("退出系统功能失效") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null);
-            errorWindow.Show();
+            new ErrorWindow(1106, GalriVia.Encrypt.TEXT("退出系统功能失效") + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace, null).Show();
             GalriVia.SysCtrl.Taskkill();
         }
     }

@@ -532,12 +532,12 @@ public class TcpUdpServer
     }
     else
     {
-      this.tcpPortChannel = ChannelFactory.smethod_1(this.tcpPortMemoryName, this.portMemorySize);
+      this.tcpPortChannel = ChannelFactory.Open(this.tcpPortMemoryName, this.portMemorySize);
       // The port is written as text followed by a terminator character in the system default
       // encoding.
       byte[] tcpPortBytes = Encoding.Default.GetBytes(this.TcpPort.ToString() + Encrypt.TEXT("\0"));
       this.tcpPortChannel.Write(tcpPortBytes, 0, tcpPortBytes.Length);
-      this.udpPortChannel = ChannelFactory.smethod_1(this.udpPortMemoryName, this.portMemorySize);
+      this.udpPortChannel = ChannelFactory.Open(this.udpPortMemoryName, this.portMemorySize);
       byte[] udpPortBytes = Encoding.Default.GetBytes(this.UdpPort.ToString() + Encrypt.TEXT("\0"));
       this.udpPortChannel.Write(udpPortBytes, 0, udpPortBytes.Length);
       if (this.listeningStarted == null)
