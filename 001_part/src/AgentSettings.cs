@@ -6,7 +6,7 @@ using GalriVia;
 /// </summary>
 public class AgentSettings
 {
-    public static string string_0 = ""; // 版本号
+    public static string Version = "";  // 版本号
     public static string VersionDate = ""; // 版本日期
     public static int int_0 = 0;        // 版本号数值
 

@@ -78,7 +78,7 @@ public class BgmApplication : Application
                 MainWindow window = new MainWindow(e.Args);
                 MainWindow = window;
                 window.Show();
-                AgentBLL.StartAgent("0", 11, Encrypt.TEXT("BGM"), "null", AgentSettings.string_0);
+                AgentBLL.StartAgent("0", 11, Encrypt.TEXT("BGM"), "null", AgentSettings.Version);
             }
             else
             {

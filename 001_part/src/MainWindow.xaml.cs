@@ -105,7 +105,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             {
                 sourceName = args[2];
             }
-            SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.const_11;
+            SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.Song;
             if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3]))
             {
                 pluginKind = (SceneRegistry.PluginKinds.PluginKind)int.Parse(args[3]);
@@ -127,7 +127,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     this.WindowState = WindowState.Minimized;
                 }
             }
-            this.VersionButton.Content = string.Format(GalriVia.Encrypt.TEXT("版本号:{0}"), AgentSettings.string_0);
+            this.VersionButton.Content = string.Format(GalriVia.Encrypt.TEXT("版本号:{0}"), AgentSettings.Version);
             this.StartUsageCheck();
             if (MainWindow.CurrentSetting.captureEnabled)
             {
@@ -471,14 +471,14 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             GalriVia.Log.Write("sceneGuid:" + sceneGuid, GalriVia.Log.LogType.Unknown);
             if (this.SceneGuid == sceneGuid)
             {
-                if (pluginKind == SceneRegistry.PluginKinds.PluginKind.const_11)
+                if (pluginKind == SceneRegistry.PluginKinds.PluginKind.Song)
                 {
                     if (this.songTextChannel == null)
                     {
                         this.OpenChannels(sourceName, pluginKind);
                     }
                 }
-                else if (pluginKind == SceneRegistry.PluginKinds.PluginKind.const_12 && this.lyricTextChannel == null)
+                else if (pluginKind == SceneRegistry.PluginKinds.PluginKind.Lyric && this.lyricTextChannel == null)
                 {
                     this.OpenChannels(sourceName, pluginKind);
                 }
@@ -739,7 +739,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
 
     private void VersionButton_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        new AboutWindow().SetProduct(AppOptions.ProductName).SetDescription(AppOptions.Description).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.VersionDate).SetCopyright(AppOptions.Copyright).SetSite(AppOptions.Website).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
+        new AboutWindow().SetProduct(AppOptions.ProductName).SetDescription(AppOptions.Description).SetVersion(AgentSettings.Version).SetVersionDate(AgentSettings.VersionDate).SetCopyright(AppOptions.Copyright).SetSite(AppOptions.Website).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
             .Show();
     }
 
@@ -1035,7 +1035,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
     {
         if (!AppOptions.bool_0)
         {
-            new AboutWindow().SetProduct(AppOptions.ProductName).SetDescription(AppOptions.Description).SetVersion(AgentSettings.string_0).SetVersionDate(AgentSettings.VersionDate).SetCopyright(AppOptions.Copyright).SetSite(AppOptions.Website).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
+            new AboutWindow().SetProduct(AppOptions.ProductName).SetDescription(AppOptions.Description).SetVersion(AgentSettings.Version).SetVersionDate(AgentSettings.VersionDate).SetCopyright(AppOptions.Copyright).SetSite(AppOptions.Website).SetQqGroup(string.IsNullOrEmpty(GalriVia.Contact.qqNumber) ? AppOptions.QqGroup : GalriVia.Contact.qqNumber)
                 .Show();
         }
     }

@@ -14,8 +14,8 @@ namespace CalabashPlatformsModel
             /// </summary>
             public enum PluginKind
             {
-                const_11 = 11, // 歌名
-                const_12 = 12  // 歌词
+                Song = 11,  // 歌名
+                Lyric = 12  // 歌词
             }
         }
 

@@ -60,9 +60,9 @@ namespace BGM.Tests
         public void SceneRegistryAddsAndUpdatesAScene()
         {
             List<SceneRegistry> scenes = null;
-            SceneRegistry.AddOrUpdate(ref scenes, "g1", "song source", SceneRegistry.PluginKinds.PluginKind.const_11);
-            SceneRegistry.AddOrUpdate(ref scenes, "g2", "other", SceneRegistry.PluginKinds.PluginKind.const_11);
-            SceneRegistry.AddOrUpdate(ref scenes, "g1", "lyric source", SceneRegistry.PluginKinds.PluginKind.const_12);
+            SceneRegistry.AddOrUpdate(ref scenes, "g1", "song source", SceneRegistry.PluginKinds.PluginKind.Song);
+            SceneRegistry.AddOrUpdate(ref scenes, "g2", "other", SceneRegistry.PluginKinds.PluginKind.Song);
+            SceneRegistry.AddOrUpdate(ref scenes, "g1", "lyric source", SceneRegistry.PluginKinds.PluginKind.Lyric);
 
             Assert.Equal(2, scenes.Count);
             SceneRegistry scene = scenes.Find(s => s.SceneGuid == "g1");
