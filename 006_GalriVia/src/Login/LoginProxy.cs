@@ -336,7 +336,7 @@ namespace GalriVia.Login
     internal class LoginResponseModel
     {
         public int code { get; set; }
-        public string String_0 { get; set; }
+        public string String { get; set; }
         public int secondstamp { get; set; }
         public class Data
         {
