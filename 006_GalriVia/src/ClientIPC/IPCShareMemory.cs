@@ -53,21 +53,21 @@ namespace GalriVia.ClientIPC
         public IPCShareMemory()
         {
              keyboardStateMessageMem = new ShareMemory();
-             int ret = keyboardStateMessageMem.Init(KeyboardStateMessageMemName, MEMORY_SIZE);
+             int keyboardResult = keyboardStateMessageMem.Init(KeyboardStateMessageMemName, MEMORY_SIZE);
 
              mouseStatePressKeyMessageMem = new ShareMemory();
-             int ret1 = mouseStatePressKeyMessageMem.Init(MouseStatePressKeyMessageMemName, MEMORY_SIZE);
+             int pressKeyResult = mouseStatePressKeyMessageMem.Init(MouseStatePressKeyMessageMemName, MEMORY_SIZE);
 
              mouseStateScrollMessageMem = new ShareMemory();
-             int ret2 = mouseStateScrollMessageMem.Init(MouseStateScrollMessageMemName, MEMORY_SIZE);
+             int scrollResult = mouseStateScrollMessageMem.Init(MouseStateScrollMessageMemName, MEMORY_SIZE);
 
              mouseStateMoveMessageMem = new ShareMemory();
-             int ret3 = mouseStateMoveMessageMem.Init(MouseStateMoveMessageMemName, MEMORY_SIZE);
+             int moveResult = mouseStateMoveMessageMem.Init(MouseStateMoveMessageMemName, MEMORY_SIZE);
 
              settingMessageMem = new ShareMemory();
-             int ret4 = settingMessageMem.Init(SettingMessageMemName, MEMORY_SIZE);
+             int settingResult = settingMessageMem.Init(SettingMessageMemName, MEMORY_SIZE);
 
-            if (ret == 0 && ret1 == 0 && ret2 == 0 && ret3 == 0 && ret4 == 0)
+            if (keyboardResult == 0 && pressKeyResult == 0 && scrollResult == 0 && moveResult == 0 && settingResult == 0)
             {
                 readShareMemWorker = new BackgroundWorker();
                 readShareMemWorker.DoWork += readShareMemWorker_DoWork;

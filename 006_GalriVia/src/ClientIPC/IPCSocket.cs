@@ -749,13 +749,13 @@ namespace GalriVia.ClientIPC
                     this.userClient.udpClient.BeginReceive(new AsyncCallback(this.ReceiveUdpMessage), point);
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 if (!isDisconnectManually)
                 {
                     if (this.SetText != null)
                     {
-                        this.SetText("接收Udp数据失败:" + ex2.Message);
+                        this.SetText("接收Udp数据失败:" + ex.Message);
                     }
                 }
                 else
@@ -811,15 +811,15 @@ namespace GalriVia.ClientIPC
                 {
                     // This read is decoded before the next read is posted into the same buffer. The
                     // handler gets the raw bytes of this read, not one message per packet.
-                    string @string = Encoding.UTF8.GetString(this.userClient.buffer, 0, count);
+                    string received = Encoding.UTF8.GetString(this.userClient.buffer, 0, count);
                     this.userClient.networkStream.BeginRead(this.userClient.buffer, 0, this.BUFFER_SIZE, ReceiveTcpMessage, this.userClient);
                     if (this.OnReceivedMessage != null)
                     {
-                        this.OnReceivedMessage(this, @string.Trim());
+                        this.OnReceivedMessage(this, received.Trim());
                     }
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 if (!isDisconnectManually)
                 {
@@ -827,7 +827,7 @@ namespace GalriVia.ClientIPC
                     {
                         this.SetText(Encrypt.TEXT("[ERROR] 接收Tcp数据失败"));
                     }
-                    Console.WriteLine(string.Format(Encrypt.TEXT("[ERROR] 接收Tcp数据失败:{0}{1}{2}"), ex2.Message, Environment.NewLine, ex2.StackTrace));
+                    Console.WriteLine(string.Format(Encrypt.TEXT("[ERROR] 接收Tcp数据失败:{0}{1}{2}"), ex.Message, Environment.NewLine, ex.StackTrace));
                     // Closes the failed connection, unless a later Connect has replaced it.
                     if (asyncResult.AsyncState == this.userClient)
                     {

@@ -104,10 +104,10 @@ namespace GalriVia.IO
 
         private void ScreeningSelf(DirectoryInfo directoryInfo)
         {
-            bool flag = true;
+            bool accepted = true;
             foreach (DirectoryScreeningHandler screening in _screenings)
-                flag = flag && screening(directoryInfo.FullName);
-            if (flag)
+                accepted = accepted && screening(directoryInfo.FullName);
+            if (accepted)
             {
                 // Leaf folders are screened on parallel tasks that all add to this one list.
                 lock (_directories)
