@@ -421,7 +421,7 @@ namespace GalriVia.ClientIPC
         }
 
         //更新快捷键
-        public bool UpdateHotkey(int functionId, List<int> keyList, int codeTime)
+        public bool UpdateHotkey(int functionId, List<int> keyList, int coldTime)
         {
             try
             {
@@ -431,7 +431,7 @@ namespace GalriVia.ClientIPC
                     lock (hotkeyInfoDictionaryLocker)
                     {
                         hotkeyInfoDictionary[functionId].KeyList = new List<int>(keyList);
-                        hotkeyInfoDictionary[functionId].ColdTime = codeTime;
+                        hotkeyInfoDictionary[functionId].ColdTime = coldTime;
                         // Stamped locally here. The list overloads copy the caller's TimeStamp
                         // instead.
                         hotkeyInfoDictionary[functionId].TimeStamp = IPCUtils.GetTimeStampMs();
@@ -442,7 +442,7 @@ namespace GalriVia.ClientIPC
                 }
                 else
                 {
-                    var addKeyInfo = new HotkeyRequestInfo("", functionId, keyList, codeTime, IPCUtils.GetTimeStampMs());
+                    var addKeyInfo = new HotkeyRequestInfo("", functionId, keyList, coldTime, IPCUtils.GetTimeStampMs());
                     lock (hotkeyInfoDictionaryLocker)
                     {
                         if (!hotkeyInfoDictionary.ContainsKey(addKeyInfo.FunctionId))

@@ -21,12 +21,12 @@ namespace GalriVia.ClientIPC
         /// </summary>
         public long DurationMs;
 
-        public PressedKeyInfo(int keyCode, string keyText, long pressedTimeMs, long DurationMs)
+        public PressedKeyInfo(int keyCode, string keyText, long pressedTimeMs, long durationMs)
         {
             this.KeyCode = keyCode;
             this.KeyText = keyText;
             this.PressedTimeMs = pressedTimeMs;
-            this.DurationMs = DurationMs;
+            this.DurationMs = durationMs;
         }
         /// <summary>
         /// Rewrites KeyText on this instance as a side effect, so the new text stays after the

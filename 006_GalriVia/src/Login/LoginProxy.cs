@@ -282,7 +282,7 @@ namespace GalriVia.Login
 
         }
 
-        private void ResetLoginInfoCache(string LoginCheck = "")
+        private void ResetLoginInfoCache(string loginCheck = "")
         {
             if (this.LoginInfo == null) 
             {
@@ -298,7 +298,7 @@ namespace GalriVia.Login
             loginInfoCache.pcid = this.LoginInfo.PCID;
             loginInfoCache.anonymous = this.LoginInfo.Anonymous;
             loginInfoCache.access_token = this.LoginInfo.AccessToken;
-            loginInfoCache.login_check = LoginCheck;
+            loginInfoCache.login_check = loginCheck;
 
             loginInfoCache.ResetDeadline();
             SaveLoginInfoCache();
