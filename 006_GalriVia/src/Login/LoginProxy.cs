@@ -55,7 +55,7 @@ namespace GalriVia.Login
                 (FileIO.ReadFromFile(CachePath, false));
             this.LoginInfoCache = loginInfoCache;
 
-            if (!IsLoginInfoCacheAsscess(loginInfoCache))
+            if (!IsLoginInfoCacheValid(loginInfoCache))
             {
                 LoginAnonymous();
                 return;
@@ -306,7 +306,7 @@ namespace GalriVia.Login
         }
 
 
-        private bool IsLoginInfoCacheAsscess(LoginInfoCache loginInfoCache) 
+        private bool IsLoginInfoCacheValid(LoginInfoCache loginInfoCache) 
         {
 
             if (loginInfoCache != null && loginInfoCache.deadline < DateTimeBLL.CurrentSecondStamp()) 
