@@ -183,94 +183,94 @@ namespace GalriVia.ClientIPC
             {
                 switch (keyCode)
                 {
-                    case 112:
+                    case KeyCodeDefinitions.F1:
                         keyString = "F1";
                         break;
-                    case 113:
+                    case KeyCodeDefinitions.F2:
                         keyString = "F2";
                         break;
-                    case 114:
+                    case KeyCodeDefinitions.F3:
                         keyString = "F3";
                         break;
-                    case 115:
+                    case KeyCodeDefinitions.F4:
                         keyString = "F4";
                         break;
-                    case 116:
+                    case KeyCodeDefinitions.F5:
                         keyString = "F5";
                         break;
-                    case 117:
+                    case KeyCodeDefinitions.F6:
                         keyString = "F6";
                         break;
-                    case 118:
+                    case KeyCodeDefinitions.F7:
                         keyString = "F7";
                         break;
-                    case 119:
+                    case KeyCodeDefinitions.F8:
                         keyString = "F8";
                         break;
-                    case 120:
+                    case KeyCodeDefinitions.F9:
                         keyString = "F9";
                         break;
-                    case 121:
+                    case KeyCodeDefinitions.F10:
                         keyString = "F10";
                         break;
-                    case 122:
+                    case KeyCodeDefinitions.F11:
                         keyString = "F11";
                         break;
-                    case 123:
+                    case KeyCodeDefinitions.F12:
                         keyString = "F12";
                         break;
-                    case 37:
+                    case KeyCodeDefinitions.ARROW_LEFT:
                         keyString = "Left";
                         break;
-                    case 38:
+                    case KeyCodeDefinitions.ARROW_UP:
                         keyString = "Up";
                         break;
-                    case 39:
+                    case KeyCodeDefinitions.ARROW_RIGHT:
                         keyString = "Right";
                         break;
-                    case 40:
+                    case KeyCodeDefinitions.ARROW_DOWN:
                         keyString = "Down";
                         break;
-                    case 219:
+                    case KeyCodeDefinitions.SIGN_LEFT_SQUARE_BRACKET:
                         keyString = "[";
                         break;
-                    case 220:
+                    case KeyCodeDefinitions.SIGN_RIGHT_SLASH:
                         keyString = "\\";
                         break;
-                    case 221:
+                    case KeyCodeDefinitions.SIGN_RIGHT_SQUARE_BRACKET:
                         keyString = "]";
                         break;
-                    case 186:
+                    case KeyCodeDefinitions.SIGN_SEMICOLON:
                         keyString = ";";
                         break;
-                    case 187:
+                    case KeyCodeDefinitions.SIGN_EQUAL:
                         keyString = "=";
                         break;
-                    case 188:
+                    case KeyCodeDefinitions.SIGN_COMMA:
                         keyString = ",";
                         break;
-                    case 189:
+                    case KeyCodeDefinitions.SIGN_MINUS:
                         keyString = "-";
                         break;
-                    case 190:
+                    case KeyCodeDefinitions.SIGN_PERIOD:
                         keyString = ".";
                         break;
-                    case 191:
+                    case KeyCodeDefinitions.SIGN_LEFT_SLASH:
                         keyString = "/";
                         break;
-                    case 192:
+                    case KeyCodeDefinitions.SIGN_INTERVAL:
                         keyString = "`";
                         break;
-                    case 160:
-                    case 161:
+                    case KeyCodeDefinitions.SYSKEY_LEFT_SHIFT:
+                    case KeyCodeDefinitions.SYSKEY_RIGHT_SHIFT:
                         keyString = "Shift + ";
                         break;
-                    case 162:
-                    case 163:
+                    case KeyCodeDefinitions.SYSKEY_LEFT_CTRL:
+                    case KeyCodeDefinitions.SYSKEY_RIGHT_CTRL:
                         keyString = "Ctrl + ";
                         break;
-                    case 164:
-                    case 165:
+                    case KeyCodeDefinitions.SYSKEY_LEFT_ALT:
+                    case KeyCodeDefinitions.SYSKEY_RIGHT_ALT:
                         keyString = "Alt + ";
                         break;
                 }

@@ -38,34 +38,34 @@ namespace GalriVia.ClientIPC
             switch (this.KeyCode)
             {
                 // Both 160 and 161 map to the same "Shift" text, so the two keys show alike.
-                case 160:
-                case 161:
+                case KeyCodeDefinitions.SYSKEY_LEFT_SHIFT:
+                case KeyCodeDefinitions.SYSKEY_RIGHT_SHIFT:
                     this.KeyText = "Shift";
                     break;
-                case 37:
+                case KeyCodeDefinitions.ARROW_LEFT:
                     this.KeyText = "←";
                     break;
-                case 38:
+                case KeyCodeDefinitions.ARROW_UP:
                     this.KeyText = "↑";
                     break;
-                case 39:
+                case KeyCodeDefinitions.ARROW_RIGHT:
                     this.KeyText = "→";
                     break;
-                case 40:
+                case KeyCodeDefinitions.ARROW_DOWN:
                     this.KeyText = "↓";
                     break;
-                case 32:
+                case KeyCodeDefinitions.SPACE:
                     this.KeyText = "Space";
                     break;
                 case 33:
                 case 34:
-                case 35:
-                case 36:
+                case KeyCodeDefinitions.END:
+                case KeyCodeDefinitions.HOME:
                     break;
-                case 8:
+                case KeyCodeDefinitions.BACK:
                     this.KeyText = "Back";
                     break;
-                case 13:
+                case KeyCodeDefinitions.ENTER:
                     this.KeyText = "Enter";
                     break;
             }
