@@ -40,8 +40,7 @@ namespace GalriVia.IO
         /// </summary>
         public void Start()
         {
-            var factory = new TaskFactory();
-            factory.StartNew(() =>
+            new TaskFactory().StartNew(() =>
             {
                 DirectoryTire tire = _directory.GetDirectorieTire(2);
                 _total = tire.NodeCount;
@@ -94,8 +93,7 @@ namespace GalriVia.IO
 
         private void ScreeningAsync(DirectoryInfo directoryInfo)
         {
-            var factory = new TaskFactory();
-            factory.StartNew(() =>
+            new TaskFactory().StartNew(() =>
             {
                 Screening(directoryInfo);
                 Check();

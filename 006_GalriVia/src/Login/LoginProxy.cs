@@ -106,8 +106,7 @@ namespace GalriVia.Login
                 string resp = Network.HttpGetConnectToServer(requestUrl, 15000);
                 ParseLoginResponse(resp);
 
-                long stopwatch2 = DateTimeBLL.CurrentMillisStamp();
-                MillisUsed = stopwatch2 - stopwatch;
+                MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
 
 
 
@@ -181,8 +180,7 @@ namespace GalriVia.Login
                 ResetLoginInfoCache(repModel.data[0].check);
 
 
-                long stopwatch2 = DateTimeBLL.CurrentMillisStamp();
-                MillisUsed = stopwatch2 - stopwatch;
+                MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
 
                 if (OnLoginResp != null)
                 {
