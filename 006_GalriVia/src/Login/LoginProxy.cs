@@ -45,7 +45,7 @@ namespace GalriVia.Login
          */ 
         public void Login()
         {
-            long stopwatch = DateTimeBLL.CurrentMillisStamp();
+            long startMillis = DateTimeBLL.CurrentMillisStamp();
             if (string.IsNullOrEmpty(CachePath)) 
             {
                 LoginAnonymous();
@@ -62,7 +62,7 @@ namespace GalriVia.Login
             }
 
             ResetLoginInfo(loginInfoCache);
-            MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
+            MillisUsed = DateTimeBLL.CurrentMillisStamp() - startMillis;
 
             if (OnLoginResp != null)
             {
@@ -94,7 +94,7 @@ namespace GalriVia.Login
         {
             if (!string.IsNullOrEmpty(this.Guid) && !string.IsNullOrEmpty(this.URL))
             {
-                long stopwatch = DateTimeBLL.CurrentMillisStamp();
+                long startMillis = DateTimeBLL.CurrentMillisStamp();
 
                 LoginEventArgs loginEventArgs = new LoginEventArgs();
 
@@ -106,7 +106,7 @@ namespace GalriVia.Login
                 string resp = Network.HttpGetConnectToServer(requestUrl, 15000);
                 ParseLoginResponse(resp);
 
-                MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
+                MillisUsed = DateTimeBLL.CurrentMillisStamp() - startMillis;
 
 
 
@@ -147,7 +147,7 @@ namespace GalriVia.Login
         /// <param name="type"></param>
         public void Login(string token, int type = 1)
         {
-            long stopwatch = DateTimeBLL.CurrentMillisStamp();
+            long startMillis = DateTimeBLL.CurrentMillisStamp();
 
 
             string param = string.Format("code={0}&guid={1}&type={2}",
@@ -180,7 +180,7 @@ namespace GalriVia.Login
                 ResetLoginInfoCache(repModel.data[0].check);
 
 
-                MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
+                MillisUsed = DateTimeBLL.CurrentMillisStamp() - startMillis;
 
                 if (OnLoginResp != null)
                 {
