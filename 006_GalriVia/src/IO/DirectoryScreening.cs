@@ -40,8 +40,7 @@ namespace GalriVia.IO
         /// </summary>
         public void Start()
         {
-            var factory = new TaskFactory();
-            factory.StartNew(() =>
+            new TaskFactory().StartNew(() =>
             {
                 DirectoryTire tire = _directory.GetDirectorieTire(2);
                 _total = tire.NodeCount;
@@ -94,8 +93,7 @@ namespace GalriVia.IO
 
         private void ScreeningAsync(DirectoryInfo directoryInfo)
         {
-            var factory = new TaskFactory();
-            factory.StartNew(() =>
+            new TaskFactory().StartNew(() =>
             {
                 Screening(directoryInfo);
                 Check();
@@ -104,10 +102,10 @@ namespace GalriVia.IO
 
         private void ScreeningSelf(DirectoryInfo directoryInfo)
         {
-            bool flag = true;
+            bool accepted = true;
             foreach (DirectoryScreeningHandler screening in _screenings)
-                flag = flag && screening(directoryInfo.FullName);
-            if (flag)
+                accepted = accepted && screening(directoryInfo.FullName);
+            if (accepted)
             {
                 // Leaf folders are screened on parallel tasks that all add to this one list.
                 lock (_directories)

@@ -45,7 +45,7 @@ namespace GalriVia.Login
          */ 
         public void Login()
         {
-            long stopwatch = DateTimeBLL.CurrentMillisStamp();
+            long startMillis = DateTimeBLL.CurrentMillisStamp();
             if (string.IsNullOrEmpty(CachePath)) 
             {
                 LoginAnonymous();
@@ -55,14 +55,14 @@ namespace GalriVia.Login
                 (FileIO.ReadFromFile(CachePath, false));
             this.LoginInfoCache = loginInfoCache;
 
-            if (!IsLoginInfoCacheAsscess(loginInfoCache))
+            if (!IsLoginInfoCacheValid(loginInfoCache))
             {
                 LoginAnonymous();
                 return;
             }
 
             ResetLoginInfo(loginInfoCache);
-            MillisUsed = DateTimeBLL.CurrentMillisStamp() - stopwatch;
+            MillisUsed = DateTimeBLL.CurrentMillisStamp() - startMillis;
 
             if (OnLoginResp != null)
             {
@@ -94,7 +94,7 @@ namespace GalriVia.Login
         {
             if (!string.IsNullOrEmpty(this.Guid) && !string.IsNullOrEmpty(this.URL))
             {
-                long stopwatch = DateTimeBLL.CurrentMillisStamp();
+                long startMillis = DateTimeBLL.CurrentMillisStamp();
 
                 LoginEventArgs loginEventArgs = new LoginEventArgs();
 
@@ -106,8 +106,7 @@ namespace GalriVia.Login
                 string resp = Network.HttpGetConnectToServer(requestUrl, 15000);
                 ParseLoginResponse(resp);
 
-                long stopwatch2 = DateTimeBLL.CurrentMillisStamp();
-                MillisUsed = stopwatch2 - stopwatch;
+                MillisUsed = DateTimeBLL.CurrentMillisStamp() - startMillis;
 
 
 
@@ -148,7 +147,7 @@ namespace GalriVia.Login
         /// <param name="type"></param>
         public void Login(string token, int type = 1)
         {
-            long stopwatch = DateTimeBLL.CurrentMillisStamp();
+            long startMillis = DateTimeBLL.CurrentMillisStamp();
 
 
             string param = string.Format("code={0}&guid={1}&type={2}",
@@ -181,8 +180,7 @@ namespace GalriVia.Login
                 ResetLoginInfoCache(repModel.data[0].check);
 
 
-                long stopwatch2 = DateTimeBLL.CurrentMillisStamp();
-                MillisUsed = stopwatch2 - stopwatch;
+                MillisUsed = DateTimeBLL.CurrentMillisStamp() - startMillis;
 
                 if (OnLoginResp != null)
                 {
@@ -282,7 +280,7 @@ namespace GalriVia.Login
 
         }
 
-        private void ResetLoginInfoCache(string LoginCheck = "")
+        private void ResetLoginInfoCache(string loginCheck = "")
         {
             if (this.LoginInfo == null) 
             {
@@ -298,7 +296,7 @@ namespace GalriVia.Login
             loginInfoCache.pcid = this.LoginInfo.PCID;
             loginInfoCache.anonymous = this.LoginInfo.Anonymous;
             loginInfoCache.access_token = this.LoginInfo.AccessToken;
-            loginInfoCache.login_check = LoginCheck;
+            loginInfoCache.login_check = loginCheck;
 
             loginInfoCache.ResetDeadline();
             SaveLoginInfoCache();
@@ -306,7 +304,7 @@ namespace GalriVia.Login
         }
 
 
-        private bool IsLoginInfoCacheAsscess(LoginInfoCache loginInfoCache) 
+        private bool IsLoginInfoCacheValid(LoginInfoCache loginInfoCache) 
         {
 
             if (loginInfoCache != null && loginInfoCache.deadline < DateTimeBLL.CurrentSecondStamp()) 
@@ -336,7 +334,7 @@ namespace GalriVia.Login
     internal class LoginResponseModel
     {
         public int code { get; set; }
-        public string String_0 { get; set; }
+        public string String { get; set; }
         public int secondstamp { get; set; }
         public class Data
         {
