@@ -91,22 +91,22 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                 this.SkinLinkText.Visibility = Visibility.Hidden;
                 this.VersionButton.Cursor = Cursors.Arrow;
             }
-            if (args.Count<string>() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0]))
+            if (args.Count() > 0 && args[0] != null && !string.IsNullOrEmpty(args[0]))
             {
                 this.parentProcessId = int.Parse(args[0]);
                 this.StartParentWatch();
             }
-            if (args.Count<string>() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1]))
+            if (args.Count() > 1 && args[1] != null && !string.IsNullOrEmpty(args[1]))
             {
                 this.SceneGuid = args[1];
             }
             string sourceName = "";
-            if (args.Count<string>() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2]))
+            if (args.Count() > 2 && args[2] != null && !string.IsNullOrEmpty(args[2]))
             {
                 sourceName = args[2];
             }
             SceneRegistry.PluginKinds.PluginKind pluginKind = SceneRegistry.PluginKinds.PluginKind.Song;
-            if (args.Count<string>() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3]))
+            if (args.Count() > 3 && args[3] != null && !string.IsNullOrEmpty(args[3]))
             {
                 pluginKind = (SceneRegistry.PluginKinds.PluginKind)int.Parse(args[3]);
             }
@@ -115,7 +115,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             {
                 this.launchMode = 2;
             }
-            if (args.Count<string>() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5]))
+            if (args.Count() > 5 && args[5] != null && !string.IsNullOrEmpty(args[5]))
             {
                 int windowMode = int.Parse(args[5]);
                 if (windowMode == 1)
@@ -451,7 +451,7 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
             text = text.Substring(0, text.IndexOf('\0'));
             GalriVia.Log.Write("3：收到传递消息消息" + text, GalriVia.Log.LogType.Unknown);
             string[] parts = text.Split(new char[] { ',' });
-            if (parts.Count<string>() != 3)
+            if (parts.Count() != 3)
             {
                 return IntPtr.Zero;
             }
