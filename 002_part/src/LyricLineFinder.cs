@@ -34,7 +34,7 @@ public class LyricLineFinder
 
         // Drops everything before the first piece that looks like a timestamp, such as header
         // tags, so the walk below starts on a time.
-        for (int i = 0; i < lines.Count<string>(); i++)
+        for (int i = 0; i < lines.Count(); i++)
         {
             Regex regex = new Regex("^([0-9][0-9])+(:)+([0-9.]+)$", RegexOptions.Compiled);
             Match match = regex.Match(lines[i]);
@@ -48,7 +48,7 @@ public class LyricLineFinder
         int index = 0;
         // Walks timestamps until one equals the player time or passes it. A passed time reports
         // the entry just before it.
-        while (index < lines.Count<string>())
+        while (index < lines.Count())
         {
             Regex regex = new Regex("^([0-9][0-9])+(:)+([0-9.]+)$", RegexOptions.Compiled);
             Match match = regex.Match(lines[index]);
