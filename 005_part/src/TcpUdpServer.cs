@@ -320,7 +320,7 @@ public class TcpUdpServer
   {
     try
     {
-      if (this.Clients == null || this.Clients.Count<ClientSession>() == 0)
+      if (this.Clients == null || this.Clients.Count() == 0)
         return;
       // Stale sessions are collected first, because removing them while iterating over the list
       // would invalidate the enumerator.
