@@ -273,78 +273,78 @@ public class MusicWindowFinder
 			}
 			if (process.ProcessName == GalriVia.Encrypt.TEXT("KuGou"))
 			{
-				IntPtr window2 = GetDesktopWindow();
-				for (window2 = GetWindow(window2, WindowRelation.Child); window2 != IntPtr.Zero; window2 = GetWindow(window2, WindowRelation.HwndNext))
+				IntPtr window = GetDesktopWindow();
+				for (window = GetWindow(window, WindowRelation.Child); window != IntPtr.Zero; window = GetWindow(window, WindowRelation.HwndNext))
 				{
-					StringBuilder titleBuilder2 = new StringBuilder(1024);
-					GetWindowText(window2, titleBuilder2, titleBuilder2.Capacity);
-					string windowTitle2 = titleBuilder2.ToString();
+					StringBuilder titleBuilder = new StringBuilder(1024);
+					GetWindowText(window, titleBuilder, titleBuilder.Capacity);
+					string windowTitle = titleBuilder.ToString();
 					// A caption that is only the player's name is skipped. The caption must
 					// contain the name along with other text.
-					if (!windowTitle2.Equals(GalriVia.Encrypt.TEXT("酷狗音乐")))
+					if (!windowTitle.Equals(GalriVia.Encrypt.TEXT("酷狗音乐")))
 					{
-						if (titleBuilder2.ToString().Contains(GalriVia.Encrypt.TEXT("酷狗音乐")))
+						if (titleBuilder.ToString().Contains(GalriVia.Encrypt.TEXT("酷狗音乐")))
 						{
 							playerName = GalriVia.Encrypt.TEXT("酷狗音乐");
-							WindowHandle = window2;
-							return window2;
+							WindowHandle = window;
+							return window;
 						}
 					}
 				}
 			}
 			if (process.ProcessName == GalriVia.Encrypt.TEXT("BaiduMusic"))
 			{
-				IntPtr window3 = GetDesktopWindow();
-				for (window3 = GetWindow(window3, WindowRelation.Child); window3 != IntPtr.Zero; window3 = GetWindow(window3, WindowRelation.HwndNext))
+				IntPtr window = GetDesktopWindow();
+				for (window = GetWindow(window, WindowRelation.Child); window != IntPtr.Zero; window = GetWindow(window, WindowRelation.HwndNext))
 				{
-					StringBuilder titleBuilder3 = new StringBuilder(1024);
-					GetWindowText(window3, titleBuilder3, titleBuilder3.Capacity);
-					if (titleBuilder3.ToString().Contains(GalriVia.Encrypt.TEXT("- 百度音乐")))
+					StringBuilder titleBuilder = new StringBuilder(1024);
+					GetWindowText(window, titleBuilder, titleBuilder.Capacity);
+					if (titleBuilder.ToString().Contains(GalriVia.Encrypt.TEXT("- 百度音乐")))
 					{
 						playerName = GalriVia.Encrypt.TEXT("百度音乐");
-						WindowHandle = window3;
-						return window3;
+						WindowHandle = window;
+						return window;
 					}
 				}
 			}
 			if (process.ProcessName == GalriVia.Encrypt.TEXT("XMP"))
 			{
-				IntPtr window4 = GetDesktopWindow();
-				for (window4 = GetWindow(window4, WindowRelation.Child); window4 != IntPtr.Zero; window4 = GetWindow(window4, WindowRelation.HwndNext))
+				IntPtr window = GetDesktopWindow();
+				for (window = GetWindow(window, WindowRelation.Child); window != IntPtr.Zero; window = GetWindow(window, WindowRelation.HwndNext))
 				{
-					StringBuilder titleBuilder4 = new StringBuilder(1024);
-					StringBuilder classBuilder4 = new StringBuilder(1024);
-					GetWindowText(window4, titleBuilder4, titleBuilder4.Capacity);
-					GetClassName(window4, classBuilder4, classBuilder4.Capacity);
-					if (classBuilder4.ToString().Contains(GalriVia.Encrypt.TEXT("XLUEFrameHostWnd")))
+					StringBuilder titleBuilder = new StringBuilder(1024);
+					StringBuilder classBuilder = new StringBuilder(1024);
+					GetWindowText(window, titleBuilder, titleBuilder.Capacity);
+					GetClassName(window, classBuilder, classBuilder.Capacity);
+					if (classBuilder.ToString().Contains(GalriVia.Encrypt.TEXT("XLUEFrameHostWnd")))
 					{
-						string windowTitle4 = titleBuilder4.ToString();
+						string windowTitle = titleBuilder.ToString();
 						// Needs a dot after the first character and no "Wnd" from that dot onward.
-						if (windowTitle4.IndexOf(".") > 0 && windowTitle4.Substring(windowTitle4.IndexOf(".")).IndexOf(GalriVia.Encrypt.TEXT("Wnd")) < 0)
+						if (windowTitle.IndexOf(".") > 0 && windowTitle.Substring(windowTitle.IndexOf(".")).IndexOf(GalriVia.Encrypt.TEXT("Wnd")) < 0)
 						{
 							playerName = GalriVia.Encrypt.TEXT("迅雷播放器");
-							WindowHandle = window4;
-							return window4;
+							WindowHandle = window;
+							return window;
 						}
 					}
 				}
 			}
 			if (process.ProcessName == GalriVia.Encrypt.TEXT("winamp"))
 			{
-				IntPtr window5 = GetDesktopWindow();
-				for (window5 = GetWindow(window5, WindowRelation.Child); window5 != IntPtr.Zero; window5 = GetWindow(window5, WindowRelation.HwndNext))
+				IntPtr window = GetDesktopWindow();
+				for (window = GetWindow(window, WindowRelation.Child); window != IntPtr.Zero; window = GetWindow(window, WindowRelation.HwndNext))
 				{
-					StringBuilder titleBuilder5 = new StringBuilder(1024);
-					StringBuilder classBuilder5 = new StringBuilder(1024);
-					GetWindowText(window5, titleBuilder5, titleBuilder5.Capacity);
-					GetClassName(window5, classBuilder5, classBuilder5.Capacity);
-					string windowTitle5 = titleBuilder5.ToString().Trim();
+					StringBuilder titleBuilder = new StringBuilder(1024);
+					StringBuilder classBuilder = new StringBuilder(1024);
+					GetWindowText(window, titleBuilder, titleBuilder.Capacity);
+					GetClassName(window, classBuilder, classBuilder.Capacity);
+					string windowTitle = titleBuilder.ToString().Trim();
 					// "- Winamp" must follow some text, not start the title.
-					if (windowTitle5.IndexOf(GalriVia.Encrypt.TEXT("- Winamp")) > 0)
+					if (windowTitle.IndexOf(GalriVia.Encrypt.TEXT("- Winamp")) > 0)
 					{
 						playerName = GalriVia.Encrypt.TEXT("Winamp");
-						WindowHandle = window5;
-						return window5;
+						WindowHandle = window;
+						return window;
 					}
 				}
 			}
