@@ -105,7 +105,7 @@ namespace CalabashFont
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
         }
 
-        public static Color Convrt2WpfColor(System.Drawing.Color color)
+        public static Color Convert2WpfColor(System.Drawing.Color color)
         {
             return System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
         }
@@ -140,9 +140,9 @@ namespace CalabashFont
             if (cd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 SolidColorBrush brush = new SolidColorBrush();
-                brush.Color = WpfColor.Convrt2WpfColor(cd.Color);
+                brush.Color = WpfColor.Convert2WpfColor(cd.Color);
                 preview.Fill = brush;
-				colorBox.color = WpfColor.Convrt2WpfColor(cd.Color);
+				colorBox.color = WpfColor.Convert2WpfColor(cd.Color);
 				colorBox.customColors = cd.CustomColors;
 				return colorBox;
 			}
