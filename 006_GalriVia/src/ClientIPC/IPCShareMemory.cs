@@ -234,8 +234,8 @@ namespace GalriVia.ClientIPC
                     switch (messageType)
                     {
                         case "KeyboardStateMessage":
-                            KeyboardStateMessage keyBoardMesage = jsonObject.ToObject<KeyboardStateMessage>();
-                            if (keyBoardMesage.TimeStamp > lastRecordTimeStamp[KEYBOARDSTATE_MESSAGE])
+                            KeyboardStateMessage keyBoardMessage = jsonObject.ToObject<KeyboardStateMessage>();
+                            if (keyBoardMessage.TimeStamp > lastRecordTimeStamp[KEYBOARDSTATE_MESSAGE])
                             {
                                 if (SetText != null)
                                 {
@@ -243,9 +243,9 @@ namespace GalriVia.ClientIPC
                                 }
                                 if (OnKeyboardKeyPressed != null)
                                 {
-                                    OnKeyboardKeyPressed(keyBoardMesage);
+                                    OnKeyboardKeyPressed(keyBoardMessage);
                                 }
-                                lastRecordTimeStamp[KEYBOARDSTATE_MESSAGE] = keyBoardMesage.TimeStamp;
+                                lastRecordTimeStamp[KEYBOARDSTATE_MESSAGE] = keyBoardMessage.TimeStamp;
                             }
                             break;
                         case "MouseStatePressKeyMessage":
