@@ -371,14 +371,12 @@ public partial class MainWindow : Window, System.Windows.Markup.IComponentConnec
                     double position = 0.0;
                     string lyric = this.ActiveReader.GetTrackInfo(ref translation, ref total, ref position);
                     message = string.Format(GalriVia.Encrypt.TEXT("检测到{0}: {1}"), playerName, songName);
-                    bool? isChecked = this.HideProgressRadio.IsChecked;
-                    if (isChecked.GetValueOrDefault() == false && isChecked != null)
+                    if (this.HideProgressRadio.IsChecked == false)
                     {
                         message = string.Format(GalriVia.Encrypt.TEXT("{0}{1}"), message, this.FormatProgress(total, position));
                     }
                     message = string.Format(GalriVia.Encrypt.TEXT("{0} {1}"), message, lyric);
-                    isChecked = this.LyricOnlyRadio.IsChecked;
-                    if (isChecked.GetValueOrDefault() == false && isChecked != null)
+                    if (this.LyricOnlyRadio.IsChecked == false)
                     {
                         message = string.Format(GalriVia.Encrypt.TEXT("{0} {1}"), message, translation);
                     }
